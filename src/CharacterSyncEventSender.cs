@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CharacterSyncEventSender : MonoBehaviour 
+{
+	/// <summary>
+	/// Update is empty, so this component does no per-frame work.
+	/// </summary>
+	void Update ()
+	{
+		
+	}
+}

@@ -1,0 +1,31 @@
+namespace EventHandler
+{
+    using System;
+    using UnityEngine;
+
+    /// <summary>
+    /// Sets every listed object active or inactive according to mode; null entries are skipped.
+    /// </summary>
+    public class EnableObjectAction : BaseAction
+    {
+        public Mode mode;
+        public GameObject[] objects;
+
+        public override void Execute(EventHandlerHandler eventHandlerHandler)
+        {
+            foreach (GameObject obj2 in this.objects)
+            {
+                if (obj2)
+                {
+                    obj2.SetActive(this.mode == Mode.Enable);
+                }
+            }
+        }
+
+        public enum Mode
+        {
+            Enable,
+            Disable
+        }
+    }
+}

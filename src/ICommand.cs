@@ -1,0 +1,7 @@
+public interface ICommand
+{
+	/// <summary>
+	/// Takes the same IMessage type as IView.OnMessage.
+	/// </summary>
+	void Execute(IMessage message);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(MoveAgentAI))]
+public class NPC : Character {
+    public NPC() {
+    }
+}
