@@ -414,7 +414,7 @@ public class BattleManager : Singleton<BattleManager>
     public void ShowKillBonus(MonsterKillBonusType bonusType)
     {
 		// Begin is never broadcast.
-		if (bonusType != MonsterKillBonusType.Begin)
+		if (bonusType != MonsterKillBonusType.None)
 		{
 			Messenger.Broadcast<MonsterKillBonusType>("OnMonsterKillBonus", bonusType);
 		}

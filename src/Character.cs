@@ -527,7 +527,7 @@ public class Character : GameplayObject
         return false;
     }
 
-    public bool ForceChangeStateByName(string stateName, AIBehavior.BaseState.InitParam param)
+    public bool ForceChangeStateByName(string stateName, AIBehavior.BaseState.InitParam param = null)
     {
         AIBehavior.BaseState state = fsm.GetStateByName(stateName);
         if (state)
@@ -738,7 +738,7 @@ public class Character : GameplayObject
         return false;
     }
 
-    public StatusEffect AddBuff(string name, int level, BuffType type, GameObject goMaker, float timeBonus = 0, float hpRecoveryBonus = 0, bool loosely = false)
+    public StatusEffect AddBuff(string name, int level, BuffType type, GameObject goMaker = null, float timeBonus = 0, float hpRecoveryBonus = 0, bool loosely = false)
     {
         return AddBuff(name, level, 0.0f, type, goMaker, timeBonus, hpRecoveryBonus, loosely);
     }
@@ -1036,7 +1036,7 @@ public class Character : GameplayObject
 
     public void PlayFX(string fxName, bool bindRotation = false)
     {
-        PlayFX(fxName, (int)FXBindType.World, string.Empty, bindRotation, Vector3.zero, Vector3.zero, Vector3.one);
+        PlayFX(fxName, (int)FXBindType.ActorOnce, string.Empty, bindRotation, Vector3.zero, Vector3.zero, Vector3.one);
     }
 
     public void PlayFX(string fxName, int bindType, string boneName, bool bindRotation,

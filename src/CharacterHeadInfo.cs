@@ -111,7 +111,7 @@ public class CharacterHeadInfo : MonoBehaviour {
         }
     }
 
-    public void SetColorInfo(Nullable<Color> nameColor,  Nullable<Color> hpColor)
+    public void SetColorInfo(Nullable<Color> nameColor,  Nullable<Color> hpColor = null)
     {
         if (nameColor.HasValue && labName != null) {
             labName.color = nameColor.Value;

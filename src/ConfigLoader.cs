@@ -105,7 +105,7 @@ public class ConfigLoader : MonoBehaviour
                     // A repeated file name overwrites the earlier entry, so the last one in the
                     // bundle wins.
                     configHolderMap[fileInfo.fileName] = Encoding.UTF8.GetString(cont);
-                    if (fileInfo.fileType == ConfigFileType.CSV)
+                    if (fileInfo.fileType == ConfigFileType.Csv)
                     {
                         string fileText = configHolderMap[fileInfo.fileName];
                         try

@@ -33,7 +33,7 @@ public class GameCenterWrapper : ThirdPartyBase
             // userInfo is read only on success; a failure sends an empty id along with the
             // GameCenter SDK type.
             var id = success ? userInfo.id : string.Empty;
-            callback(success, id, string.Empty, (int)GameSdk.SdkType.GameCenter);
+            callback(success, id, string.Empty, SDKID.GAME_CENTER);
         });
     }
 

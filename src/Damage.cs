@@ -486,7 +486,7 @@ public class Damage : MonoBehaviour
 		if (character.syncAgent.isSlave) return;
 		
 		// 散弹buff - 使用buff攻击时 - 吃掉buff给被击者后续添加特效
-		if ( context.attackType == AttackType.NormalAttack )
+		if ( context.attackType == AttackType.PhysicalAttack )
 		{
 			// 额外挂载的状态
             string str = attacker.GetAdditionalStatusEffectOnAttack();
@@ -587,7 +587,7 @@ public class Damage : MonoBehaviour
 		if ( parry.affectedTarget == ParryData.Target.Attacker || parry.affectedTarget == ParryData.Target.Both )
 		{
             // 将攻击技能的“格挡”刨去后，只剩下“武器系攻击”和“魔法攻击”，这三个类型共同组成了attackType字段的其中一个范围
-			if( context.attackSkillType == AttackSkillType.NotSkill )		// 正常攻击
+			if( context.attackSkillType == AttackSkillType.MeleeSkill )		// 正常攻击
 			{
 				StateComponent.PlayFX( attacker.gameObject, parry.fxOnAttacker );
 				StateComponent.PlayAudio( attacker.gameObject, parry.audioOnAttacker );

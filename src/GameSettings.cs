@@ -66,7 +66,7 @@ public class GameSettings
         else
         {
             // The default is the pinned move joystick.
-            joystickMode = (int)InputMgr.JoystickMode.MovePinnedButton; //默认左摇杆
+            joystickMode = (int)UIJoystick.Mode.Pinned; //默认左摇杆
             PlayerPrefs.SetInt(JOYSTICK_KEY, joystickMode);
         }
 

@@ -333,7 +333,7 @@ public class GuardianPet : FightableCharacter
     private void OnOwnerAttacking(FightContext context)
     {
         // Only initiative attacks count, and only while the pet object is active.
-        if (gameObject.activeSelf && context.attackType == AttackType.Initiative)
+        if (gameObject.activeSelf && context.attackType == AttackType.SkillAttack)
         {
             isOwnerAttacked = true;
         }

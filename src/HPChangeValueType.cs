@@ -1,5 +1,5 @@
 /// <summary>
-/// A plain sequence from 0 to 10. None is the default and Ignore is 1.
+/// A plain sequence from 0 to 11. None is the default and Ignore is 1.
 /// </summary>
 public enum HPChangeValueType
 {
@@ -13,5 +13,6 @@ public enum HPChangeValueType
     PlayerBreakAttack   = 7,
     PlayerBackAttack    = 8,
     PlayerSP            = 9,
-    PlayerTP            = 10
+    PlayerTP            = 10,
+    PlayerLP            = 11
 }

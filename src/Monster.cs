@@ -20,7 +20,7 @@ public class BaseFXConfig
 		bone = CommonExtern.GetString(lt, "bone");
 		// An empty bone name means the effect follows the position; any bone name binds it to that
 		// bone.
-		bindType = string.IsNullOrEmpty(bone) ? FXBindType.Position : FXBindType.Bone;
+		bindType = string.IsNullOrEmpty(bone) ? FXBindType.Actor : FXBindType.Bone;
 	}
 }
 
@@ -452,7 +452,7 @@ public class Monster : FightableCharacter, IMonster
 
 	static public CharacterSyncAgent.Role StaticCalcNetworkRole()
 	{
-		return CharacterSyncManager.Instance.isHostClient ? CharacterSyncAgent.Role.Master : CharacterSyncAgent.Role.Puppet;
+		return CharacterSyncManager.Instance.isHostClient ? CharacterSyncAgent.Role.Master : CharacterSyncAgent.Role.Slave;
 	}
 
 	public override CharacterSyncAgent.Role CalcNetworkRole()

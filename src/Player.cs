@@ -1515,7 +1515,7 @@ public class Player : FightableCharacter
 				slaughterCount++;
 			}
 
-			if (!isRidingLocally && attackType == AttackType.Common)
+			if (!isRidingLocally && attackType == AttackType.PhysicalAttack)
 			{
 				var furyOnAttack = (defender is Player) ? playerData.furyOnAttackPvp : playerData.furyOnAttack;
 				ChangeFuryValue(furyOnAttack);

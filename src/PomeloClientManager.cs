@@ -24,7 +24,7 @@ public class PomeloClientManager : View
     public PomeloClient replicatorClient;
     public PomeloClient replicatorClientTcp;
     private PomeloClient newClient;
-    int clientGuid;
+    public int clientGuid;
 
     static bool dbg = true;
     /// <summary>

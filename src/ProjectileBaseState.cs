@@ -77,7 +77,7 @@ public class ProjectileBaseState : GameObjectBaseState
 		base.BeforeSwitchState (newState);
 
 		// A global action with no lifecycle is unregistered when leaving for a different state.
-		if (this.enableGlobalAction && newState != this && this.startGlobalAction.lifecycle == StartGlobalAction.Lifecycle.None)
+		if (this.enableGlobalAction && newState != this && this.startGlobalAction.lifecycle == StartGlobalAction.Lifecycle.StopOnSwitchToNewState)
 			this.projController.projectile.UnregisterStateGlobalAction(this.startGlobalAction.actionName);
 	}
 

@@ -57,7 +57,7 @@ public class Puppet : FightableCharacter
 		// weight 50 gives a flinch factor of 0.5.
 		this.maxHP         = owner.maxHP * data.hpOfOwner;	// 最大HP通过主人MaxHP数值，乘以一定的比例。
 		this.attack        = owner.attack * data.attackOfOwner; // 攻击力也通过主人的攻击力，乘以一定比例。
-		this.flinchFactor  = data.weight * 1e-2f;// 重量即后退反应系数
+		this.flinchFactor  = (int)data.weight * 1e-2f;// 重量即后退反应系数
 		this.curHP         = maxHP;
 
 		// SE NSE数据初始化

@@ -759,7 +759,7 @@ public partial class ResourceManager: View
 	/// Disposes the resource whether or not it is registered. When a registered entry exists under
 	/// the same name, that entry is disposed in place of the passed instance.
 	/// </summary>
-	public void Unload(Resource res, bool force) {
+	public void Unload(Resource res, bool force = false) {
 		Resource resource = res;
 		if(ResourceDatabase.ContainsKey(res.resName)) {
 			resource = ResourceDatabase[res.resName];

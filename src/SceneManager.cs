@@ -64,7 +64,7 @@ public class SceneManager : MonoBehaviour
     /// 将一个gameObject添加到场景中，这种方法会自动将GameObject挂接到场景中
     /// </summary>
     /// <param name="go"></param>
-    public static void AddToScene(GameObject go,bool autoRenameCharacter)
+    public static void AddToScene(GameObject go,bool autoRenameCharacter = false)
     {
         Character character = go.GetComponent<Character>();
         if (character)

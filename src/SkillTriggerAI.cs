@@ -251,7 +251,7 @@ public class SkillTriggerAI : PlayerBaseTrigger
 
         // For cones, a character behind the attacker (negative dot with its forward) is outside
         // the hit area; a zero offset counts as inside.
-        if (data.shapType == SkillAIData.ShapType.Cone)
+        if (data.shapType == SkillShapType.Front)
         {
             if (diff != Vector3.zero)
             {

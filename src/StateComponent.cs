@@ -153,7 +153,7 @@ public class ProjectileAudioInfo : BaseAudioInfo {
     public bool keepOnEnd = false;
 }
 
-public class StateComponent {
+public static class StateComponent {
     public static void PlayFX(GameObject owner, BaseFX[] fxs) {
         // A null array throws here; an empty one returns at once.
         if (fxs.Length == 0) {
@@ -190,7 +190,7 @@ public class StateComponent {
         }
     }
 
-    public static void PlayFX(GameObject owner, int curFrame, ref StateFX[] fxs) {
+    public static void PlayFX(this GameObject owner, int curFrame, ref StateFX[] fxs) {
         if (fxs.Length == 0) {
             return;
         }
@@ -299,7 +299,7 @@ public class StateComponent {
         }
     }
 
-    public static void PlayAudio(GameObject owner, int curFrame, float curTime, ref AudioInfo[] audioInfos) {
+    public static void PlayAudio(this GameObject owner, int curFrame, float curTime, ref AudioInfo[] audioInfos) {
         if (audioInfos.Length == 0) {
             return;
         }

@@ -95,7 +95,7 @@ public static class UtilEx
 	/// Searches only while result is null, so an assigned component is kept. A null go leaves
 	/// result unchanged.
 	/// </summary>
-	public static bool GetComponentAndAssignOnce<T>(GameObject go, ref T result) where T:Component
+	public static bool GetComponentAndAssignOnce<T>(this GameObject go, ref T result) where T:Component
 	{
 		if(go!=null && result==null) {
 			result = go.GetComponent<T>();
@@ -108,7 +108,7 @@ public static class UtilEx
 	/// When result is still unset, go must not be null here. GetComponentInChildren also checks go
 	/// itself.
 	/// </summary>
-	public static bool GetComponentInChildrenAndAssignOnce<T>(GameObject go, ref T result) where T:Component
+	public static bool GetComponentInChildrenAndAssignOnce<T>(this GameObject go, ref T result) where T:Component
 	{
 		if(!GetComponentAndAssignOnce(go,ref result)) {
 			result = go.GetComponentInChildren<T>();
@@ -173,7 +173,7 @@ public static class UtilEx
 	/// negative. For example, a character 5 units away with bodyRadius 1 counts as 4. Random picks
 	/// uniformly among all hits; any other mode but Closest or Farthest returns null.
 	/// </summary>
-	public static FightableCharacter FindCharacter(List<FightableCharacter> characters, Vector3 center,
+	public static FightableCharacter FindCharacter(this List<FightableCharacter> characters, Vector3 center,
 												   float radius=float.MaxValue, CharacterFindMode mode=CharacterFindMode.Closest)
 	{
 		if(characters.Count==0) {
@@ -275,7 +275,7 @@ public static class UtilEx
 	/// Only a newly created pivot is positioned; an existing child keeps its place and heightOffset
 	/// is ignored.
 	/// </summary>
-	public static Transform GetFloatingPivot(Transform root, string name, float heightOffset=0f)
+	public static Transform GetFloatingPivot(this Transform root, string name, float heightOffset=0f)
 	{
 		var pivot=root.FindChild(name);
 		if(pivot==null) {
@@ -288,7 +288,7 @@ public static class UtilEx
 	}
 
 	// 重置位置
-	public static void ResetFloatingPivot(Transform pivot, float heightOffset=0f)
+	public static void ResetFloatingPivot(this Transform pivot, float heightOffset=0f)
 	{
 		float height=heightOffset;
 		var col = pivot.parent ? UtilEx.GetInteractiveCollider(pivot.parent.gameObject) : null;
@@ -357,7 +357,7 @@ public static class UtilEx
 		return dir!=Vector3.zero && Vector3.Dot(dir.normalized,-target.forward)>=cosAngle;
 	}
 
-	public static AIBehavior.BaseState FindState(List<AIBehavior.BaseState> states, string name)
+	public static AIBehavior.BaseState FindState(this List<AIBehavior.BaseState> states, string name)
 	{
 		for(int i=0;i<states.Count;i++) {
 			if(states[i].name==name) {
@@ -372,7 +372,7 @@ public static class UtilEx
 
 	#region Generic
 
-	public static T GetValueByIndex<T>(List<T> list, int idx, T defaultValue)
+	public static T GetValueByIndex<T>(this List<T> list, int idx, T defaultValue = default(T))
 	{
 		// 默认值列表为空，则返回默认值
 		if(list.Count==0) {

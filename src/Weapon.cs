@@ -84,7 +84,7 @@ public class Weapon : MonoBehaviour
         foreach (GameGlobalSettings.WeaponAIOptions.AIInfo ai in aiSet.commonAIs)
         {
             // Undefine entries apply to every weapon type.
-            if (ai.weaponType == weaponType || ai.weaponType == WeaponType.Undefine)
+            if (ai.weaponType == weaponType || ai.weaponType == WeaponType.None)
             {
                 yield return ai;
             }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ActionLogic;
 using AIBehavior;
-using AIBehavior.AIBehaviors;
+using AIBehavior;
 using BehaviorSignal;
 
 namespace StatusEffectNameSpace

@@ -151,11 +151,11 @@ namespace StatusEffectNameSpace
                 }
                 if (ignoreDefence)
                 {
-                    character.ChangeHP(hpDelt, maker, minRemainingHP:minRemainingHP);
+                    character.ChangeHP(hpDelt, maker, minHP:minRemainingHP);
                 }
                 else
                 {
-                    character.ChangeHPDefensively(hpDelt, maker, minRemainingHP: minRemainingHP);
+                    character.ChangeHPDefensively(hpDelt, maker, minHP: minRemainingHP);
                 }
 
             }

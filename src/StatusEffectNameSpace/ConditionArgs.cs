@@ -53,17 +53,17 @@ namespace StatusEffectNameSpace
         public void Reset()
         {
             target = null;
-            eventType = BattleEventFlag.NORMAL_ATTACK;
-            changeStatus = ChangeStatus.FROZEN;
-            weaponType = WeaponFlag.PRIMARY;
-            attackType = AttackFlag.PHYSIC;
-            attackSkillType = SkillFlag.NORMAL;
+            eventType = 0;
+            changeStatus = 0;
+            weaponType = 0;
+            attackType = 0;
+            attackSkillType = 0;
             damage = 0.0f;
             actualDamage = 0.0f;
             stateType = StateFlag.WAITING;
             selfState = string.Empty;
             opponentState = string.Empty;
-            buffType = BuffFlag.BLOCK;
+            buffType = 0;
             buffName = string.Empty;
         }
     }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using AIBehavior.AIBehaviors;
+using AIBehavior;
 using System.Collections.Generic;
 
 namespace StatusEffectNameSpace

@@ -1,6 +1,6 @@
 using UnityEngine;
 using AIBehavior;
-using AIBehavior.AIBehaviors;
+using AIBehavior;
 
 
 namespace StatusEffectNameSpace

@@ -1,0 +1,10 @@
+namespace SimpleFramework
+{
+    public static class LuaHelper
+    {
+        public static GameCenterManager GetGameCenterManager()
+        {
+            return AppFacade.Instance.GetManager<GameCenterManager>("GameCenterManager");
+        }
+    }
+}

@@ -1,0 +1,443 @@
+// Stand-in for UnityEngine.Physics, RaycastHit and LayerMask: queries test the enabled colliders on active objects by their shapes.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        private Collider m_Collider;
+        private Vector3 m_Point;
+        private Vector3 m_Normal;
+        private float m_Distance;
+
+        internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+        {
+            m_Collider = collider;
+            m_Point = point;
+            m_Normal = normal;
+            m_Distance = distance;
+        }
+
+        public Collider collider
+        {
+            get { return m_Collider; }
+        }
+
+        public Transform transform
+        {
+            get { return m_Collider != null ? m_Collider.transform : null; }
+        }
+
+        public Vector3 point
+        {
+            get { return m_Point; }
+            set { m_Point = value; }
+        }
+
+        public Vector3 normal
+        {
+            get { return m_Normal; }
+            set { m_Normal = value; }
+        }
+
+        public float distance
+        {
+            get { return m_Distance; }
+            set { m_Distance = value; }
+        }
+    }
+
+    public struct LayerMask
+    {
+        // Unity's built-in layers; the game's own names take free user layers (8-31) as they are first asked for,
+        // unless a test has placed them with SetLayerName.
+        private static readonly string[] s_Names = CreateNames();
+
+        private int m_Mask;
+
+        private static string[] CreateNames()
+        {
+            string[] names = new string[32];
+            names[0] = "Default";
+            names[1] = "TransparentFX";
+            names[2] = "Ignore Raycast";
+            names[4] = "Water";
+            names[5] = "UI";
+            return names;
+        }
+
+        public int value
+        {
+            get { return m_Mask; }
+            set { m_Mask = value; }
+        }
+
+        public static implicit operator int(LayerMask mask)
+        {
+            return mask.m_Mask;
+        }
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask mask;
+            mask.m_Mask = intVal;
+            return mask;
+        }
+
+        // Stand-in only: names a layer as the project's tag manager would.
+        public static void SetLayerName(int layer, string layerName)
+        {
+            lock (s_Names)
+            {
+                for (int i = 0; i < 32; i++)
+                {
+                    if (s_Names[i] == layerName)
+                    {
+                        s_Names[i] = null;
+                    }
+                }
+                s_Names[layer] = layerName;
+            }
+        }
+
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName))
+            {
+                return -1;
+            }
+            lock (s_Names)
+            {
+                for (int i = 0; i < 32; i++)
+                {
+                    if (s_Names[i] == layerName)
+                    {
+                        return i;
+                    }
+                }
+                for (int i = 8; i < 32; i++)
+                {
+                    if (s_Names[i] == null)
+                    {
+                        s_Names[i] = layerName;
+                        return i;
+                    }
+                }
+            }
+            return -1;
+        }
+
+        public static string LayerToName(int layer)
+        {
+            if (layer < 0 || layer >= 32)
+            {
+                return string.Empty;
+            }
+            lock (s_Names)
+            {
+                return s_Names[layer] ?? string.Empty;
+            }
+        }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            if (layerNames != null)
+            {
+                foreach (string layerName in layerNames)
+                {
+                    int layer = NameToLayer(layerName);
+                    if (layer != -1)
+                    {
+                        mask |= 1 << layer;
+                    }
+                }
+            }
+            return mask;
+        }
+    }
+
+    public static partial class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        // Unity's default: raycasts also hit trigger colliders.
+        private static bool queriesHitTriggers = true;
+
+        // Enabled colliders on active objects whose layer is in the mask.
+        private static List<Collider> Candidates(int layerMask, bool withTriggers)
+        {
+            List<Collider> result = new List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (c == null || !c.enabled || (c.isTrigger && !withTriggers))
+                {
+                    continue;
+                }
+                GameObject go = c.gameObject;
+                if (go == null || !go.activeInHierarchy)
+                {
+                    continue;
+                }
+                if ((layerMask & (1 << go.layer)) == 0)
+                {
+                    continue;
+                }
+                result.Add(c);
+            }
+            return result;
+        }
+
+        private static bool Cast(Collider ignore, Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
+            int layerMask, bool withTriggers)
+        {
+            hitInfo = new RaycastHit();
+            if (direction == Vector3.zero)
+            {
+                return false;
+            }
+            Vector3 dir = direction.normalized;
+            bool found = false;
+            float best = maxDistance;
+            foreach (Collider c in Candidates(layerMask, withTriggers))
+            {
+                if (c == ignore)
+                {
+                    continue;
+                }
+                float d;
+                Vector3 n;
+                if (c.IntersectRay(origin, dir, best, out d, out n) && (!found || d < best))
+                {
+                    found = true;
+                    best = d;
+                    hitInfo = new RaycastHit(c, origin + dir * d, n, d);
+                }
+            }
+            return found;
+        }
+
+        // Ground probe for CharacterController.Move: solid colliders only, the controller itself left out.
+        internal static bool RaycastIgnoring(Collider self, Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Cast(self, origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers, false);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction)
+        {
+            RaycastHit hit;
+            return Cast(null, origin, direction, out hit, float.PositiveInfinity, DefaultRaycastLayers, queriesHitTriggers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
+        {
+            RaycastHit hit;
+            return Cast(null, origin, direction, out hit, maxDistance, DefaultRaycastLayers, queriesHitTriggers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+        {
+            RaycastHit hit;
+            return Cast(null, origin, direction, out hit, maxDistance, layerMask, queriesHitTriggers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+        {
+            return Cast(null, origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers, queriesHitTriggers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Cast(null, origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers, queriesHitTriggers);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Cast(null, origin, direction, out hitInfo, maxDistance, layerMask, queriesHitTriggers);
+        }
+
+        public static bool Raycast(Ray ray)
+        {
+            return Raycast(ray.origin, ray.direction);
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance)
+        {
+            return Raycast(ray.origin, ray.direction, maxDistance);
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance, int layerMask)
+        {
+            return Raycast(ray.origin, ray.direction, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            return OverlapSphere(position, radius, AllLayers);
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        {
+            List<Collider> result = new List<Collider>();
+            foreach (Collider c in Candidates(layerMask, queriesHitTriggers))
+            {
+                if (c.DistanceTo(position) <= radius)
+                {
+                    result.Add(c);
+                }
+            }
+            return result.ToArray();
+        }
+
+        // ---- shape helpers shared by the colliders ----
+
+        // The world box around a local box carried by a transform.
+        internal static Bounds TransformBounds(Transform t, Bounds local)
+        {
+            Vector3 c = local.center;
+            Vector3 e = local.extents;
+            Vector3 min = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+            Vector3 max = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = new Vector3(
+                    c.x + ((i & 1) != 0 ? e.x : -e.x),
+                    c.y + ((i & 2) != 0 ? e.y : -e.y),
+                    c.z + ((i & 4) != 0 ? e.z : -e.z));
+                Vector3 w = t.TransformPoint(corner);
+                min = new Vector3(Mathf.Min(min.x, w.x), Mathf.Min(min.y, w.y), Mathf.Min(min.z, w.z));
+                max = new Vector3(Mathf.Max(max.x, w.x), Mathf.Max(max.y, w.y), Mathf.Max(max.z, w.z));
+            }
+            return new Bounds((min + max) * 0.5f, max - min);
+        }
+
+        // Slab test of a ray against an axis-aligned box; a ray starting inside misses.
+        internal static bool RayBox(Bounds box, Vector3 origin, Vector3 direction, float maxDistance, out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            Vector3 min = box.center - box.extents;
+            Vector3 max = box.center + box.extents;
+            float tEnter = float.NegativeInfinity;
+            float tExit = float.PositiveInfinity;
+            int enterAxis = -1;
+            float enterSign = 0f;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float o = axis == 0 ? origin.x : axis == 1 ? origin.y : origin.z;
+                float d = axis == 0 ? direction.x : axis == 1 ? direction.y : direction.z;
+                float lo = axis == 0 ? min.x : axis == 1 ? min.y : min.z;
+                float hi = axis == 0 ? max.x : axis == 1 ? max.y : max.z;
+                if (Mathf.Abs(d) < 1e-12f)
+                {
+                    if (o < lo || o > hi)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo - o) / d;
+                float t2 = (hi - o) / d;
+                float sign = -1f;
+                if (t1 > t2)
+                {
+                    float tmp = t1;
+                    t1 = t2;
+                    t2 = tmp;
+                    sign = 1f;
+                }
+                if (t1 > tEnter)
+                {
+                    tEnter = t1;
+                    enterAxis = axis;
+                    enterSign = sign;
+                }
+                if (t2 < tExit)
+                {
+                    tExit = t2;
+                }
+                if (tEnter > tExit)
+                {
+                    return false;
+                }
+            }
+            if (enterAxis < 0 || tEnter < 0f || tEnter > maxDistance)
+            {
+                return false;
+            }
+            distance = tEnter;
+            normal = enterAxis == 0 ? new Vector3(enterSign, 0f, 0f)
+                : enterAxis == 1 ? new Vector3(0f, enterSign, 0f)
+                : new Vector3(0f, 0f, enterSign);
+            return true;
+        }
+
+        // Ray against a sphere; a ray starting inside misses.
+        internal static bool RaySphere(Vector3 center, float radius, Vector3 origin, Vector3 direction, float maxDistance,
+            out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            Vector3 oc = origin - center;
+            float c = Vector3.Dot(oc, oc) - radius * radius;
+            if (c <= 0f)
+            {
+                return false;
+            }
+            float b = Vector3.Dot(oc, direction);
+            float a = Vector3.Dot(direction, direction);
+            float disc = b * b - a * c;
+            if (disc < 0f || b > 0f)
+            {
+                return false;
+            }
+            float t = (-b - Mathf.Sqrt(disc)) / a;
+            if (t < 0f || t > maxDistance)
+            {
+                return false;
+            }
+            distance = t;
+            normal = (origin + direction * t - center).normalized;
+            return true;
+        }
+
+        internal static float DistanceToBox(Bounds box, Vector3 point)
+        {
+            Vector3 min = box.center - box.extents;
+            Vector3 max = box.center + box.extents;
+            Vector3 clamped = new Vector3(Mathf.Clamp(point.x, min.x, max.x), Mathf.Clamp(point.y, min.y, max.y),
+                Mathf.Clamp(point.z, min.z, max.z));
+            return Vector3.Distance(clamped, point);
+        }
+
+        internal static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 point)
+        {
+            Vector3 ab = b - a;
+            float len2 = Vector3.Dot(ab, ab);
+            if (len2 < 1e-12f)
+            {
+                return a;
+            }
+            float t = Mathf.Clamp01(Vector3.Dot(point - a, ab) / len2);
+            return a + ab * t;
+        }
+    }
+}

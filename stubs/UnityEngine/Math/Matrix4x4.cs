@@ -1,0 +1,367 @@
+// Stand-in for UnityEngine.Matrix4x4: Unity's column-major 4x4 matrix (mRowColumn fields), computed for real.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Matrix4x4
+    {
+        public float m00;
+        public float m10;
+        public float m20;
+        public float m30;
+        public float m01;
+        public float m11;
+        public float m21;
+        public float m31;
+        public float m02;
+        public float m12;
+        public float m22;
+        public float m32;
+        public float m03;
+        public float m13;
+        public float m23;
+        public float m33;
+
+        // Column-major index: row + column * 4.
+        public float this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return m00;
+                    case 1: return m10;
+                    case 2: return m20;
+                    case 3: return m30;
+                    case 4: return m01;
+                    case 5: return m11;
+                    case 6: return m21;
+                    case 7: return m31;
+                    case 8: return m02;
+                    case 9: return m12;
+                    case 10: return m22;
+                    case 11: return m32;
+                    case 12: return m03;
+                    case 13: return m13;
+                    case 14: return m23;
+                    case 15: return m33;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: m00 = value; break;
+                    case 1: m10 = value; break;
+                    case 2: m20 = value; break;
+                    case 3: m30 = value; break;
+                    case 4: m01 = value; break;
+                    case 5: m11 = value; break;
+                    case 6: m21 = value; break;
+                    case 7: m31 = value; break;
+                    case 8: m02 = value; break;
+                    case 9: m12 = value; break;
+                    case 10: m22 = value; break;
+                    case 11: m32 = value; break;
+                    case 12: m03 = value; break;
+                    case 13: m13 = value; break;
+                    case 14: m23 = value; break;
+                    case 15: m33 = value; break;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+        }
+
+        public float this[int row, int column]
+        {
+            get { return this[row + column * 4]; }
+            set { this[row + column * 4] = value; }
+        }
+
+        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
+
+        public static Matrix4x4 identity
+        {
+            get
+            {
+                Matrix4x4 m = new Matrix4x4();
+                m.m00 = 1f;
+                m.m11 = 1f;
+                m.m22 = 1f;
+                m.m33 = 1f;
+                return m;
+            }
+        }
+
+        public bool isIdentity { get { return this == identity; } }
+
+        public Matrix4x4 transpose
+        {
+            get
+            {
+                Matrix4x4 t = new Matrix4x4();
+                for (int r = 0; r < 4; r++)
+                {
+                    for (int c = 0; c < 4; c++)
+                    {
+                        t[r, c] = this[c, r];
+                    }
+                }
+                return t;
+            }
+        }
+
+        public float determinant
+        {
+            get
+            {
+                float[] inv;
+                return Cofactors(out inv);
+            }
+        }
+
+        // The zero matrix when this one has no inverse.
+        public Matrix4x4 inverse
+        {
+            get
+            {
+                float[] inv;
+                float det = Cofactors(out inv);
+                Matrix4x4 result = new Matrix4x4();
+                if (det == 0f)
+                {
+                    return result;
+                }
+                float invDet = 1f / det;
+                for (int i = 0; i < 16; i++)
+                {
+                    result[i] = inv[i] * invDet;
+                }
+                return result;
+            }
+        }
+
+        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
+        public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
+
+        // Adjugate (column-major) and determinant.
+        private float Cofactors(out float[] inv)
+        {
+            float[] m = new float[16];
+            for (int i = 0; i < 16; i++)
+            {
+                m[i] = this[i];
+            }
+            inv = new float[16];
+            inv[0] = m[5] * m[10] * m[15] - m[5] * m[11] * m[14] - m[9] * m[6] * m[15] + m[9] * m[7] * m[14] + m[13] * m[6] * m[11] - m[13] * m[7] * m[10];
+            inv[4] = -m[4] * m[10] * m[15] + m[4] * m[11] * m[14] + m[8] * m[6] * m[15] - m[8] * m[7] * m[14] - m[12] * m[6] * m[11] + m[12] * m[7] * m[10];
+            inv[8] = m[4] * m[9] * m[15] - m[4] * m[11] * m[13] - m[8] * m[5] * m[15] + m[8] * m[7] * m[13] + m[12] * m[5] * m[11] - m[12] * m[7] * m[9];
+            inv[12] = -m[4] * m[9] * m[14] + m[4] * m[10] * m[13] + m[8] * m[5] * m[14] - m[8] * m[6] * m[13] - m[12] * m[5] * m[10] + m[12] * m[6] * m[9];
+            inv[1] = -m[1] * m[10] * m[15] + m[1] * m[11] * m[14] + m[9] * m[2] * m[15] - m[9] * m[3] * m[14] - m[13] * m[2] * m[11] + m[13] * m[3] * m[10];
+            inv[5] = m[0] * m[10] * m[15] - m[0] * m[11] * m[14] - m[8] * m[2] * m[15] + m[8] * m[3] * m[14] + m[12] * m[2] * m[11] - m[12] * m[3] * m[10];
+            inv[9] = -m[0] * m[9] * m[15] + m[0] * m[11] * m[13] + m[8] * m[1] * m[15] - m[8] * m[3] * m[13] - m[12] * m[1] * m[11] + m[12] * m[3] * m[9];
+            inv[13] = m[0] * m[9] * m[14] - m[0] * m[10] * m[13] - m[8] * m[1] * m[14] + m[8] * m[2] * m[13] + m[12] * m[1] * m[10] - m[12] * m[2] * m[9];
+            inv[2] = m[1] * m[6] * m[15] - m[1] * m[7] * m[14] - m[5] * m[2] * m[15] + m[5] * m[3] * m[14] + m[13] * m[2] * m[7] - m[13] * m[3] * m[6];
+            inv[6] = -m[0] * m[6] * m[15] + m[0] * m[7] * m[14] + m[4] * m[2] * m[15] - m[4] * m[3] * m[14] - m[12] * m[2] * m[7] + m[12] * m[3] * m[6];
+            inv[10] = m[0] * m[5] * m[15] - m[0] * m[7] * m[13] - m[4] * m[1] * m[15] + m[4] * m[3] * m[13] + m[12] * m[1] * m[7] - m[12] * m[3] * m[5];
+            inv[14] = -m[0] * m[5] * m[14] + m[0] * m[6] * m[13] + m[4] * m[1] * m[14] - m[4] * m[2] * m[13] - m[12] * m[1] * m[6] + m[12] * m[2] * m[5];
+            inv[3] = -m[1] * m[6] * m[11] + m[1] * m[7] * m[10] + m[5] * m[2] * m[11] - m[5] * m[3] * m[10] - m[9] * m[2] * m[7] + m[9] * m[3] * m[6];
+            inv[7] = m[0] * m[6] * m[11] - m[0] * m[7] * m[10] - m[4] * m[2] * m[11] + m[4] * m[3] * m[10] + m[8] * m[2] * m[7] - m[8] * m[3] * m[6];
+            inv[11] = -m[0] * m[5] * m[11] + m[0] * m[7] * m[9] + m[4] * m[1] * m[11] - m[4] * m[3] * m[9] - m[8] * m[1] * m[7] + m[8] * m[3] * m[5];
+            inv[15] = m[0] * m[5] * m[10] - m[0] * m[6] * m[9] - m[4] * m[1] * m[10] + m[4] * m[2] * m[9] + m[8] * m[1] * m[6] - m[8] * m[2] * m[5];
+            return m[0] * inv[0] + m[1] * inv[4] + m[2] * inv[8] + m[3] * inv[12];
+        }
+
+        public Vector4 GetColumn(int i)
+        {
+            return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
+        }
+
+        public Vector4 GetRow(int i)
+        {
+            return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
+        }
+
+        public void SetColumn(int i, Vector4 v)
+        {
+            this[0, i] = v.x;
+            this[1, i] = v.y;
+            this[2, i] = v.z;
+            this[3, i] = v.w;
+        }
+
+        public void SetRow(int i, Vector4 v)
+        {
+            this[i, 0] = v.x;
+            this[i, 1] = v.y;
+            this[i, 2] = v.z;
+            this[i, 3] = v.w;
+        }
+
+        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            Matrix4x4 res = new Matrix4x4();
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    res[r, c] = lhs[r, 0] * rhs[0, c] + lhs[r, 1] * rhs[1, c] + lhs[r, 2] * rhs[2, c] + lhs[r, 3] * rhs[3, c];
+                }
+            }
+            return res;
+        }
+
+        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
+        {
+            Vector4 res;
+            res.x = lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w;
+            res.y = lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w;
+            res.z = lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w;
+            res.w = lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w;
+            return res;
+        }
+
+        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
+                && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
+        }
+
+        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            return !(lhs == rhs);
+        }
+
+        // Full projective transform of a point (divides by w).
+        public Vector3 MultiplyPoint(Vector3 v)
+        {
+            Vector3 res;
+            res.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
+            res.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
+            res.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
+            float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
+            w = 1f / w;
+            res.x *= w;
+            res.y *= w;
+            res.z *= w;
+            return res;
+        }
+
+        // Affine transform of a point (ignores the projective row).
+        public Vector3 MultiplyPoint3x4(Vector3 v)
+        {
+            Vector3 res;
+            res.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
+            res.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
+            res.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
+            return res;
+        }
+
+        // Transforms a direction (no translation).
+        public Vector3 MultiplyVector(Vector3 v)
+        {
+            Vector3 res;
+            res.x = m00 * v.x + m01 * v.y + m02 * v.z;
+            res.y = m10 * v.x + m11 * v.y + m12 * v.z;
+            res.z = m20 * v.x + m21 * v.y + m22 * v.z;
+            return res;
+        }
+
+        public static Matrix4x4 Scale(Vector3 v)
+        {
+            Matrix4x4 m = identity;
+            m.m00 = v.x;
+            m.m11 = v.y;
+            m.m22 = v.z;
+            return m;
+        }
+
+        public static Matrix4x4 Translate(Vector3 v)
+        {
+            Matrix4x4 m = identity;
+            m.m03 = v.x;
+            m.m13 = v.y;
+            m.m23 = v.z;
+            return m;
+        }
+
+        // Translation * rotation * scale.
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            float x2 = q.x * 2f;
+            float y2 = q.y * 2f;
+            float z2 = q.z * 2f;
+            float xx = q.x * x2;
+            float yy = q.y * y2;
+            float zz = q.z * z2;
+            float xy = q.x * y2;
+            float xz = q.x * z2;
+            float yz = q.y * z2;
+            float wx = q.w * x2;
+            float wy = q.w * y2;
+            float wz = q.w * z2;
+            Matrix4x4 m = new Matrix4x4();
+            m.m00 = (1f - (yy + zz)) * s.x;
+            m.m10 = (xy + wz) * s.x;
+            m.m20 = (xz - wy) * s.x;
+            m.m01 = (xy - wz) * s.y;
+            m.m11 = (1f - (xx + zz)) * s.y;
+            m.m21 = (yz + wx) * s.y;
+            m.m02 = (xz + wy) * s.z;
+            m.m12 = (yz - wx) * s.z;
+            m.m22 = (1f - (xx + yy)) * s.z;
+            m.m03 = pos.x;
+            m.m13 = pos.y;
+            m.m23 = pos.z;
+            m.m33 = 1f;
+            return m;
+        }
+
+        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            this = TRS(pos, q, s);
+        }
+
+        public override bool Equals(object other)
+        {
+            if (!(other is Matrix4x4))
+            {
+                return false;
+            }
+            Matrix4x4 m = (Matrix4x4)other;
+            for (int i = 0; i < 16; i++)
+            {
+                if (!this[i].Equals(m[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public override int GetHashCode()
+        {
+            return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+        }
+
+        public override string ToString()
+        {
+            return ToString("F5");
+        }
+
+        public string ToString(string format)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            for (int r = 0; r < 4; r++)
+            {
+                sb.Append(this[r, 0].ToString(format, CultureInfo.InvariantCulture)).Append('\t')
+                    .Append(this[r, 1].ToString(format, CultureInfo.InvariantCulture)).Append('\t')
+                    .Append(this[r, 2].ToString(format, CultureInfo.InvariantCulture)).Append('\t')
+                    .Append(this[r, 3].ToString(format, CultureInfo.InvariantCulture)).Append('\n');
+            }
+            return sb.ToString();
+        }
+    }
+}

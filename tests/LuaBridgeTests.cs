@@ -1,0 +1,104 @@
+using System;
+using LuaInterface;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J10 (Lua calls C# through the Wraps) and J11 (C# calls Lua), on the bridge over KeraLua.
+    public class LuaBridgeTests : IDisposable
+    {
+        readonly LuaScriptMgr mgr;
+
+        public LuaBridgeTests()
+        {
+            StandInDriver.Reset();
+            mgr = new LuaScriptMgr();
+            mgr.Start();
+        }
+
+        public void Dispose()
+        {
+            LuaFunctionHelper.GetSelfPlayerID = null;
+            mgr.Destroy();
+            StandInDriver.Reset();
+        }
+
+        [Fact]
+        public void J10_LuaCallsWrappedStaticMethodsAndFields()
+        {
+            GameObject go = new GameObject("fx");
+            AutoDeactive ad = go.AddComponent<AutoDeactive>();
+            ((LuaFunction)mgr.DoString("return function(v) ad = v end")[0]).Call(ad);
+
+            object[] r = mgr.DoString(@"
+                local parts = LuaTimeHelper.TimeSpanLua(90061)        -- static method
+                local before = ad.delay                                -- field read
+                ad.delay = 2.5                                         -- field write
+                local q = QueueHelper.Create(2)
+                QueueHelper.Enqueue(q, 'a'); QueueHelper.Enqueue(q, 'b'); QueueHelper.Enqueue(q, 'c')
+                LuaFunctionHelper.GetSelfPlayerID = function() return 'p' .. QueueHelper.Dequeue(q) end
+                return table.concat(parts, ':'), before, ad.delay, LuaFunctionHelper.GetSelfPlayerID ~= nil");
+
+            Assert.Equal("01:01:01:01", r[0]);
+            Assert.Equal(1.0, (double)r[1]);
+            Assert.Equal(2.5, (double)r[2]);
+            Assert.Equal(true, r[3]);
+            Assert.Equal(2.5f, ad.delay);
+            // The Lua function stored in the wrapped field is a C# delegate now; the queue kept the last two.
+            Assert.Equal("pb", LuaFunctionHelper.GetSelfPlayerID());
+            // The same object comes back as the same userdata, and the enum table reads values.
+            object[] same = mgr.DoString("return ad == _G.ad, GamePage.PAGE_MAIN == GamePage.IntToEnum(1)");
+            Assert.Equal(true, same[0]);
+            Assert.Equal(true, same[1]);
+        }
+
+        [Fact]
+        public void J11_CSharpCallsLuaFunctionWithArgumentsAndResults()
+        {
+            mgr.DoString("function addmul(a, b, t) return a + b, a * b, t.name .. '!' end");
+            LuaFunction f = mgr.GetLuaFunction("addmul");
+            LuaTable t = mgr.lua.NewTable(0, 1);
+            t["name"] = "hero";
+
+            object[] r = f.Call(3, 4.5, t);
+            Assert.Equal(7.5, (double)r[0]);
+            Assert.Equal(13.5, (double)r[1]);
+            Assert.Equal("hero!", r[2]);
+
+            // The wrap style: BeginPCall / Push / PCall / PopValues / EndPCall.
+            IntPtr L = mgr.lua.L;
+            int top = f.BeginPCall();
+            LuaScriptMgr.Push(L, 2);
+            LuaScriptMgr.Push(L, 5);
+            LuaScriptMgr.Push(L, t);
+            Assert.True(f.PCall(top, 3));
+            object[] p = f.PopValues(top);
+            f.EndPCall(top);
+            Assert.Equal(new object[] { 7.0, 10.0, "hero!" }, p);
+            Assert.Equal(top, LuaDLL.lua_gettop(L));
+
+            object[] c = mgr.CallLuaFunction("addmul", 1, 1, t);
+            Assert.Equal(2.0, (double)c[0]);
+            f.Release();
+        }
+
+        [Fact]
+        public void WrongArgumentTypeRaisesLuaErrorThatReachesCSharp()
+        {
+            // Inside Lua the error is catchable with its message.
+            object[] r = mgr.DoString("local ok, err = pcall(LuaTimeHelper.TimeSpanLua, 'abc') return ok, err");
+            Assert.Equal(false, r[0]);
+            Assert.Contains("number expected, got string", (string)r[1]);
+
+            // Uncaught, it reaches C# as a LuaScriptException with the message and a traceback.
+            LuaScriptException e = Assert.Throws<LuaScriptException>(() => mgr.DoString("QueueHelper.Enqueue('not a queue', 1)"));
+            Assert.Contains("CustomQueue expected, got string", e.Message);
+            Assert.Contains("stack traceback", e.Message);
+
+            // A C# exception inside a binding (a bad cast on self) becomes a Lua error too.
+            e = Assert.Throws<LuaScriptException>(() => mgr.DoString("AutoDeactive.Reset(QueueHelper.Create(1), 2)"));
+            Assert.Contains("InvalidCastException", e.Message);
+        }
+    }
+}
