@@ -1,7 +1,6 @@
 using UnityEngine;
 using ActionLogic;
 using AIBehavior;
-using AIBehavior;
 using BehaviorSignal;
 
 namespace StatusEffectNameSpace

@@ -1,6 +1,5 @@
 using UnityEngine;
 using AIBehavior;
-using AIBehavior;
 
 
 namespace StatusEffectNameSpace
