@@ -1,62 +1,124 @@
+using System;
+using System.Diagnostics;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Pomelo.DotNetClient;
+using LuaInterface;
 using SimpleJson;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The Pomelo client against the stand-in server on 127.0.0.1: connect and handshake, a request
-    // answered by the server's handler, and a push delivered to the handler registered for its route.
-    public class PomeloClientTests
+    // J15: Lua drives PomeloClientManager (the facade's manager on "GameManager") through its Wrap;
+    // answers come back to Lua functions through Dispatcher / DispatcherEx in frames.
+    public class PomeloClientTests : IDisposable
     {
-        [Fact]
-        public void ConnectRequestAndPush()
+        const string Entry = "connector.entryHandler.entry";
+        const string Notice = "connector.entryHandler.notice";
+
+        readonly LuaScriptMgr mgr;
+        readonly PomeloClientManager pomelo;
+
+        public PomeloClientTests()
         {
-            var dict = new JsonObject { { "connector.entryHandler.entry", 1 } };
-            using (var server = new PomeloTestServer(1, dict))
+            StandInDriver.Reset();
+            mgr = new LuaScriptMgr();
+            mgr.Start();
+            GameObject go = new GameObject("GameManager");
+            go.AddComponent<Dispatcher>();
+            go.AddComponent<DispatcherEx>();
+            pomelo = AppFacade.Instance.AddManager<PomeloClientManager>("PomeloClientManager");
+            ((LuaFunction)mgr.DoString("return function(m) pomelo = m; log = {} end")[0]).Call(pomelo);
+        }
+
+        public void Dispose()
+        {
+            mgr.Destroy();
+            StandInDriver.Reset();
+        }
+
+        [Fact]
+        public void J15_LuaConnectsRequestsNotifiesGetsPushAndDisconnects()
+        {
+            // As ResourceManager.LoadProtos does (ProtoManager is internal): no protos, so bodies are
+            // JSON; the dictionary numbers the two routes 1 and 2.
+            Type protoManager = typeof(PomeloClientManager).Assembly.GetType("ProtoManager");
+            protoManager.GetMethod("InitOrignalProtos").Invoke(null, new object[] { new JsonObject(), new JsonObject(), new JsonArray { Entry, Notice } });
+            JsonObject dict = (JsonObject)protoManager.GetField("dict").GetValue(null);
+
+            using (PomeloTestServer server = new PomeloTestServer(dict))
             {
                 server.RequestHandler = (route, body) => new JsonObject { { "code", 200 }, { "route", route }, { "echo", body } };
+                ((LuaFunction)mgr.DoString("return function(port, body) _G.port = port; _G.body = body end")[0])
+                    .Call(server.Port, new JsonObject { { "name", "Ann" } });
 
-                var connected = new ManualResetEventSlim();
-                var client = new PomeloClient("127.0.0.1", server.Port, ProtocolType.Tcp, ir => connected.Set());
-                Assert.True(connected.Wait(5000));
-                Assert.True(client.IsSocketConnected);
+                mgr.DoString(@"
+                    client = pomelo:NewClient('127.0.0.1:' .. port, true, function(code)
+                        log.newClient = code
+                        pomelo:SetMainClient(client)
+                        pomelo:InitProtos(client, true)
+                        pomelo:Connect(client, function(answer)
+                            log.handshake = answer
+                            pomelo:RegisterNetEvent(client, 'onChat', function(msg) log.push = msg end)
+                            pomelo:Request('" + Entry + @"', body, function(resp) log.response = resp end)
+                            pomelo:Notify(client, '" + Notice + @"', body)
+                        end)
+                    end)");
 
-                client.initProtos(new JsonObject(), new JsonObject(), new JsonObject());
-                var handshaken = new ManualResetEventSlim();
-                JsonObject handshake = null;
-                client.connect((answer, msgID) => { handshake = answer; handshaken.Set(); });
-                Assert.True(handshaken.Wait(5000));
-                Assert.Equal(200, System.Convert.ToInt32(handshake["code"]));
-                Assert.Equal("unity-socket", ((JsonObject)server.LastHandshake["sys"])["type"]);
+                Assert.True(Pump(() => Lua("log.response") != null && server.ReadyClients == 1));
+                Assert.Equal(200.0, Lua("log.newClient"));
+                Assert.Equal(200L, ((JsonObject)Lua("log.handshake"))["code"]);
+                JsonObject response = (JsonObject)Lua("log.response");
+                Assert.Equal(Entry, response["route"]);
+                Assert.Equal("Ann", ((JsonObject)response["echo"])["name"]);
+                Assert.True(SpinWait.SpinUntil(() => server.Notifies.Count == 1, 5000));
+                Assert.Equal(Notice, server.Notifies[0].Key);
+                // Both routes went out as codes from ProtoManager's dictionary (the handshake sends none).
+                Assert.Equal(2, server.CompressedRoutesReceived);
 
-                var answered = new ManualResetEventSlim();
-                JsonObject response = null;
-                client.request("connector.entryHandler.entry", new JsonObject { { "name", "Ann \"A\" é" }, { "level", 7 } },
-                    (data, msgID) => { response = data; answered.Set(); });
-                Assert.True(answered.Wait(5000));
-                Assert.Equal(200L, response["code"]);
-                Assert.Equal("connector.entryHandler.entry", response["route"]);
-                JsonObject echo = (JsonObject)response["echo"];
-                Assert.Equal("Ann \"A\" é", echo["name"]);
-                Assert.Equal(7L, echo["level"]);
-                // The route went out as its dictionary code.
-                Assert.Equal(1, server.CompressedRoutesReceived);
+                server.PushToAll("onChat", new JsonObject { { "text", "hello" } });
+                Assert.True(Pump(() => Lua("log.push") != null));
+                Assert.Equal("hello", ((JsonObject)Lua("log.push"))["text"]);
 
-                var pushed = new ManualResetEventSlim();
-                JsonObject push = null;
-                uint pushId = 0;
-                client.on("onChat", 1, (data, msgID) => { push = data; pushId = msgID; pushed.Set(); });
-                Assert.True(SpinWait.SpinUntil(() => server.ReadyClients == 1, 5000));
-                server.PushToAll("onChat", new JsonObject { { "text", "hello" }, { "msgID", 42 } });
-                Assert.True(pushed.Wait(5000));
-                Assert.Equal("hello", push["text"]);
-                Assert.Equal(42u, pushId);
-
-                client.disconnect();
-                Assert.False(client.IsSocketConnected);
+                mgr.DoString("pomelo:Disconnect(client)");
+                Assert.False(pomelo.pomeloClient.IsSocketConnected);
+                Assert.True(SpinWait.SpinUntil(() => server.ReadyClients == 0, 5000));
             }
+        }
+
+        [Fact]
+        public void J15_NewClientAnswers400WhenNothingListens()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            mgr.DoString("pomelo:NewClient('127.0.0.1:" + port + "', true, function(code) log.newClient = code end)");
+            Assert.True(Pump(() => Lua("log.newClient") != null));
+            Assert.Equal(400.0, Lua("log.newClient"));
+        }
+
+        object Lua(string expression)
+        {
+            return mgr.DoString("return " + expression)[0];
+        }
+
+        // Frames until done, with real time between them for the network (5 s at most).
+        static bool Pump(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (watch.ElapsedMilliseconds > 5000)
+                {
+                    return false;
+                }
+                StandInDriver.Frame();
+                Thread.Sleep(1);
+            }
+            return true;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Test helper: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, pushes), its own encoding written apart from the client's.
+// Test helper: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,12 +12,13 @@ namespace Game.Tests
 {
     /// <summary>
     /// Listens over TCP on 127.0.0.1 at a free port. Bodies are JSON; routes may come as codes
-    /// from Dict, which the handshake also hands to the client. Request answers come from
-    /// RequestHandler (route, body) and echo the body when it is null.
+    /// from Dict, which the client must already hold (the handshake sends no dict and asks for no
+    /// heartbeat). Request answers come from RequestHandler (route, body) and echo the body when
+    /// it is null.
     /// </summary>
     public sealed class PomeloTestServer : IDisposable
     {
-        private const int Handshake = 1, HandshakeAck = 2, Heartbeat = 3, Data = 4, Kick = 5;
+        private const int Handshake = 1, HandshakeAck = 2, Heartbeat = 3, Data = 4;
         private const int Request = 0, Notify = 1, Response = 2, Push = 3;
 
         private readonly TcpListener _listener;
@@ -25,9 +26,8 @@ namespace Game.Tests
         private readonly Thread _acceptThread;
         private volatile bool _stopped;
 
-        public PomeloTestServer(int heartbeatSeconds = 0, JsonObject dict = null)
+        public PomeloTestServer(JsonObject dict)
         {
-            HeartbeatSeconds = heartbeatSeconds;
             Dict = dict ?? new JsonObject();
             Notifies = new List<KeyValuePair<string, JsonObject>>();
             _listener = new TcpListener(IPAddress.Loopback, 0);
@@ -39,19 +39,12 @@ namespace Game.Tests
 
         public int Port { get; private set; }
 
-        public int HeartbeatSeconds { get; private set; }
-
         /// <summary>
-        /// Route to code, sent in the handshake as sys.dict.
+        /// Route to code, for routes that come compressed.
         /// </summary>
         public JsonObject Dict { get; private set; }
 
         public Func<string, JsonObject, JsonObject> RequestHandler { get; set; }
-
-        /// <summary>
-        /// The last handshake a client sent.
-        /// </summary>
-        public JsonObject LastHandshake { get; private set; }
 
         /// <summary>
         /// Clients that finished the handshake (sent the ack).
@@ -60,8 +53,6 @@ namespace Game.Tests
         {
             get { lock (_clients) { return _clients.FindAll(c => c.Ready).Count; } }
         }
-
-        public int HeartbeatsReceived { get; private set; }
 
         /// <summary>
         /// Routes that came with compressed codes.
@@ -83,19 +74,6 @@ namespace Game.Tests
             foreach (Client client in ready)
             {
                 client.Send(Data, EncodeMessage(Push, 0, route, msg));
-            }
-        }
-
-        public void KickAll(string reason)
-        {
-            List<Client> all;
-            lock (_clients)
-            {
-                all = new List<Client>(_clients);
-            }
-            foreach (Client client in all)
-            {
-                client.Send(Kick, Encoding.UTF8.GetBytes(reason));
             }
         }
 
@@ -155,10 +133,8 @@ namespace Game.Tests
                     switch (head[0])
                     {
                         case Handshake:
-                            LastHandshake = SimpleJson.SimpleJson.DeserializeObject(Encoding.UTF8.GetString(body)) as JsonObject;
                             JsonObject sys = new JsonObject();
-                            sys["heartbeat"] = HeartbeatSeconds;
-                            sys["dict"] = Dict;
+                            sys["heartbeat"] = 0;
                             JsonObject answer = new JsonObject();
                             answer["code"] = 200;
                             answer["sys"] = sys;
@@ -169,7 +145,6 @@ namespace Game.Tests
                             client.Ready = true;
                             break;
                         case Heartbeat:
-                            HeartbeatsReceived++;
                             client.Send(Heartbeat, new byte[0]);
                             break;
                         case Data:
