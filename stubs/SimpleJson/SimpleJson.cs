@@ -1,11 +1,14 @@
-// Stand-in for the SimpleJson library (namespace SimpleJson: JsonObject, JsonArray, SimpleJson): a real JSON parser and writer.
+// Stand-in for the SimpleJson library (namespace SimpleJson: JsonObject, JsonArray, SimpleJson): real JSON reading and writing, on System.Text.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 
 namespace SimpleJson
 {
@@ -186,10 +189,13 @@ namespace SimpleJson
 
     /// <summary>
     /// Parses JSON into JsonObject, JsonArray, string, long (integers), double (other numbers),
-    /// bool and null; writes them (and lists, dictionaries, numbers, plain objects) back.
+    /// bool and null; writes them (and lists, dictionaries, numbers, plain objects) back. The
+    /// reading and writing are System.Text.Json's.
     /// </summary>
     public static class SimpleJson
     {
+        private static readonly JsonWriterOptions WriterOptions = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
         public static object DeserializeObject(string json)
         {
             object obj;
@@ -207,292 +213,66 @@ namespace SimpleJson
             {
                 return true;
             }
-            Parser parser = new Parser(json);
             try
             {
-                parser.SkipWhitespace();
-                obj = parser.ParseValue();
-                parser.SkipWhitespace();
-                if (parser.Position != json.Length)
+                using (JsonDocument document = JsonDocument.Parse(json))
                 {
-                    obj = null;
-                    return false;
+                    obj = FromElement(document.RootElement);
                 }
                 return true;
             }
-            catch (FormatException)
+            catch (JsonException)
             {
-                obj = null;
                 return false;
+            }
+        }
+
+        private static object FromElement(JsonElement element)
+        {
+            switch (element.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    JsonObject obj = new JsonObject();
+                    foreach (JsonProperty property in element.EnumerateObject())
+                    {
+                        // A repeated key keeps the last value.
+                        obj[property.Name] = FromElement(property.Value);
+                    }
+                    return obj;
+                case JsonValueKind.Array:
+                    JsonArray arr = new JsonArray();
+                    foreach (JsonElement item in element.EnumerateArray())
+                    {
+                        arr.Add(FromElement(item));
+                    }
+                    return arr;
+                case JsonValueKind.String:
+                    return element.GetString();
+                case JsonValueKind.Number:
+                    long l;
+                    return element.TryGetInt64(out l) ? (object)l : element.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
             }
         }
 
         public static string SerializeObject(object json)
         {
-            StringBuilder builder = new StringBuilder(256);
-            SerializeValue(json, builder, 0);
-            return builder.ToString();
-        }
-
-        private struct Parser
-        {
-            private readonly string _s;
-            private int _i;
-
-            public Parser(string s)
+            using (MemoryStream stream = new MemoryStream())
             {
-                _s = s;
-                _i = 0;
-            }
-
-            public int Position
-            {
-                get { return _i; }
-            }
-
-            public void SkipWhitespace()
-            {
-                while (_i < _s.Length && char.IsWhiteSpace(_s[_i]))
+                using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, WriterOptions))
                 {
-                    _i++;
+                    WriteValue(writer, json, 0);
                 }
-            }
-
-            private FormatException Error()
-            {
-                return new FormatException("Invalid JSON at position " + _i);
-            }
-
-            public object ParseValue()
-            {
-                if (_i >= _s.Length)
-                {
-                    throw Error();
-                }
-                char c = _s[_i];
-                switch (c)
-                {
-                    case '{':
-                        return ParseObject();
-                    case '[':
-                        return ParseArray();
-                    case '"':
-                        return ParseString();
-                    case 't':
-                        Expect("true");
-                        return true;
-                    case 'f':
-                        Expect("false");
-                        return false;
-                    case 'n':
-                        Expect("null");
-                        return null;
-                    default:
-                        if (c == '-' || (c >= '0' && c <= '9'))
-                        {
-                            return ParseNumber();
-                        }
-                        throw Error();
-                }
-            }
-
-            private void Expect(string word)
-            {
-                if (string.CompareOrdinal(_s, _i, word, 0, word.Length) != 0)
-                {
-                    throw Error();
-                }
-                _i += word.Length;
-            }
-
-            private JsonObject ParseObject()
-            {
-                JsonObject obj = new JsonObject();
-                _i++; // {
-                SkipWhitespace();
-                if (_i < _s.Length && _s[_i] == '}')
-                {
-                    _i++;
-                    return obj;
-                }
-                while (true)
-                {
-                    SkipWhitespace();
-                    if (_i >= _s.Length || _s[_i] != '"')
-                    {
-                        throw Error();
-                    }
-                    string key = ParseString();
-                    SkipWhitespace();
-                    if (_i >= _s.Length || _s[_i] != ':')
-                    {
-                        throw Error();
-                    }
-                    _i++;
-                    SkipWhitespace();
-                    // A repeated key keeps the last value.
-                    obj[key] = ParseValue();
-                    SkipWhitespace();
-                    if (_i >= _s.Length)
-                    {
-                        throw Error();
-                    }
-                    if (_s[_i] == ',')
-                    {
-                        _i++;
-                        continue;
-                    }
-                    if (_s[_i] == '}')
-                    {
-                        _i++;
-                        return obj;
-                    }
-                    throw Error();
-                }
-            }
-
-            private JsonArray ParseArray()
-            {
-                JsonArray arr = new JsonArray();
-                _i++; // [
-                SkipWhitespace();
-                if (_i < _s.Length && _s[_i] == ']')
-                {
-                    _i++;
-                    return arr;
-                }
-                while (true)
-                {
-                    SkipWhitespace();
-                    arr.Add(ParseValue());
-                    SkipWhitespace();
-                    if (_i >= _s.Length)
-                    {
-                        throw Error();
-                    }
-                    if (_s[_i] == ',')
-                    {
-                        _i++;
-                        continue;
-                    }
-                    if (_s[_i] == ']')
-                    {
-                        _i++;
-                        return arr;
-                    }
-                    throw Error();
-                }
-            }
-
-            private string ParseString()
-            {
-                _i++; // opening quote
-                StringBuilder sb = null;
-                int start = _i;
-                while (true)
-                {
-                    if (_i >= _s.Length)
-                    {
-                        throw Error();
-                    }
-                    char c = _s[_i];
-                    if (c == '"')
-                    {
-                        string result = sb == null ? _s.Substring(start, _i - start) : sb.Append(_s, start, _i - start).ToString();
-                        _i++;
-                        return result;
-                    }
-                    if (c != '\\')
-                    {
-                        _i++;
-                        continue;
-                    }
-                    if (sb == null)
-                    {
-                        sb = new StringBuilder();
-                    }
-                    sb.Append(_s, start, _i - start);
-                    _i++;
-                    if (_i >= _s.Length)
-                    {
-                        throw Error();
-                    }
-                    char e = _s[_i++];
-                    switch (e)
-                    {
-                        case '"': sb.Append('"'); break;
-                        case '\\': sb.Append('\\'); break;
-                        case '/': sb.Append('/'); break;
-                        case 'b': sb.Append('\b'); break;
-                        case 'f': sb.Append('\f'); break;
-                        case 'n': sb.Append('\n'); break;
-                        case 'r': sb.Append('\r'); break;
-                        case 't': sb.Append('\t'); break;
-                        case 'u':
-                            // Surrogate pairs arrive as two \u escapes and are joined by appending both halves.
-                            if (_i + 4 > _s.Length)
-                            {
-                                throw Error();
-                            }
-                            int code;
-                            if (!int.TryParse(_s.Substring(_i, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code))
-                            {
-                                throw Error();
-                            }
-                            sb.Append((char)code);
-                            _i += 4;
-                            break;
-                        default:
-                            throw Error();
-                    }
-                    start = _i;
-                }
-            }
-
-            private object ParseNumber()
-            {
-                int start = _i;
-                bool isReal = false;
-                if (_s[_i] == '-')
-                {
-                    _i++;
-                }
-                while (_i < _s.Length)
-                {
-                    char c = _s[_i];
-                    if (c >= '0' && c <= '9')
-                    {
-                        _i++;
-                    }
-                    else if (c == '.' || c == 'e' || c == 'E' || c == '+' || c == '-')
-                    {
-                        isReal = true;
-                        _i++;
-                    }
-                    else
-                    {
-                        break;
-                    }
-                }
-                string token = _s.Substring(start, _i - start);
-                if (!isReal)
-                {
-                    long l;
-                    if (long.TryParse(token, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out l))
-                    {
-                        return l;
-                    }
-                }
-                double d;
-                if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-                {
-                    return d;
-                }
-                throw Error();
+                return Encoding.UTF8.GetString(stream.ToArray());
             }
         }
 
-        private static void SerializeValue(object value, StringBuilder builder, int depth)
+        private static void WriteValue(Utf8JsonWriter writer, object value, int depth)
         {
             if (depth > 256)
             {
@@ -500,77 +280,69 @@ namespace SimpleJson
             }
             if (value == null)
             {
-                builder.Append("null");
+                writer.WriteNullValue();
             }
-            else if (value is string)
+            else if (value is string || value is char || value is Guid)
             {
-                SerializeString((string)value, builder);
+                writer.WriteStringValue(value.ToString());
             }
             else if (value is bool)
             {
-                builder.Append((bool)value ? "true" : "false");
-            }
-            else if (value is char)
-            {
-                SerializeString(value.ToString(), builder);
+                writer.WriteBooleanValue((bool)value);
             }
             else if (value is Enum)
             {
-                builder.Append(Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture));
+                writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
             }
             else if (value is double || value is float)
             {
                 double d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 if (double.IsNaN(d) || double.IsInfinity(d))
                 {
-                    builder.Append("null");
+                    writer.WriteNullValue();
                 }
                 else
                 {
-                    builder.Append(d.ToString("r", CultureInfo.InvariantCulture));
+                    writer.WriteNumberValue(d);
                 }
             }
-            else if (value is int || value is long || value is uint || value is ulong || value is short || value is ushort
-                || value is byte || value is sbyte || value is decimal)
+            else if (value is ulong)
             {
-                builder.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
+                writer.WriteNumberValue((ulong)value);
             }
-            else if (value is IDictionary<string, object>)
+            else if (value is decimal)
             {
-                SerializeObjectMembers((IEnumerable<KeyValuePair<string, object>>)value, builder, depth);
+                writer.WriteNumberValue((decimal)value);
             }
-            else if (value is IDictionary)
+            else if (value is int || value is long || value is uint || value is short || value is ushort || value is byte || value is sbyte)
             {
-                IDictionary dict = (IDictionary)value;
-                List<KeyValuePair<string, object>> members = new List<KeyValuePair<string, object>>();
-                foreach (DictionaryEntry entry in dict)
-                {
-                    members.Add(new KeyValuePair<string, object>(Convert.ToString(entry.Key, CultureInfo.InvariantCulture), entry.Value));
-                }
-                SerializeObjectMembers(members, builder, depth);
-            }
-            else if (value is IEnumerable)
-            {
-                builder.Append('[');
-                bool first = true;
-                foreach (object item in (IEnumerable)value)
-                {
-                    if (!first)
-                    {
-                        builder.Append(',');
-                    }
-                    SerializeValue(item, builder, depth + 1);
-                    first = false;
-                }
-                builder.Append(']');
+                writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
             }
             else if (value is DateTime)
             {
-                SerializeString(((DateTime)value).ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.FFFFFFF'Z'", CultureInfo.InvariantCulture), builder);
+                writer.WriteStringValue(((DateTime)value).ToUniversalTime());
             }
-            else if (value is Guid)
+            else if (value is IDictionary<string, object>)
             {
-                SerializeString(((Guid)value).ToString("D"), builder);
+                WriteMembers(writer, (IEnumerable<KeyValuePair<string, object>>)value, depth);
+            }
+            else if (value is IDictionary)
+            {
+                List<KeyValuePair<string, object>> members = new List<KeyValuePair<string, object>>();
+                foreach (DictionaryEntry entry in (IDictionary)value)
+                {
+                    members.Add(new KeyValuePair<string, object>(Convert.ToString(entry.Key, CultureInfo.InvariantCulture), entry.Value));
+                }
+                WriteMembers(writer, members, depth);
+            }
+            else if (value is IEnumerable)
+            {
+                writer.WriteStartArray();
+                foreach (object item in (IEnumerable)value)
+                {
+                    WriteValue(writer, item, depth + 1);
+                }
+                writer.WriteEndArray();
             }
             else
             {
@@ -588,55 +360,19 @@ namespace SimpleJson
                         members.Add(new KeyValuePair<string, object>(property.Name, property.GetValue(value, null)));
                     }
                 }
-                SerializeObjectMembers(members, builder, depth);
+                WriteMembers(writer, members, depth);
             }
         }
 
-        private static void SerializeObjectMembers(IEnumerable<KeyValuePair<string, object>> members, StringBuilder builder, int depth)
+        private static void WriteMembers(Utf8JsonWriter writer, IEnumerable<KeyValuePair<string, object>> members, int depth)
         {
-            builder.Append('{');
-            bool first = true;
+            writer.WriteStartObject();
             foreach (KeyValuePair<string, object> pair in members)
             {
-                if (!first)
-                {
-                    builder.Append(',');
-                }
-                SerializeString(pair.Key, builder);
-                builder.Append(':');
-                SerializeValue(pair.Value, builder, depth + 1);
-                first = false;
+                writer.WritePropertyName(pair.Key);
+                WriteValue(writer, pair.Value, depth + 1);
             }
-            builder.Append('}');
-        }
-
-        private static void SerializeString(string s, StringBuilder builder)
-        {
-            builder.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': builder.Append("\\\""); break;
-                    case '\\': builder.Append("\\\\"); break;
-                    case '\b': builder.Append("\\b"); break;
-                    case '\f': builder.Append("\\f"); break;
-                    case '\n': builder.Append("\\n"); break;
-                    case '\r': builder.Append("\\r"); break;
-                    case '\t': builder.Append("\\t"); break;
-                    default:
-                        if (c < ' ')
-                        {
-                            builder.Append("\\u").Append(((int)c).ToString("x4", CultureInfo.InvariantCulture));
-                        }
-                        else
-                        {
-                            builder.Append(c);
-                        }
-                        break;
-                }
-            }
-            builder.Append('"');
+            writer.WriteEndObject();
         }
     }
 }
