@@ -113,24 +113,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock)
-            {
-                EnsureLoaded();
-                s_Values.Remove(key);
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                s_Values.Clear();
-                s_Loaded = true;
-            }
-        }
-
         public static void Save()
         {
             lock (s_Lock)

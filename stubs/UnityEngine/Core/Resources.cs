@@ -86,18 +86,6 @@ namespace UnityEngine
             return AsyncOperation.Done();
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            List<string> keys = new List<string>();
-            foreach (KeyValuePair<string, Object> kv in s_Cache)
-            {
-                if (ReferenceEquals(kv.Value, assetToUnload))
-                    keys.Add(kv.Key);
-            }
-            foreach (string k in keys)
-                s_Cache.Remove(k);
-        }
-
         internal static void ClearCache() { s_Cache.Clear(); }
     }
 }

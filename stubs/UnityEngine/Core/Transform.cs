@@ -115,12 +115,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_Children.ToArray())
-                c.SetParent(null, true);
-        }
-
         public IEnumerator GetEnumerator() { return new Enumerator(this); }
 
         // Walks the live child list by index, as Unity's enumerator does.

@@ -66,19 +66,9 @@ namespace UnityEngine
             return s_Touches[index];
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return s_KeysHeld.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return s_KeysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return s_KeysUp.Contains(key);
         }
 
         public static bool GetMouseButton(int button)
@@ -113,17 +103,6 @@ namespace UnityEngine
         }
 
         // Stand-in only: no keys, buttons or touches, mouse at the origin.
-        public static void ResetInputAxes()
-        {
-            s_KeysHeld.Clear();
-            s_KeysDown.Clear();
-            s_KeysUp.Clear();
-            Array.Clear(s_ButtonsHeld, 0, 3);
-            Array.Clear(s_ButtonsDown, 0, 3);
-            Array.Clear(s_ButtonsUp, 0, 3);
-            s_Touches = new Touch[0];
-            mousePosition = Vector3.zero;
-        }
 
         private static void Set(HashSet<KeyCode> set, KeyCode key, bool on)
         {

@@ -144,7 +144,6 @@ namespace UnityEngine
         }
 
         public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-        public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
 
         // Adjugate (column-major) and determinant.
         private float Cofactors(out float[] inv)
@@ -177,27 +176,6 @@ namespace UnityEngine
         public Vector4 GetColumn(int i)
         {
             return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
-        }
-
-        public Vector4 GetRow(int i)
-        {
-            return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-        }
-
-        public void SetColumn(int i, Vector4 v)
-        {
-            this[0, i] = v.x;
-            this[1, i] = v.y;
-            this[2, i] = v.z;
-            this[3, i] = v.w;
-        }
-
-        public void SetRow(int i, Vector4 v)
-        {
-            this[i, 0] = v.x;
-            this[i, 1] = v.y;
-            this[i, 2] = v.z;
-            this[i, 3] = v.w;
         }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
@@ -235,19 +213,6 @@ namespace UnityEngine
         }
 
         // Full projective transform of a point (divides by w).
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector3 res;
-            res.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-            res.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-            res.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-            float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-            w = 1f / w;
-            res.x *= w;
-            res.y *= w;
-            res.z *= w;
-            return res;
-        }
 
         // Affine transform of a point (ignores the projective row).
         public Vector3 MultiplyPoint3x4(Vector3 v)
@@ -317,11 +282,6 @@ namespace UnityEngine
             m.m23 = pos.z;
             m.m33 = 1f;
             return m;
-        }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
         }
 
         public override bool Equals(object other)

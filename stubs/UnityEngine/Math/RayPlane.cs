@@ -74,35 +74,6 @@ namespace UnityEngine
             set { m_Distance = value; }
         }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = -Vector3.Dot(inNormal, inPoint);
-        }
-
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c)
-        {
-            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            m_Distance = -Vector3.Dot(m_Normal, a);
-        }
-
-        public float GetDistanceToPoint(Vector3 inPt)
-        {
-            return Vector3.Dot(m_Normal, inPt) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 inPt)
-        {
-            return Vector3.Dot(m_Normal, inPt) + m_Distance > 0f;
-        }
-
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-        {
-            float d0 = GetDistanceToPoint(inPt0);
-            float d1 = GetDistanceToPoint(inPt1);
-            return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
-        }
-
         // True when the ray hits the plane in front of its origin; enter is the distance along the ray
         // (negative when the plane lies behind, 0 when the ray is parallel).
         public bool Raycast(Ray ray, out float enter)
