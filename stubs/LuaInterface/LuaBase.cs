@@ -224,15 +224,21 @@ namespace LuaInterface
             s.Pop(1);
         }
 
-        /// <summary>Length of the array part (the # operator without metamethods).</summary>
+        /// <summary>Number of entries, array part and keys alike.</summary>
         public int Count
         {
             get
             {
                 Lua s = lua.state;
-                s.CheckStack(2);
+                s.CheckStack(4);
                 s.RawGetInteger(LuaRegistry.Index, reference);
-                int n = s.RawLen(-1);
+                int n = 0;
+                s.PushNil();
+                while (s.Next(-2))
+                {
+                    n++;
+                    s.Pop(1);
+                }
                 s.Pop(1);
                 return n;
             }

@@ -39,7 +39,7 @@ public class LuaScriptMgr
     int nextId = 1;
     // Metatable registry references by CLR type.
     readonly Dictionary<Type, int> typeMetas = new Dictionary<Type, int>();
-    int defaultMeta;
+    int defaultMeta, delegateMeta;
     // Registry references of the bootstrap helpers.
     int refErr, refWrap, refIndex, refNewIndex, refCall, refTraceback, refCache, refEq, refToString;
 
@@ -127,6 +127,14 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
         s.NewTable();
         FillMeta(s, "System.Object (unregistered)");
         defaultMeta = s.Ref(LuaRegistry.Index);
+
+        // A C# delegate handed to Lua is called like a function.
+        s.NewTable();
+        FillMeta(s, "System.Delegate");
+        s.PushString("__call");
+        PushCSFunction(s, DelegateCall);
+        s.RawSet(-3);
+        delegateMeta = s.Ref(LuaRegistry.Index);
 
         // require asks LuaStatic.Load, then Assets/Lua, before Lua's own searchers.
         s.GetGlobal("table");
@@ -694,7 +702,35 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
                 return;
             }
         }
-        s.RawGetInteger(LuaRegistry.Index, defaultMeta);
+        s.RawGetInteger(LuaRegistry.Index, typeof(Delegate).IsAssignableFrom(t) ? delegateMeta : defaultMeta);
+    }
+
+    /// <summary>__call of a delegate: its arguments converted to the delegate's parameter types.</summary>
+    static int DelegateCall(IntPtr L)
+    {
+        Delegate d = (Delegate)GetLuaObject(L, 1);
+        System.Reflection.MethodInfo invoke = d.GetType().GetMethod("Invoke");
+        System.Reflection.ParameterInfo[] parameters = invoke.GetParameters();
+        object[] args = new object[parameters.Length];
+        for (int i = 0; i < args.Length; i++)
+        {
+            args[i] = ChangeType(GetVarObject(L, i + 2), parameters[i].ParameterType);
+        }
+        object result;
+        try
+        {
+            result = d.DynamicInvoke(args);
+        }
+        catch (System.Reflection.TargetInvocationException e)
+        {
+            throw e.InnerException;
+        }
+        if (invoke.ReturnType == typeof(void))
+        {
+            return 0;
+        }
+        PushVarObject(L, result);
+        return 1;
     }
 
     static void PushNumber(Lua s, double d)

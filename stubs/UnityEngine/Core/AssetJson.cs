@@ -381,6 +381,7 @@ namespace UnityEngine
             {
                 ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
                 object o = ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
+                SerializedDefaults.Fill(o);
                 SetMembers(o, e, ctx);
                 return o;
             }

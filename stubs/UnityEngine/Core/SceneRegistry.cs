@@ -117,6 +117,7 @@ namespace UnityEngine
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw();
             }
             c.m_GameObject = go;
+            SerializedDefaults.Fill(c);
             return c;
         }
 

@@ -31,7 +31,9 @@ namespace UnityEngine
 
         internal static ScriptableObject Construct(Type type)
         {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            SerializedDefaults.Fill(so);
+            return so;
         }
 
         // Awake then OnEnable, as Unity calls them on a new or loaded ScriptableObject.

@@ -15,12 +15,13 @@ namespace UnityEngine
             set { s_DeltaTime = value; }
         }
 
-        // One frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, destroys, end-of-frame coroutines.
+        // One frame: Start, FixedUpdate, trigger messages, Update, coroutines, Invoke, LateUpdate, destroys, end-of-frame coroutines.
         public static void Frame()
         {
             Time.BeginFrame(s_DeltaTime);
             SceneRegistry.RunStarts();
             SceneRegistry.RunPhase(i => i.FixedUpdate);
+            Physics.UpdateTriggers();
             Coroutines.Run(Coroutines.Phase.Fixed);
             SceneRegistry.RunStarts();
             SceneRegistry.RunPhase(i => i.Update);

@@ -440,4 +440,94 @@ namespace UnityEngine
             return a + ab * t;
         }
     }
+
+    // Trigger messages. Once a frame (after the FixedUpdate phase) every pair of enabled colliders on active objects where
+    // at least one is a trigger and their world bounds overlap is touching. A pair gets OnTriggerEnter(other) sent to
+    // both objects when it starts touching and OnTriggerExit(other) when it stops, as Unity does. Unity's need for a
+    // Rigidbody on one side is kept simple: one side must belong to a moving body, i.e. have a CharacterController on
+    // its object or a parent (the game's characters and what they carry); two colliders of the same body never touch.
+    // A pair whose collider is disabled or destroyed is dropped without an exit, as in Unity.
+    public static partial class Physics
+    {
+        private static Dictionary<long, KeyValuePair<Collider, Collider>> s_Touching = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+
+        // Called by StandInDriver once a frame, after the FixedUpdate phase.
+        internal static void UpdateTriggers()
+        {
+            List<Collider> all = Candidates(AllLayers, true);
+            Dictionary<long, KeyValuePair<Collider, Collider>> now = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    Collider a = all[i];
+                    Collider b = all[j];
+                    if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject)
+                    {
+                        continue;
+                    }
+                    CharacterController bodyA = a.GetComponentInParent<CharacterController>();
+                    CharacterController bodyB = b.GetComponentInParent<CharacterController>();
+                    if ((bodyA == null && bodyB == null) || (bodyA != null && bodyA == bodyB))
+                    {
+                        continue;
+                    }
+                    if (!Overlap(a.bounds, b.bounds))
+                    {
+                        continue;
+                    }
+                    now[PairKey(a, b)] = new KeyValuePair<Collider, Collider>(a, b);
+                }
+            }
+            Dictionary<long, KeyValuePair<Collider, Collider>> before = s_Touching;
+            s_Touching = now;
+            foreach (KeyValuePair<long, KeyValuePair<Collider, Collider>> p in now)
+            {
+                if (!before.ContainsKey(p.Key))
+                {
+                    SendPair(p.Value, "OnTriggerEnter");
+                }
+            }
+            foreach (KeyValuePair<long, KeyValuePair<Collider, Collider>> p in before)
+            {
+                Collider a = p.Value.Key;
+                Collider b = p.Value.Value;
+                if (!now.ContainsKey(p.Key) && Alive(a) && Alive(b))
+                {
+                    SendPair(p.Value, "OnTriggerExit");
+                }
+            }
+        }
+
+        private static bool Alive(Collider c)
+        {
+            return c != null && c.enabled && c.gameObject.activeInHierarchy;
+        }
+
+        private static void SendPair(KeyValuePair<Collider, Collider> pair, string message)
+        {
+            if (Alive(pair.Key) && Alive(pair.Value))
+            {
+                Messages.Send(pair.Key.gameObject, message, pair.Value, true);
+            }
+            if (Alive(pair.Key) && Alive(pair.Value))
+            {
+                Messages.Send(pair.Value.gameObject, message, pair.Key, true);
+            }
+        }
+
+        private static long PairKey(Collider a, Collider b)
+        {
+            int x = a.GetInstanceID();
+            int y = b.GetInstanceID();
+            return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
+        }
+
+        private static bool Overlap(Bounds a, Bounds b)
+        {
+            Vector3 aMin = a.min, aMax = a.max, bMin = b.min, bMax = b.max;
+            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y
+                && aMin.z <= bMax.z && aMax.z >= bMin.z;
+        }
+    }
 }
