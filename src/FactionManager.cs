@@ -85,7 +85,7 @@ public class FactionManager
     public void GetOpponents( FightableCharacter character, ref List<FightableCharacter> opponents )
     {
         // 强制锁住的时候这里断掉
-        if (character.lockedOpponent.IsValid())
+        if (UtilEx.IsValid(character.lockedOpponent))
         {
             // A valid locked opponent replaces the whole search, even if it is no longer hostile.
             opponents.Add(character.lockedOpponent);

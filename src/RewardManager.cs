@@ -248,9 +248,9 @@ public class RewardManager {
         for (int i = 0; i < rewards.Count; ++i) {
             RewardData data = GetRewardData(rewards[i].id);
             if (data != null) {
-                // The guid is written onto the shared config object before the asynchronous load.
-                // Setup copies it when the load completes.
-                data.guid = rewards[i].guid;
+                // The config object is shared by every drop of this row and the loads may complete
+                // after the loop, so each drop's guid is set on it again just before Setup copies it.
+                int guid = data.guid = rewards[i].guid;
                 ResourceManager.Instance.LoadReward(data.prefab, (UnityEngine.GameObject prefabGO) => {
                     if (prefabGO != null) {
                         GameObject rewardGO;
@@ -267,6 +267,7 @@ public class RewardManager {
                             SceneManager.AddToScene(rewardGO);
                         }
                         Reward reward = rewardGO.GetComponent<Reward>();
+                        data.guid = guid;
                         reward.Setup(data);
                     }
                     else {
