@@ -36,6 +36,12 @@ public class FMOD_StudioSystem : MonoBehaviour
         return inst;
     }
 
+    // Stand-in only (what FMOD Studio's profiler shows): the event instances still alive.
+    public List<FMOD.Studio.EventInstance> liveInstances
+    {
+        get { return new List<FMOD.Studio.EventInstance>(instances); }
+    }
+
     void Update()
     {
         // The Studio system's update: pending starts and stops complete, released stopped instances go.

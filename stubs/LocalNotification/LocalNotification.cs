@@ -55,4 +55,14 @@ public class LocalNotification
     {
         notifyIconSmall = iconName;
     }
+
+    /// <summary>Stand-in only: the delay and repeat interval (0 for a one-shot) scheduled under id, if any.</summary>
+    public static bool GetScheduled(int id, out long delay, out long repeatInterval)
+    {
+        Scheduled s;
+        bool found = scheduled.TryGetValue(id, out s);
+        delay = found ? s.delay : 0;
+        repeatInterval = found && s.repeating ? s.timeout : 0;
+        return found;
+    }
 }
