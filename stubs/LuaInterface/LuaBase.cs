@@ -48,11 +48,6 @@ namespace LuaInterface
             s.RawGetInteger(LuaRegistry.Index, reference);
         }
 
-        public IntPtr GetLuaState()
-        {
-            return lua.L;
-        }
-
         public void Release()
         {
             if (reference > 0 && !lua.closed)

@@ -144,16 +144,6 @@ public abstract class UITweener : MonoBehaviour
         EventDelegate.Set(onFinished, del);
     }
 
-    public void AddOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Add(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate del)
-    {
-        EventDelegate.Add(onFinished, del);
-    }
-
     /// <summary>Applies the eased factor (0 at the start value, 1 at the end value).</summary>
     public void Sample(float factor, bool isFinished)
     {

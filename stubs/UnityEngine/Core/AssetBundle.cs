@@ -45,16 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public static AssetBundle CreateFromFile(string path)
-        {
-            if (!File.Exists(path))
-                return null;
-            AssetBundle bundle = CreateFromMemoryImmediate(File.ReadAllBytes(path));
-            if (bundle != null)
-                bundle.m_Name = Path.GetFileName(path);
-            return bundle;
-        }
-
         public Object mainAsset
         {
             get { return m_Entries.Count > 0 ? LoadEntry(0, null) : null; }
@@ -68,31 +58,6 @@ namespace UnityEngine
         {
             int i = IndexOf(name, type);
             return i >= 0 ? LoadEntry(i, type) : null;
-        }
-
-        public Object LoadAsset(string name) { return Load(name, typeof(Object)); }
-
-        public Object LoadAsset(string name, Type type) { return Load(name, type); }
-
-        public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
-
-        public Object[] LoadAll() { return LoadAll(typeof(Object)); }
-
-        public Object[] LoadAll(Type type)
-        {
-            List<Object> list = new List<Object>();
-            for (int i = 0; i < m_Entries.Count; i++)
-            {
-                if (!AssetJson.Fits(AssetJson.KindOf(m_Entries[i].Key), type))
-                    continue;
-                Object o = LoadEntry(i, type);
-                if (o != null)
-                    list.Add(o);
-            }
-            Array arr = Array.CreateInstance(type, list.Count);
-            for (int i = 0; i < list.Count; i++)
-                arr.SetValue(list[i], i);
-            return (Object[])arr;
         }
 
         // Unload(true) also destroys the assets loaded from the bundle.

@@ -87,20 +87,8 @@ namespace UnityEngine
         }
 
         // Stand-in only: sets what a key reports until it is set again.
-        public static void SetKey(KeyCode key, bool held, bool down, bool up)
-        {
-            Set(s_KeysHeld, key, held);
-            Set(s_KeysDown, key, down);
-            Set(s_KeysUp, key, up);
-        }
 
         // Stand-in only: sets what a mouse button (0-2) reports until it is set again.
-        public static void SetMouseButton(int button, bool held, bool down, bool up)
-        {
-            s_ButtonsHeld[button] = held;
-            s_ButtonsDown[button] = down;
-            s_ButtonsUp[button] = up;
-        }
 
         // Stand-in only: no keys, buttons or touches, mouse at the origin.
 

@@ -128,34 +128,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= 32)
-            {
-                return string.Empty;
-            }
-            lock (s_Names)
-            {
-                return s_Names[layer] ?? string.Empty;
-            }
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            if (layerNames != null)
-            {
-                foreach (string layerName in layerNames)
-                {
-                    int layer = NameToLayer(layerName);
-                    if (layer != -1)
-                    {
-                        mask |= 1 << layer;
-                    }
-                }
-            }
-            return mask;
-        }
     }
 
     public static partial class Physics
