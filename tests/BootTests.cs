@@ -179,23 +179,8 @@ namespace Game.Tests
                 launcher = go.AddComponent<UILauncher>();
                 launcher.updateCompletedAction = () => completed++;
             }));
-            Assert.True(RunUntilServed(() => launcher != null));
+            Assert.True(RealTime.RunUntil(() => launcher != null));
             StandInDriver.Frame();
-        }
-
-        // Frames until done, waiting a little real time between them for the server and the
-        // download threads; false after 10 s.
-        static bool RunUntilServed(Func<bool> done)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (!done())
-            {
-                if (DateTime.UtcNow > end)
-                    return false;
-                StandInDriver.Frame();
-                Thread.Sleep(1);
-            }
-            return true;
         }
 
         GameObject Ui(string path)
@@ -226,7 +211,7 @@ namespace Game.Tests
 
             // Tapping the frame checks the local and the remote record: same stamp, same major version.
             Click("Frame");
-            Assert.True(RunUntilServed(() => completed == 1));
+            Assert.True(RealTime.RunUntil(() => completed == 1));
             Assert.Equal("Up to date", StateText);
             Assert.Equal("1.5", ResourceUpdater.Instance.RemoteMainVersion);
             Assert.False(Ui("Update/GotoAppStore").activeSelf);
@@ -239,7 +224,7 @@ namespace Game.Tests
             StartLauncher("{\"enableUpdate\": true, \"fileServerUrl\": \"$URL\", \"extraInfo\": \"channel=1;appurl=$URL/store\"}", VersionXml("2.0", 100));
 
             Click("Frame");
-            Assert.True(RunUntilServed(() => Ui("Update/GotoAppStore").activeSelf));
+            Assert.True(RealTime.RunUntil(() => Ui("Update/GotoAppStore").activeSelf));
             Assert.Equal("Version 1.2 is old", StateText);
             Click("Update/GotoAppStore");
             Assert.Equal(server.Url + "/store", Application.lastOpenedURL);
@@ -281,11 +266,11 @@ namespace Game.Tests
         {
             ServePatch("new-a");
             Click("Frame");
-            Assert.True(RunUntilServed(() => Ui("Update/Start").activeSelf));
+            Assert.True(RealTime.RunUntil(() => Ui("Update/Start").activeSelf));
             Assert.Equal("Download 10.00B?", StateText);
 
             Click("Update/Start");
-            Assert.True(RunUntilServed(() => completed == 1));
+            Assert.True(RealTime.RunUntil(() => completed == 1));
             Assert.Equal("Done", StateText);
             Assert.Equal("new-a", Saved("android/ui/a.bytes"));
             Assert.Equal("new-c", Saved("android/ui/c.bytes"));
@@ -301,9 +286,9 @@ namespace Game.Tests
         {
             ServePatch("bad-a");
             Click("Frame");
-            Assert.True(RunUntilServed(() => Ui("Update/Start").activeSelf));
+            Assert.True(RealTime.RunUntil(() => Ui("Update/Start").activeSelf));
             Click("Update/Start");
-            Assert.True(RunUntilServed(() => StateText == "Bad file"));
+            Assert.True(RealTime.RunUntil(() => StateText == "Bad file"));
 
             StandInDriver.RunFrames(10);
             Assert.Equal(0, completed);

@@ -51,12 +51,7 @@ namespace Game.Tests
             Thread.Sleep(100);
             Assert.Equal(0.0, (double)lua.DoString("return #ticks")[0]);
 
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while ((double)lua.DoString("return #ticks")[0] < 3 && DateTime.UtcNow < end)
-            {
-                StandInDriver.Frame();
-                Thread.Sleep(5);
-            }
+            Assert.True(RealTime.RunUntil(() => (double)lua.DoString("return #ticks")[0] >= 3));
             Thread.Sleep(100);
             StandInDriver.RunFrames(5);
 
@@ -105,7 +100,7 @@ namespace Game.Tests
                     m:Connect(client, function(answer) connected = true " + onConnected + @" end)
                 end)
             end")[0]).Call(pomelo, server.Port, replicator);
-            Assert.True(Pump(() => true.Equals(lua.DoString("return connected")[0]) && server.ReadyClients == 1));
+            Assert.True(RealTime.RunUntil(() => true.Equals(lua.DoString("return connected")[0]) && server.ReadyClients == 1));
             return pomelo;
         }
 
@@ -176,7 +171,7 @@ namespace Game.Tests
                     JsonObject pose = new JsonObject { { "posX", 3.0 }, { "posY", 0.0 }, { "posZ", 4.0 } };
                     server.PushToAll("onCharStateChange", new JsonObject { { "charID", hero.networkID }, { "state", pose } });
                     server.PushToAll("onCharStateChange", new JsonObject { { "charID", rival.networkID }, { "state", pose } });
-                    Assert.True(Pump(() => rival.transform.position.x == 3f && rival.transform.position.z == 4f));
+                    Assert.True(RealTime.RunUntil(() => rival.transform.position.x == 3f && rival.transform.position.z == 4f));
                     Assert.Equal(0f, hero.transform.position.x);
                     Assert.Equal(0f, hero.transform.position.z);
 
@@ -257,32 +252,18 @@ namespace Game.Tests
                         end)
                     end)
                 end")[0]).Call(pomelo, server.Port);
-                Assert.True(Pump(() => true.Equals(lua.DoString("return connected")[0])));
+                Assert.True(RealTime.RunUntil(() => true.Equals(lua.DoString("return connected")[0])));
                 Assert.Same(byName["Closed"], fsm.currentState);
 
                 // The host only asks; the gate moves when the room's message comes back.
                 gate.Open();
                 Assert.Same(byName["Closed"], fsm.currentState);
-                Assert.True(Pump(() => fsm.currentState == byName["Opening"]));
+                Assert.True(RealTime.RunUntil(() => fsm.currentState == byName["Opening"]));
                 Assert.Single(sent);
                 Assert.Equal("GateCommand", sent[0]["type"]);
                 Assert.Equal("Gate1|Opening", sent[0]["message"]);
                 pomelo.Disconnect(pomelo.pomeloClient);
             }
-        }
-
-        // Frames until done, with real time between them for the network (5 s at most).
-        static bool Pump(Func<bool> done)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(5);
-            while (!done())
-            {
-                if (DateTime.UtcNow > end)
-                    return false;
-                StandInDriver.Frame();
-                Thread.Sleep(1);
-            }
-            return true;
         }
 
         [Fact]

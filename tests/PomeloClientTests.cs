@@ -1,8 +1,7 @@
 using System;
-using System.Diagnostics;
+using System.Threading;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using LuaInterface;
 using SimpleJson;
 using UnityEngine;
@@ -66,7 +65,7 @@ namespace Game.Tests
                         end)
                     end)");
 
-                Assert.True(Pump(() => Lua("log.response") != null && server.ReadyClients == 1));
+                Assert.True(RealTime.RunUntil(() => Lua("log.response") != null && server.ReadyClients == 1));
                 Assert.Equal(200.0, Lua("log.newClient"));
                 Assert.Equal(200L, ((JsonObject)Lua("log.handshake"))["code"]);
                 JsonObject response = (JsonObject)Lua("log.response");
@@ -78,7 +77,7 @@ namespace Game.Tests
                 Assert.Equal(2, server.CompressedRoutesReceived);
 
                 server.PushToAll("onChat", new JsonObject { { "text", "hello" } });
-                Assert.True(Pump(() => Lua("log.push") != null));
+                Assert.True(RealTime.RunUntil(() => Lua("log.push") != null));
                 Assert.Equal("hello", ((JsonObject)Lua("log.push"))["text"]);
 
                 mgr.DoString("pomelo:Disconnect(client)");
@@ -96,29 +95,13 @@ namespace Game.Tests
             listener.Stop();
 
             mgr.DoString("pomelo:NewClient('127.0.0.1:" + port + "', true, function(code) log.newClient = code end)");
-            Assert.True(Pump(() => Lua("log.newClient") != null));
+            Assert.True(RealTime.RunUntil(() => Lua("log.newClient") != null));
             Assert.Equal(400.0, Lua("log.newClient"));
         }
 
         object Lua(string expression)
         {
             return mgr.DoString("return " + expression)[0];
-        }
-
-        // Frames until done, with real time between them for the network (5 s at most).
-        static bool Pump(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                if (watch.ElapsedMilliseconds > 5000)
-                {
-                    return false;
-                }
-                StandInDriver.Frame();
-                Thread.Sleep(1);
-            }
-            return true;
         }
     }
 }
