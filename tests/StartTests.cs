@@ -6,14 +6,20 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J1 (game start-up: GlobalGenerator -> GameManager.Awake -> Init -> resources -> Lua start) with
-    // J6-J8 on its way. The start runs once a process: ResourceManager.Init fills static maps with
-    // Add, and AppFacade drops its StartUp command after the first start.
-    public class StartTests : IDisposable
+    // The start, run once for the class as the example runs it: it can run only once a process
+    // (ResourceManager.Init fills static maps with Add, and AppFacade drops its StartUp command
+    // after the first start).
+    public class StartFixture : IDisposable
     {
-        public StartTests()
+        public readonly bool started;
+
+        public StartFixture()
         {
             StandInDriver.Reset();
+            Example.BundlePacker.PackAll(Application.dataPath);
+            GameObject first = new GameObject("GlobalGenerator");
+            first.AddComponent<SimpleFramework.GlobalGenerator>();
+            started = StandInDriver.RunUntil(Example.Program.LuaStarted, 600);
         }
 
         public void Dispose()
@@ -21,16 +27,23 @@ namespace Game.Tests
             StandInDriver.Reset();
             LuaStatic.Load = null;
         }
+    }
+
+    // J1 (game start-up: GlobalGenerator -> GameManager.Awake -> Init -> resources -> Lua start) with
+    // J6-J8 on its way, and J9 (per-frame Lua ticking) once it has started.
+    public class StartTests : IClassFixture<StartFixture>
+    {
+        readonly StartFixture start;
+
+        public StartTests(StartFixture start)
+        {
+            this.start = start;
+        }
 
         [Fact]
         public void J1_StartsFromGlobalGeneratorToLuaOnInitOK()
         {
-            Example.BundlePacker.PackAll(Application.dataPath);
-
-            GameObject first = new GameObject("GlobalGenerator");
-            first.AddComponent<SimpleFramework.GlobalGenerator>();
-
-            Assert.True(StandInDriver.RunUntil(Example.Program.LuaStarted, 600));
+            Assert.True(start.started);
             Assert.False(Application.quitRequested);
             Assert.True(ZENVOVIO.GameManager.Instance != null);
             Assert.True(LuaBehaviour.initialize);
@@ -39,6 +52,33 @@ namespace Game.Tests
             Assert.Equal("OK", Localization.Get("ButtonConfirm"));
             Assert.NotNull(LuaLoader.LoadFile("gameMain.lua"));
             Assert.Equal("{\"a\":[1,2],\"b\":\"x\"}", "{\"b\":\"x\",\"a\":[1,2]}".ToLuaTable().DeepCopy().ToJson());
+        }
+
+        [Fact]
+        public void J9_GameManagerTicksLuaEveryFrame()
+        {
+            Assert.True(start.started);
+            LuaScriptMgr.Instance.DoString(@"
+                ticks = { update = 0, late = 0, fixed = 0 }
+                function Update() ticks.update = ticks.update + 1 end
+                function LateUpdate() ticks.late = ticks.late + 1 end
+                function FixedUpdate() ticks.fixed = ticks.fixed + 1 end");
+            StandInDriver.RunFrames(3);
+            object[] r = LuaScriptMgr.Instance.DoString("return ticks.update, ticks.late, ticks.fixed");
+            Assert.Equal(new object[] { 3.0, 3.0, 3.0 }, r);
+        }
+    }
+
+    public class StartSettingsTests : IDisposable
+    {
+        public StartSettingsTests()
+        {
+            StandInDriver.Reset();
+        }
+
+        public void Dispose()
+        {
+            StandInDriver.Reset();
         }
 
         [Fact]
