@@ -559,6 +559,7 @@ public class UILauncher : MonoBehaviour
 
     void OnBtnSysNotice(GameObject go)
     {
+        SetSysNoticeContent();
         GameObject sysPanel = tr.Find("SysNotice/SysNoticePanel").gameObject;
         sysPanel.SetActive(true);
     }

@@ -205,8 +205,11 @@ namespace Game.Tests
             StartLauncher("{\"enableUpdate\": true, \"fileServerUrl\": \"$URL\", \"announcement\": \"Hi\"}", VersionXml("1.5", 100));
 
             Assert.Equal(UpdateState.CheckVersionOK, AppFacade.Instance.GetManager<LauncherManager>("LauncherManager").updateState);
-            Assert.Equal("Hi", Const.serverConfig["announcement"]);
             Assert.True(Ui("Frame/TipClickToStart").activeSelf);
+            // The notice button shows the server's announcement.
+            Click("SysNotice/BtnSysNotice");
+            Assert.True(Ui("SysNotice/SysNoticePanel").activeSelf);
+            Assert.Equal("Hi", Ui("SysNotice/SysNoticePanel/Content/ScrollView/Label").GetComponent<UILabel>().text);
             Assert.Equal(0, completed);
 
             // Tapping the frame checks the local and the remote record: same stamp, same major version.
