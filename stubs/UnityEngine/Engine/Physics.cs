@@ -50,8 +50,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        // Unity's built-in layers; the game's own names take free user layers (8-31) as they are first asked for,
-        // unless a test has placed them with SetLayerName.
+        // Unity's built-in layers; the game's own names take free user layers (8-31) as they are first asked for.
         private static readonly string[] s_Names = CreateNames();
 
         private int m_Mask;
@@ -85,21 +84,6 @@ namespace UnityEngine
             return mask;
         }
 
-        // Stand-in only: names a layer as the project's tag manager would.
-        public static void SetLayerName(int layer, string layerName)
-        {
-            lock (s_Names)
-            {
-                for (int i = 0; i < 32; i++)
-                {
-                    if (s_Names[i] == layerName)
-                    {
-                        s_Names[i] = null;
-                    }
-                }
-                s_Names[layer] = layerName;
-            }
-        }
 
         public static int NameToLayer(string layerName)
         {
