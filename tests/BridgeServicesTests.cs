@@ -106,10 +106,9 @@ namespace Game.Tests
 
         static JsonObject InitRoutes(params string[] routes)
         {
-            // As ResourceManager.LoadProtos does (ProtoManager is internal): no protos, the routes.
-            Type protoManager = typeof(PomeloClientManager).Assembly.GetType("ProtoManager");
-            protoManager.GetMethod("InitOrignalProtos").Invoke(null, new object[] { new JsonObject(), new JsonObject(), new JsonArray(routes) });
-            return (JsonObject)protoManager.GetField("dict").GetValue(null);
+            // As ResourceManager.LoadProtos does: no protos, the routes.
+            ProtoManager.InitOrignalProtos(new JsonObject(), new JsonObject(), new JsonArray(routes));
+            return ProtoManager.dict;
         }
 
         // A player as the scene holds it (the components it looks up, serialized fields as Unity
@@ -206,10 +205,9 @@ namespace Game.Tests
             gm.AddComponent<Dispatcher>();
             gm.AddComponent<DispatcherEx>();
             PomeloClientManager pomelo = AppFacade.Instance.AddManager<PomeloClientManager>("PomeloClientManager");
-            // As ResourceManager.LoadProtos does (ProtoManager is internal): no protos, one route.
-            Type protoManager = typeof(PomeloClientManager).Assembly.GetType("ProtoManager");
-            protoManager.GetMethod("InitOrignalProtos").Invoke(null, new object[] { new JsonObject(), new JsonObject(), new JsonArray { Route } });
-            JsonObject dict = (JsonObject)protoManager.GetField("dict").GetValue(null);
+            // As ResourceManager.LoadProtos does: no protos, one route.
+            ProtoManager.InitOrignalProtos(new JsonObject(), new JsonObject(), new JsonArray { Route });
+            JsonObject dict = ProtoManager.dict;
 
             // A gate (Closed, Opening, Opened, Closing) in a room that syncs gates.
             lua.DoString("GameConfig.SetLuaConfig({ enableGateSync = true })");

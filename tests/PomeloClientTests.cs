@@ -40,11 +40,10 @@ namespace Game.Tests
         [Fact]
         public void J15_LuaConnectsRequestsNotifiesGetsPushAndDisconnects()
         {
-            // As ResourceManager.LoadProtos does (ProtoManager is internal): no protos, so bodies are
-            // JSON; the dictionary numbers the two routes 1 and 2.
-            Type protoManager = typeof(PomeloClientManager).Assembly.GetType("ProtoManager");
-            protoManager.GetMethod("InitOrignalProtos").Invoke(null, new object[] { new JsonObject(), new JsonObject(), new JsonArray { Entry, Notice } });
-            JsonObject dict = (JsonObject)protoManager.GetField("dict").GetValue(null);
+            // As ResourceManager.LoadProtos does: no protos, so bodies are JSON; the dictionary numbers
+            // the two routes 1 and 2.
+            ProtoManager.InitOrignalProtos(new JsonObject(), new JsonObject(), new JsonArray { Entry, Notice });
+            JsonObject dict = ProtoManager.dict;
 
             using (PomeloTestServer server = new PomeloTestServer(dict))
             {
