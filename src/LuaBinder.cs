@@ -27,6 +27,7 @@ public static class LuaBinder
 		GuardianPetDataManagerWrap.Register(L);
 		GuideBoardDataManagerWrap.Register(L);
 		HTMLManagerWrap.Register(L);
+		HttpHelperWrap.Register(L);
 		ItemDataManagerWrap.Register(L);
 		KTPlayHelperWrap.Register(L);
 		LobbyManagerWrap.Register(L);
@@ -42,11 +43,13 @@ public static class LuaBinder
 		PushNotificationManagerWrap.Register(L);
 		QueueHelperWrap.Register(L);
 		RealTimeVoiceManagerWrap.Register(L);
+		ResourceManagerWrap.Register(L);
 		ResourceUpdaterHelperWrap.Register(L);
 		ResourceWrap.Register(L);
 		RewardManagerWrap.Register(L);
 		SceneManagerWrap.Register(L);
 		SchedulerHelperWrap.Register(L);
+		SimpleFramework_LuaHelperWrap.Register(L);
 		SimpleFramework_PanelManagerWrap.Register(L);
 		SimpleJsonHelperWrap.Register(L);
 		Singleton_BattleManagerWrap.Register(L);
@@ -67,5 +70,6 @@ public static class LuaBinder
 		UtilExWrap.Register(L);
 		VoiceChatHelperWrap.Register(L);
 		WorldMapWrap.Register(L);
+		ZENVOVIO_GameManagerWrap.Register(L);
 	}
 }

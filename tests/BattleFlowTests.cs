@@ -43,6 +43,7 @@ namespace Game.Tests
             LuaFunctionHelper.FadeInBlackScreen = null;
             LuaFunctionHelper.GetSelfPlayerID = null;
             LuaFunctionHelper.FadeOutBlackScreen = null;
+            MonsterDataManager.preloadMonsterPlayer = null;
             CutsceneManager.Instance.Stop();
             if (lua != null)
             {
@@ -162,6 +163,15 @@ namespace Game.Tests
             return go;
         }
 
+        // The level of BuildLevel as a scene bundle holds it, without the ground.
+        const string LevelPrefab = @"{""name"":""Stage101"",""children"":[{""name"":""SceneConfig""},
+            {""name"":""SceneCamera"",""components"":[{""type"":""Camera""}]},
+            {""name"":""SceneCameraTarget"",""transform"":{""position"":[3,0,4]}},
+            {""name"":""Map01"",""components"":[{""type"":""StaticBatching""}],
+                ""children"":[{""name"":""Rock"",""components"":[{""type"":""MeshFilter"",""fields"":{""sharedMesh"":""Rock""}}]}]},
+            {""name"":""Map02"",""components"":[{""type"":""StaticBatching""}],
+                ""children"":[{""name"":""Rock"",""components"":[{""type"":""MeshFilter"",""fields"":{""sharedMesh"":""Rock""}}]}]}]}";
+
         [Fact]
         public void J18_SceneInitBatchesTheMapAndPauseLocksTheGame()
         {
@@ -170,10 +180,14 @@ namespace Game.Tests
             managers.SetActive(false);
             managers.AddComponent<SceneManager>().defaultMapName = "Map01";
             managers.SetActive(true);
-            GameObject level = BuildLevel();
+            StartManagers(new Dictionary<string, string>());
+            WriteBundle("scenes", "stage101", LevelPrefab);
 
-            SceneManager.Init(level);
+            lua.DoString("ResourceManager.Instance:LoadScene('Stage101', function(go) level = go; levelName = go.name end)");
+            Assert.True(StandInDriver.RunUntil(() => lua.DoString("return levelName")[0] != null, 100));
+            GameObject level = (GameObject)lua.DoString("return level")[0];
 
+            Assert.Equal(level.name, lua.DoString("return levelName")[0]);
             Assert.True(level.activeSelf);
             Assert.Same(level, SceneManager.GetCurLevelInstance());
             Assert.NotNull(level.transform.Find("SceneConfig").GetComponent<Battle>());
@@ -273,21 +287,30 @@ namespace Game.Tests
         public void J20_PreloadWarmsThePoolAndCallsBackOnceEveryEntryIsDone()
         {
             StartManagers(new Dictionary<string, string> { { "stage.monsters", @"{""monsterSpawners"":[{""sceneID"":102,""spawners"":[],
-                ""preloads"":[{""type"":""goblin"",""maxCount"":0},{""type"":""nobody"",""maxCount"":2}],
+                ""preloads"":[{""type"":""goblin"",""maxCount"":2},{""type"":""nobody"",""maxCount"":2}],
                 ""preloadsPuppet"":[{""type"":""totem"",""maxCount"":3},{""type"":""nobody"",""maxCount"":2}]}]}" } });
+            WriteBundle("character", "goblin", GoblinPrefab);
             WriteBundle("character", "totem", @"{""name"":""totem"",""components"":[{""type"":""AIBehaviors""},{""type"":""Puppet""}]}");
-            lua.DoString("PuppetDataManager.Init({ { puppetType = 'totem', prefab = 'totem' } })");
+            lua.DoString(@"
+                MonsterDataManager.InitMonsterData({ { monsterType = 'goblin', tag = 'gob', prefab = 'goblin', name = 'Goblin' } })
+                PuppetDataManager.Init({ { puppetType = 'totem', prefab = 'totem' } })");
             SceneManager.LoadMonsterConfig("stage.monsters", null);
             Singleton<BattleManager>.Instance.stageID = 102;
             GameObject level = BuildLevel();
             SceneManager.Init(level);
 
+            // Each preloaded monster goes through the Lua hook, which hands back C#'s callback when done.
             lua.DoString(@"
-                monstersDone, puppetsDone = 0, 0
-                SceneManager.PreloadMonsters(function() monstersDone = monstersDone + 1 end)
+                monstersDone, puppetsDone, hooked = 0, 0, {}
+                MonsterDataManager.preloadMonsterPlayer = function(go, monType, cb) hooked[#hooked + 1] = cb end
+                ResourceManager.Instance:PreloadMonsters(function() monstersDone = monstersDone + 1 end)
                 SceneManager.PreloadPuppets(function() puppetsDone = puppetsDone + 1 end)");
-            // Nothing to load for the monsters: called back at once.
+            Assert.True(StandInDriver.RunUntil(() => 2.0.Equals(lua.DoString("return #hooked")[0]), 100));
+            Assert.Equal(0.0, lua.DoString("return monstersDone")[0]);
+            lua.DoString("for _, cb in ipairs(hooked) do cb() end");
             Assert.Equal(1.0, lua.DoString("return monstersDone")[0]);
+            Assert.Equal(2, PoolManager.Pools["Monster"].transform.childCount);
+            Assert.Equal(0, PoolManager.Pools["Monster"].Count);
             Assert.True(StandInDriver.RunUntil(() => 1.0.Equals(lua.DoString("return puppetsDone")[0]), 100));
 
             // Three puppets made, initialised and handed back: the pool holds them, inactive.

@@ -357,19 +357,21 @@ namespace Game.Tests
             lua = new LuaScriptMgr();
             lua.Start();
             StartResourceManager();
-            SimpleFramework.PanelManager panels = new GameObject("PanelManager").AddComponent<SimpleFramework.PanelManager>();
+            new GameObject("GameManager");
+            AppFacade.Instance.AddManager<SimpleFramework.PanelManager>("PanelManager");
             string panel = "Bag" + id;
             PackPanel(panel);
 
             LuaFunction create = (LuaFunction)lua.DoString(@"
-                return function(panelMgr, name)
-                    res = panelMgr:CreatePanel(name, function(go) made = go end)
+                return function(name)
+                    local panelMgr = SimpleFramework.LuaHelper.GetPanelManager()
+                    res = panelMgr:CreatePanel(name, function(go) made = go; madeName = go.name end)
                 end")[0];
-            create.Call(panels, panel);
+            create.Call(panel);
             Assert.True(StandInDriver.RunUntil(() => lua.DoString("return made")[0] != null, 100));
 
             GameObject made = (GameObject)lua.DoString("return made")[0];
-            Assert.Equal(panel + "(Clone)", made.name);
+            Assert.Equal(panel + "(Clone)", lua.DoString("return madeName")[0]);
             Assert.NotNull(made.transform.Find("Title"));
             Assert.NotNull(made.GetComponent<LuaBehaviour>());
             Assert.NotNull(made.GetComponent<UIAutoScale>());

@@ -100,5 +100,31 @@ namespace Game.Tests
             e = Assert.Throws<LuaScriptException>(() => mgr.DoString("AutoDeactive.Reset(QueueHelper.Create(1), 2)"));
             Assert.Contains("InvalidCastException", e.Message);
         }
+
+        [Fact]
+        public void ObjectsWithoutAWrapAreReachedByReflectionAndWrappedOnesAreNot()
+        {
+            GameObject go = new GameObject("door");
+            SimpleJson.JsonObject answer = new SimpleJson.JsonObject { { "code", 200 } };
+            ((LuaFunction)mgr.DoString("return function(g, a, d) go, answer, ad = g, a, d end")[0])
+                .Call(go, answer, go.AddComponent<AutoDeactive>());
+
+            // Properties, methods (the overload by its arguments) and a dictionary's entries, read and written.
+            object[] r = mgr.DoString(@"
+                go.name = go.name .. '2'
+                go:SetActive(false)
+                answer.code = answer.code + 1
+                return go.activeSelf, go:CompareTag('Untagged'), answer.missing");
+            Assert.Equal(new object[] { false, true, null }, r);
+            Assert.Equal("door2", go.name);
+            Assert.Equal(201.0, answer["code"]);
+
+            // Unknown members are errors to write; a wrapped type shows only what its Wrap binds.
+            LuaScriptException e = Assert.Throws<LuaScriptException>(() => mgr.DoString("go.nothing = 1"));
+            Assert.Contains("does not exist", e.Message);
+            e = Assert.Throws<LuaScriptException>(() => mgr.DoString("go:SetActive('yes')"));
+            Assert.Contains("no overload of GameObject.SetActive", e.Message);
+            Assert.Null(mgr.DoString("return ad.gameObject")[0]);
+        }
     }
 }

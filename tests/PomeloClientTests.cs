@@ -59,7 +59,9 @@ namespace Game.Tests
                         pomelo:Connect(client, function(answer)
                             log.handshake = answer
                             pomelo:RegisterNetEvent(client, 'onChat', function(msg) log.push = msg end)
-                            pomelo:Request('" + Entry + @"', body, function(resp) log.response = resp end)
+                            pomelo:Request('" + Entry + @"', body, function(resp)
+                                log.response, log.code, log.echoName = resp, resp.code, resp.echo.name
+                            end)
                             pomelo:Notify(client, '" + Notice + @"', body)
                         end)
                     end)");
@@ -67,9 +69,10 @@ namespace Game.Tests
                 Assert.True(RealTime.RunUntil(() => Lua("log.response") != null && server.ReadyClients == 1));
                 Assert.Equal(200.0, Lua("log.newClient"));
                 Assert.Equal(200L, ((JsonObject)Lua("log.handshake"))["code"]);
-                JsonObject response = (JsonObject)Lua("log.response");
-                Assert.Equal(Entry, response["route"]);
-                Assert.Equal("Ann", ((JsonObject)response["echo"])["name"]);
+                // Lua reads the answer's fields, nested ones too.
+                Assert.Equal(200.0, Lua("log.code"));
+                Assert.Equal("Ann", Lua("log.echoName"));
+                Assert.Equal(Entry, ((JsonObject)Lua("log.response"))["route"]);
                 Assert.True(SpinWait.SpinUntil(() => server.Notifies.Count == 1, 5000));
                 Assert.Equal(Notice, server.Notifies[0].Key);
                 // Both routes went out as codes from ProtoManager's dictionary (the handshake sends none).

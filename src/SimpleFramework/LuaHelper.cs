@@ -6,5 +6,10 @@ namespace SimpleFramework
         {
             return AppFacade.Instance.GetManager<GameCenterManager>("GameCenterManager");
         }
+
+        public static PanelManager GetPanelManager()
+        {
+            return AppFacade.Instance.GetManager<PanelManager>("PanelManager");
+        }
     }
 }

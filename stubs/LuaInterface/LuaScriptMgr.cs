@@ -39,6 +39,9 @@ public class LuaScriptMgr
     int nextId = 1;
     // Metatable registry references by CLR type.
     readonly Dictionary<Type, int> typeMetas = new Dictionary<Type, int>();
+    // The types a Wrap registers (others are reached by reflection), and the reflected methods' functions.
+    readonly HashSet<Type> wrapped = new HashSet<Type>();
+    readonly Dictionary<KeyValuePair<Type, string>, int> methodRefs = new Dictionary<KeyValuePair<Type, string>, int>();
     int defaultMeta, delegateMeta;
     // Registry references of the bootstrap helpers.
     int refErr, refWrap, refIndex, refNewIndex, refCall, refTraceback, refCache, refEq, refToString;
@@ -48,6 +51,8 @@ public class LuaScriptMgr
     const string Bootstrap = @"
 local rawget, rawset, rawequal, getmetatable, type, error, tostring = rawget, rawset, rawequal, getmetatable, type, error, tostring
 local ERR = {}
+-- Objects whose type has no Wrap: C# members by reflection (get and set are filled in from C#).
+local reflect = {}
 local function check(first, ...)
     if rawequal(first, ERR) then error((...), 2) end
     return first, ...
@@ -69,6 +74,9 @@ local function index(self, k)
         end
         mt = getmetatable(mt)
     end
+    if type(self) == 'userdata' then
+        return reflect.get(self, k)
+    end
     return nil
 end
 local function newindex(self, k, val)
@@ -85,7 +93,7 @@ local function newindex(self, k, val)
     end
     if type(self) == 'table' then
         rawset(self, k, val)
-    else
+    elseif not reflect.set(self, k, val) then
         error('field or property ' .. tostring(k) .. ' does not exist', 2)
     end
 end
@@ -95,7 +103,7 @@ local function call(self, ...)
     return new(...)
 end
 local cache = setmetatable({}, { __mode = 'v' })
-return ERR, wrap, index, newindex, call, debug.traceback, cache
+return ERR, wrap, index, newindex, call, debug.traceback, cache, reflect
 ";
 
     public LuaScriptMgr()
@@ -107,10 +115,13 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
         Lua s = lua.state;
 
         // Helpers written in Lua: the error check around every C# call, __index/__newindex/__call.
-        if (s.LoadString(Bootstrap, "=LuaScriptMgr") != LuaStatus.OK || s.PCall(0, 7, 0) != LuaStatus.OK)
+        if (s.LoadString(Bootstrap, "=LuaScriptMgr") != LuaStatus.OK || s.PCall(0, 8, 0) != LuaStatus.OK)
         {
             throw new LuaScriptException(s.ToString(-1, false));
         }
+        // The reflect table goes under the seven others, to stay once they are kept as references.
+        s.Insert(-8);
+        int reflectIndex = s.GetTop() - 7;
         refCache = s.Ref(LuaRegistry.Index);
         refTraceback = s.Ref(LuaRegistry.Index);
         refCall = s.Ref(LuaRegistry.Index);
@@ -118,6 +129,13 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
         refIndex = s.Ref(LuaRegistry.Index);
         refWrap = s.Ref(LuaRegistry.Index);
         refErr = s.Ref(LuaRegistry.Index);
+        s.PushString("get");
+        PushCSFunction(s, ReflectGet);
+        s.RawSet(reflectIndex);
+        s.PushString("set");
+        PushCSFunction(s, ReflectSet);
+        s.RawSet(reflectIndex);
+        s.Pop(1);
 
         PushCSFunction(s, ObjectEq);
         refEq = s.Ref(LuaRegistry.Index);
@@ -534,6 +552,7 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
         Lua s = S(L);
         LuaScriptMgr mgr = GetMgr(L);
         PushLibTable(s, libName);
+        mgr.wrapped.Add(t);
         mgr.PushTypeMeta(s, t);
         if (baseType != null)
         {
@@ -690,9 +709,14 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
         s.Pop(1);
     }
 
-    /// <summary>The metatable of the nearest registered type in t's base chain, or the default one.</summary>
+    /// <summary>A delegate's metatable, else that of the nearest registered type in t's base chain, or the default one.</summary>
     void PushMetaFor(Lua s, Type t)
     {
+        if (typeof(Delegate).IsAssignableFrom(t))
+        {
+            s.RawGetInteger(LuaRegistry.Index, delegateMeta);
+            return;
+        }
         for (Type c = t; c != null; c = c.BaseType)
         {
             int reference;
@@ -702,7 +726,195 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache
                 return;
             }
         }
-        s.RawGetInteger(LuaRegistry.Index, typeof(Delegate).IsAssignableFrom(t) ? delegateMeta : defaultMeta);
+        s.RawGetInteger(LuaRegistry.Index, defaultMeta);
+    }
+
+    // ---------------------------------------------------------------- objects without a Wrap
+
+    const System.Reflection.BindingFlags Members = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+
+    /// <summary>The object at 1 when its type has no Wrap and the key at 2 is a string, else null.</summary>
+    static object Reflected(IntPtr L, out string key)
+    {
+        Lua s = S(L);
+        object o = GetLuaObject(L, 1);
+        key = s.Type(2) == LuaType.String ? s.ToString(2, false) : null;
+        return o == null || key == null || GetMgr(L).wrapped.Contains(o.GetType()) ? null : o;
+    }
+
+    static System.Reflection.PropertyInfo Property(Type t, string name)
+    {
+        foreach (System.Reflection.PropertyInfo p in t.GetProperties(Members))
+        {
+            if (p.Name == name && p.GetIndexParameters().Length == 0)
+            {
+                return p;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>reflect.get(obj, key): a string-keyed dictionary's entry, a public field or property, or a method.</summary>
+    static int ReflectGet(IntPtr L)
+    {
+        string key;
+        object o = Reflected(L, out key);
+        if (o == null)
+        {
+            S(L).PushNil();
+            return 1;
+        }
+        object v;
+        IDictionary<string, object> dict = o as IDictionary<string, object>;
+        System.Collections.IDictionary map = o as System.Collections.IDictionary;
+        Type t = o.GetType();
+        System.Reflection.FieldInfo f = t.GetField(key, Members);
+        System.Reflection.PropertyInfo p = Property(t, key);
+        if (dict != null && dict.TryGetValue(key, out v))
+        {
+            PushVarObject(L, v);
+        }
+        else if (map != null && map.Contains(key))
+        {
+            PushVarObject(L, map[key]);
+        }
+        else if (f != null)
+        {
+            PushVarObject(L, f.GetValue(o));
+        }
+        else if (p != null && p.CanRead)
+        {
+            PushVarObject(L, p.GetValue(o));
+        }
+        else if (t.GetMember(key, System.Reflection.MemberTypes.Method, Members).Length > 0)
+        {
+            GetMgr(L).PushMethod(S(L), t, key);
+        }
+        else
+        {
+            S(L).PushNil();
+        }
+        return 1;
+    }
+
+    /// <summary>reflect.set(obj, key, value): sets a dictionary's entry, a field or a property; false if there is none.</summary>
+    static int ReflectSet(IntPtr L)
+    {
+        string key;
+        object o = Reflected(L, out key);
+        bool set = o != null;
+        if (set)
+        {
+            System.Reflection.FieldInfo f = o.GetType().GetField(key, Members);
+            System.Reflection.PropertyInfo p = Property(o.GetType(), key);
+            if (o is IDictionary<string, object>)
+            {
+                ((IDictionary<string, object>)o)[key] = GetVarObject(L, 3);
+            }
+            else if (o is System.Collections.IDictionary)
+            {
+                ((System.Collections.IDictionary)o)[key] = GetVarObject(L, 3);
+            }
+            else if (f != null && !f.IsInitOnly)
+            {
+                f.SetValue(o, GetAs(L, 3, f.FieldType));
+            }
+            else if (p != null && p.CanWrite)
+            {
+                p.SetValue(o, GetAs(L, 3, p.PropertyType));
+            }
+            else
+            {
+                set = false;
+            }
+        }
+        S(L).PushBoolean(set);
+        return 1;
+    }
+
+    /// <summary>Pushes the function that calls t's public instance method name (obj:Name(...)), made once.</summary>
+    void PushMethod(Lua s, Type t, string name)
+    {
+        KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(t, name);
+        int reference;
+        if (!methodRefs.TryGetValue(key, out reference))
+        {
+            PushCSFunction(s, L => CallMethod(L, t, name));
+            reference = s.Ref(LuaRegistry.Index);
+            methodRefs[key] = reference;
+        }
+        s.RawGetInteger(LuaRegistry.Index, reference);
+    }
+
+    /// <summary>Calls the overload of t.name whose parameters take the arguments after self.</summary>
+    static int CallMethod(IntPtr L, Type t, string name)
+    {
+        int count = S(L).GetTop() - 1;
+        object self = GetLuaObject(L, 1);
+        if (!t.IsInstanceOfType(self))
+        {
+            throw new LuaException(string.Format("call {0}.{1} on an object, with ':'", t.Name, name));
+        }
+        foreach (System.Reflection.MethodInfo m in t.GetMethods(Members))
+        {
+            System.Reflection.ParameterInfo[] parameters = m.GetParameters();
+            if (m.Name != name || m.ContainsGenericParameters || parameters.Length != count
+                || !CheckTypes(L, 2, Array.ConvertAll(parameters, p => p.ParameterType)))
+            {
+                continue;
+            }
+            object[] args = new object[count];
+            for (int i = 0; i < count; i++)
+            {
+                args[i] = GetAs(L, i + 2, parameters[i].ParameterType);
+            }
+            object result;
+            try
+            {
+                result = m.Invoke(self, args);
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+            if (m.ReturnType == typeof(void))
+            {
+                return 0;
+            }
+            PushVarObject(L, result);
+            return 1;
+        }
+        throw new LuaException(string.Format("no overload of {0}.{1} takes these {2} arguments", t.Name, name, count));
+    }
+
+    /// <summary>The value at i as a t: Lua functions and tables, the value types Lua holds as tables, else converted.</summary>
+    static object GetAs(IntPtr L, int i, Type t)
+    {
+        if (t == typeof(LuaFunction))
+        {
+            return GetLuaFunction(L, i);
+        }
+        if (t == typeof(LuaTable))
+        {
+            return GetLuaTable(L, i);
+        }
+        if (t == typeof(UnityEngine.Vector3))
+        {
+            return GetVector3(L, i);
+        }
+        if (t == typeof(UnityEngine.Vector2))
+        {
+            return GetVector2(L, i);
+        }
+        if (t == typeof(UnityEngine.Quaternion))
+        {
+            return GetQuaternion(L, i);
+        }
+        if (t == typeof(UnityEngine.Color))
+        {
+            return GetColor(L, i);
+        }
+        return ChangeType(GetVarObject(L, i), t);
     }
 
     /// <summary>__call of a delegate: its arguments converted to the delegate's parameter types.</summary>
