@@ -1104,8 +1104,8 @@ namespace Game.Tests
             try
             {
                 // The black-screen fade (a Lua hook) holds the start until it calls back.
-                Action fadeDone = null;
-                LuaFunctionHelper.FadeInBlackScreen = (done) => fadeDone = done;
+                lua.DoString("LuaFunctionHelper.FadeInBlackScreen = function(done) fadeDone = done end");
+                Action fadeDone = () => lua.DoString("fadeDone()");
                 lua.DoString("BattleManager.Instance:WaitCutscene(function() waited = true end)");
                 Assert.Equal(true, lua.DoString("return waited")[0]);
                 lua.DoString("waited = false");
