@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LuaInterface;
-using SimpleJson;
 using UnityEngine;
 using Xunit;
 
@@ -163,18 +162,16 @@ namespace Game.Tests
             lua.DoString(@"
                 function run(vm)
                     vm:Init(0, function() inited = true end)
-                    vm:Login('seq-1', function(reply) login = reply end)
-                    vm:ChatMic(true, 'team', function(reply) mic = reply end)
+                    vm:Login('seq-1', function(reply) login = reply.result end)
+                    vm:ChatMic(true, 'team', function(reply) mic = reply.result end)
                     vm:SetPausePlayRealAudio(true)
                     return vm:IsPausePlayRealAudio()
                 end");
             object[] r = lua.GetLuaFunction("run").Call(voice);
             Assert.Equal(true, r[0]);
             Assert.Equal(true, lua.DoString("return inited")[0]);
-            JsonObject login = (JsonObject)lua.DoString("return login")[0];
-            Assert.NotEqual(0, Convert.ToInt32(login["result"]));
-            JsonObject mic = (JsonObject)lua.DoString("return mic")[0];
-            Assert.NotEqual(0, Convert.ToInt32(mic["result"]));
+            // Lua reads each reply's result: not 0, a failure.
+            Assert.All(lua.DoString("return login, mic"), result => Assert.NotEqual(0.0, Assert.IsType<double>(result)));
         }
 
         [Fact]
