@@ -1,4 +1,4 @@
-// Test helper: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's.
+// Stand-in for the game server, built into the tests only: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's.
 using System;
 using System.Collections.Generic;
 using System.IO;
