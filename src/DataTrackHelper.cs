@@ -1,59 +1,45 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using LuaInterface;
-using SimpleJson;
 
 /// <summary>
 /// The game's analytics calls (account, levels, payments, items, events, pages), made from Lua.
-/// The analytics SDK here (TalkingDataGA) sends nothing, so each call is logged and the open
-/// levels, events and pages are tracked, so that an end reports how long it was open.
+/// The analytics SDK behind them is not here, so each call logs one line of what it was given.
 /// </summary>
 public class DataTrackHelper
 {
-    private static string account;
-    private static string accountProvider;
-    private static int userLevel;
-    private static Dictionary<string, float> openLevels = new Dictionary<string, float>();
-    private static Dictionary<string, float> openEvents = new Dictionary<string, float>();
-    private static Dictionary<string, float> openPages = new Dictionary<string, float>();
-
     #region Account
 
     public static void CreateAcount(string gameServer)
     {
-        Track("CreateAccount", "server", gameServer);
+        Track("CreateAcount", gameServer);
     }
 
     public static void OnPlayerInit(string playerId)
     {
-        account = playerId;
-        Track("PlayerInit", "player", playerId);
+        Track("OnPlayerInit", playerId);
     }
 
     public static void ProfileSignIn(string uniqueId)
     {
-        ProfileSignIn(null, uniqueId);
+        Track("ProfileSignIn", uniqueId);
     }
 
     public static void ProfileSignIn(string provider, string uniqueId)
     {
-        account = uniqueId;
-        accountProvider = provider;
-        Track("SignIn", "account", uniqueId, "provider", provider);
+        Track("ProfileSignIn", provider, uniqueId);
     }
 
     public static void ProfileSignOff()
     {
-        Track("SignOff", "account", account, "provider", accountProvider);
-        account = null;
-        accountProvider = null;
+        Track("ProfileSignOff");
     }
 
     public static void SetUserLevel(int level)
     {
-        userLevel = level;
-        Track("UserLevel", "level", level.ToString());
+        Track("SetUserLevel", level);
     }
 
     #endregion
@@ -62,18 +48,17 @@ public class DataTrackHelper
 
     public static void StartLevel(string level)
     {
-        openLevels[level ?? string.Empty] = UnityEngine.Time.realtimeSinceStartup;
-        Track("StartLevel", "level", level);
+        Track("StartLevel", level);
     }
 
     public static void FinishLevel(string level)
     {
-        Track("FinishLevel", "level", level, "duration", Close(openLevels, level));
+        Track("FinishLevel", level);
     }
 
     public static void FailLevel(string level)
     {
-        Track("FailLevel", "level", level, "duration", Close(openLevels, level));
+        Track("FailLevel", level);
     }
 
     #endregion
@@ -82,33 +67,32 @@ public class DataTrackHelper
 
     public static void Pay(double cash, int coins, double bonus)
     {
-        Track("Pay", "cash", cash.ToString(), "coins", coins.ToString(), "bonus", bonus.ToString());
+        Track("Pay", cash, coins, bonus);
     }
 
     public static void Pay(double cash, int coins, string paySource, int goodsQuantity, double virtualCurrencyAmount)
     {
-        Track("Pay", "cash", cash.ToString(), "coins", coins.ToString(), "source", paySource,
-            "quantity", goodsQuantity.ToString(), "virtualCurrency", virtualCurrencyAmount.ToString());
+        Track("Pay", cash, coins, paySource, goodsQuantity, virtualCurrencyAmount);
     }
 
     public static void Buy(string goodsName, int num, double coins)
     {
-        Track("Buy", "goods", goodsName, "num", num.ToString(), "coins", coins.ToString());
+        Track("Buy", goodsName, num, coins);
     }
 
     public static void Use(string goodsName, int num, double coins)
     {
-        Track("Use", "goods", goodsName, "num", num.ToString(), "coins", coins.ToString());
+        Track("Use", goodsName, num, coins);
     }
 
     public static void Bonus(double virtualAmount, int coins)
     {
-        Track("Bonus", "amount", virtualAmount.ToString(), "coins", coins.ToString());
+        Track("Bonus", virtualAmount, coins);
     }
 
     public static void Bonus(string goodsName, int num, double coins, int driver)
     {
-        Track("Bonus", "goods", goodsName, "num", num.ToString(), "coins", coins.ToString(), "driver", driver.ToString());
+        Track("Bonus", goodsName, num, coins, driver);
     }
 
     #endregion
@@ -117,64 +101,62 @@ public class DataTrackHelper
 
     public static void Event(string eventId)
     {
-        Track("Event", "id", eventId);
+        Track("Event", eventId);
     }
 
     public static void Event(string eventId, Dictionary<string, string> attributes)
     {
-        Track("Event", "id", eventId, "attributes", Format(attributes));
+        Track("Event", eventId, attributes);
     }
 
     public static void Event(string eventId, string param)
     {
-        Track("Event", "id", eventId, "param", param);
+        Track("Event", eventId, param);
     }
 
     public static void EventWithArgs(string eventId, LuaTable attributes)
     {
-        Event(eventId, ToDictionary(attributes));
+        Track("EventWithArgs", eventId, attributes);
     }
 
     public static void EventBegin(string eventId)
     {
-        EventBegin(eventId, null);
+        Track("EventBegin", eventId);
     }
 
     public static void EventBegin(string eventId, string uniqueId)
     {
-        openEvents[EventKey(eventId, uniqueId)] = UnityEngine.Time.realtimeSinceStartup;
-        Track("EventBegin", "id", eventId, "key", uniqueId);
+        Track("EventBegin", eventId, uniqueId);
     }
 
     public static void EventEnd(string eventId)
     {
-        EventEnd(eventId, null);
+        Track("EventEnd", eventId);
     }
 
     public static void EventEnd(string eventId, string uniqueId)
     {
-        Track("EventEnd", "id", eventId, "key", uniqueId, "duration", Close(openEvents, EventKey(eventId, uniqueId)));
+        Track("EventEnd", eventId, uniqueId);
     }
 
     public static void EventBeginWithPrimarykeyAndAttributes(string eventId, string primarykeyId, Dictionary<string, string> attributes)
     {
-        openEvents[EventKey(eventId, primarykeyId)] = UnityEngine.Time.realtimeSinceStartup;
-        Track("EventBegin", "id", eventId, "key", primarykeyId, "attributes", Format(attributes));
+        Track("EventBeginWithPrimarykeyAndAttributes", eventId, primarykeyId, attributes);
     }
 
     public static void EventBeginWithKeyAndArgs(string eventId, string primarykeyId, LuaTable attributes)
     {
-        EventBeginWithPrimarykeyAndAttributes(eventId, primarykeyId, ToDictionary(attributes));
+        Track("EventBeginWithKeyAndArgs", eventId, primarykeyId, attributes);
     }
 
     public static void EventEndWithPrimarykey(string eventId, string primarykeyId)
     {
-        EventEnd(eventId, primarykeyId);
+        Track("EventEndWithPrimarykey", eventId, primarykeyId);
     }
 
     public static void EventEndWithKey(string eventId, string primarykeyId)
     {
-        EventEnd(eventId, primarykeyId);
+        Track("EventEndWithKey", eventId, primarykeyId);
     }
 
     #endregion
@@ -183,100 +165,59 @@ public class DataTrackHelper
 
     public static void PageBegin(string pageId)
     {
-        openPages[pageId ?? string.Empty] = UnityEngine.Time.realtimeSinceStartup;
-        Track("PageBegin", "page", pageId);
+        Track("PageBegin", pageId);
     }
 
     public static void PageEnd(string pageId)
     {
-        Track("PageEnd", "page", pageId, "duration", Close(openPages, pageId));
+        Track("PageEnd", pageId);
     }
 
     #endregion
 
     #region Helpers
 
-    private static string EventKey(string eventId, string key)
-    {
-        return string.IsNullOrEmpty(key) ? eventId : eventId + "\n" + key;
-    }
-
     /// <summary>
-    /// Seconds since the entry was opened, as text; empty when it was never opened.
+    /// Logs one call as its name and arguments: "[DataTrack] name(a, b)". A Lua table shows as
+    /// its JSON, a dictionary as {key=value, ...}, null as nil.
     /// </summary>
-    private static string Close(Dictionary<string, float> open, string key)
+    private static void Track(string name, params object[] args)
     {
-        float start;
-        key = key ?? string.Empty;
-        if (!open.TryGetValue(key, out start))
+        StringBuilder sb = new StringBuilder("[DataTrack] ").Append(name).Append('(');
+        for (int i = 0; i < args.Length; i++)
         {
-            return string.Empty;
-        }
-
-        open.Remove(key);
-        return (UnityEngine.Time.realtimeSinceStartup - start).ToString("0.###");
-    }
-
-    /// <summary>
-    /// A Lua table of attributes as strings, through its JSON form.
-    /// </summary>
-    private static Dictionary<string, string> ToDictionary(LuaTable table)
-    {
-        Dictionary<string, string> dict = new Dictionary<string, string>();
-        if (table == null)
-        {
-            return dict;
-        }
-
-        JsonObject jo = SimpleJson.SimpleJson.DeserializeObject(CommonExtern.ToJson(table)) as JsonObject;
-        if (jo != null)
-        {
-            foreach (KeyValuePair<string, object> p in jo)
-            {
-                dict[p.Key] = p.Value != null ? Convert.ToString(p.Value) : string.Empty;
-            }
-        }
-        return dict;
-    }
-
-    private static string Format(Dictionary<string, string> attributes)
-    {
-        if (attributes == null)
-        {
-            return string.Empty;
-        }
-
-        StringBuilder sb = new StringBuilder("{");
-        foreach (KeyValuePair<string, string> p in attributes)
-        {
-            if (sb.Length > 1)
+            if (i > 0)
             {
                 sb.Append(", ");
             }
-            sb.Append(p.Key).Append('=').Append(p.Value);
+            sb.Append(Text(args[i]));
         }
-        return sb.Append('}').ToString();
+        DebugEx.Log(sb.Append(')').ToString());
     }
 
-    /// <summary>
-    /// Logs one call as name followed by its non-empty key=value pairs, with the account and
-    /// level it was made under.
-    /// </summary>
-    private static void Track(string name, params string[] pairs)
+    private static string Text(object arg)
     {
-        StringBuilder sb = new StringBuilder("[DataTrack] ").Append(name);
-        for (int i = 0; i + 1 < pairs.Length; i += 2)
+        LuaTable table = arg as LuaTable;
+        if (table != null)
         {
-            if (!string.IsNullOrEmpty(pairs[i + 1]))
+            return table.ToJson();
+        }
+
+        Dictionary<string, string> attributes = arg as Dictionary<string, string>;
+        if (attributes != null)
+        {
+            StringBuilder sb = new StringBuilder("{");
+            foreach (KeyValuePair<string, string> p in attributes)
             {
-                sb.Append(' ').Append(pairs[i]).Append('=').Append(pairs[i + 1]);
+                if (sb.Length > 1)
+                {
+                    sb.Append(", ");
+                }
+                sb.Append(p.Key).Append('=').Append(p.Value);
             }
+            return sb.Append('}').ToString();
         }
-        if (!string.IsNullOrEmpty(account))
-        {
-            sb.Append(" (account=").Append(account).Append(", level=").Append(userLevel).Append(')');
-        }
-        DebugEx.Log(sb.ToString());
+        return arg == null ? "nil" : Convert.ToString(arg, CultureInfo.InvariantCulture);
     }
 
     #endregion

@@ -67,26 +67,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J59_AnalyticsEventsFromLuaAreLoggedWithTheirOpenTime()
+        public void J59_AnalyticsCallsFromLuaAreLoggedWithWhatTheyWereGiven()
         {
             List<string> logs = new List<string>();
             Application.LogCallback onLog = (condition, stack, type) => { if (condition.StartsWith("[DataTrack]")) logs.Add(condition); };
             Application.logMessageReceived += onLog;
             try
             {
-                StandInDriver.Frame();
                 lua.DoString("DataTrackHelper.ProfileSignIn('acc-1') DataTrackHelper.SetUserLevel(12) DataTrackHelper.EventBegin('boss')");
-                StandInDriver.RunFrames(Mathf.RoundToInt(2f / StandInDriver.DeltaTime));
-                lua.DoString("DataTrackHelper.EventEnd('boss') DataTrackHelper.EventEnd('boss') DataTrackHelper.ProfileSignOff() DataTrackHelper.Event('after')");
+                lua.DoString("DataTrackHelper.EventEnd('boss', 'k-1') DataTrackHelper.Pay(6.5, 60, 0) DataTrackHelper.Event('shop', 'gems') DataTrackHelper.ProfileSignOff()");
             }
             finally
             {
                 Application.logMessageReceived -= onLog;
             }
-            Assert.Equal("[DataTrack] EventEnd id=boss duration=2 (account=acc-1, level=12)", logs[3]);
-            // Ending it again has no open time; after signing off no account is reported.
-            Assert.Equal("[DataTrack] EventEnd id=boss (account=acc-1, level=12)", logs[4]);
-            Assert.Equal("[DataTrack] Event id=after", logs[6]);
+            Assert.Equal(new[] {
+                "[DataTrack] ProfileSignIn(acc-1)", "[DataTrack] SetUserLevel(12)", "[DataTrack] EventBegin(boss)",
+                "[DataTrack] EventEnd(boss, k-1)", "[DataTrack] Pay(6.5, 60, 0)",
+                "[DataTrack] Event(shop, gems)", "[DataTrack] ProfileSignOff()" }, logs);
         }
 
         [Fact]
