@@ -413,7 +413,7 @@ public class BattleManager : Singleton<BattleManager>
 
     public void ShowKillBonus(MonsterKillBonusType bonusType)
     {
-		// Begin is never broadcast.
+		// None is never broadcast.
 		if (bonusType != MonsterKillBonusType.None)
 		{
 			Messenger.Broadcast<MonsterKillBonusType>("OnMonsterKillBonus", bonusType);

@@ -755,8 +755,7 @@ namespace Game.Tests
         }
 
         // RewardManager.RequestRewardCallback spawns drops only when the answer's Count > 0; the
-        // answer is a keyed table ({rewards = ...}), and the Lua bridge stand-in's LuaTable.Count is
-        // the array length (0 here), where LuaInterface's counts every entry. Passes once Count does.
+        // answer is a keyed table ({rewards = ...}), which LuaTable.Count counts, keys and all.
         [Fact]
         public void J44_LuaAnswerDropsRewardsThatFlyToThePlayerAndReportTheirPicks()
         {
