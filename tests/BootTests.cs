@@ -24,6 +24,7 @@ namespace Game.Tests
         readonly string id = Guid.NewGuid().ToString("N").Substring(0, 8);
         readonly string oldConfigUrl = Const.ServerConfigAPIUrl;
         readonly JsonObject oldServerConfig = Const.serverConfig;
+        readonly bool oldShowLauncher = Const.ShowLauncher;
         LuaScriptMgr lua;
         FileServer server;
         UILauncher launcher;
@@ -66,6 +67,7 @@ namespace Game.Tests
             StandInDriver.Reset();
             Const.ServerConfigAPIUrl = oldConfigUrl;
             Const.serverConfig = oldServerConfig;
+            Const.ShowLauncher = oldShowLauncher;
             ResetUpdaterRun();
             LuaBehaviour.initialize = false;
             Directory.Delete(root, true);
@@ -155,8 +157,9 @@ namespace Game.Tests
         }
 
         // The server (config, remote version record) and the installed game (version 1.2, stamp
-        // 100), then the launcher as GameManager joins it: the server config, then the launcher
-        // bundle with UILauncher added.
+        // 100), then the game's start with the launcher on: the managers GameManager reaches and,
+        // last as in StartUpCommand, GameManager, whose start loads the server config, then the
+        // launcher bundle with UILauncher added.
         void StartLauncher(string serverConfig, string remoteVersionXml)
         {
             string site = Path.Combine(root, "server");
@@ -169,17 +172,22 @@ namespace Game.Tests
                 + "Completed,Done\nHasNewMainVersion,Version {0} is old\nCheckSumFailed,Bad file\n");
             WriteFile(Path.Combine(Application.streamingAssetsPath, "version.xml"), VersionXml("1.2", 100));
             PackLauncher();
+            // GameManager's start reads the player settings and the GUI and Adjust prefabs.
+            foreach (string file in Directory.GetFiles(Path.Combine(oldDataPath, "Resources"), "*", SearchOption.AllDirectories))
+                WriteFile(Path.Combine(Application.dataPath, Path.GetRelativePath(oldDataPath, file)), File.ReadAllText(file));
+            Const.ShowLauncher = true;
 
             new GameObject("GameManager");
-            LauncherManager launcherManager = AppFacade.Instance.AddManager<LauncherManager>("LauncherManager");
-            ResourceManager rm = AppFacade.Instance.AddManager<ResourceManager>("ResourceManager");
+            AppFacade.Instance.AddManager<ResourceManager>("ResourceManager");
+            AppFacade.Instance.AddManager<UniWebViewManager>("UniWebViewManager");
             AppFacade.Instance.AddManager<ResourceUpdater>("ResourceUpdater");
-            launcherManager.Init(() => rm.LoadLauncher("UILauncher", go =>
-            {
-                launcher = go.AddComponent<UILauncher>();
-                launcher.updateCompletedAction = () => completed++;
-            }));
-            Assert.True(RealTime.RunUntil(() => launcher != null));
+            AppFacade.Instance.AddManager<LauncherManager>("LauncherManager");
+            AppFacade.Instance.AddManager<ZENVOVIO.GameManager>("GameManager");
+            Assert.True(RealTime.RunUntil(() => (launcher = UnityEngine.Object.FindObjectOfType<UILauncher>()) != null));
+            // GameManager's own completion loads the game's resources (J6, StartTests); this folder
+            // has none, and a failed load would stay in ResourceManager's static tables: count instead.
+            Assert.NotNull(launcher.updateCompletedAction);
+            launcher.updateCompletedAction = () => completed++;
             StandInDriver.Frame();
         }
 
