@@ -20,6 +20,7 @@ namespace Game.Tests
         public void Dispose()
         {
             LuaFunctionHelper.GetSelfPlayerID = null;
+            LuaFunctionHelper.GetWeaponClassType = null;
             mgr.Destroy();
             StandInDriver.Reset();
         }
@@ -54,33 +55,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_CSharpCallsLuaFunctionWithArgumentsAndResults()
+        public void J11_GameCallsLuaHookWithArgumentsAndResults()
         {
-            mgr.DoString("function addmul(a, b, t) return a + b, a * b, t.name .. '!' end");
-            LuaFunction f = mgr.GetLuaFunction("addmul");
+            // Lua sets the hook; PlayerData asks it for a slot's weapon class, handing over the player's table.
+            mgr.DoString("LuaFunctionHelper.GetWeaponClassType = function(slot, info) return info['slot' .. slot] end");
             LuaTable t = mgr.lua.NewTable(0, 1);
-            t["name"] = "hero";
+            t["slot2"] = 3;
+            PlayerData data = new PlayerData();
+            data.SetLuaData(t);
 
-            object[] r = f.Call(3, 4.5, t);
-            Assert.Equal(7.5, (double)r[0]);
-            Assert.Equal(13.5, (double)r[1]);
-            Assert.Equal("hero!", r[2]);
-
-            // The wrap style: BeginPCall / Push / PCall / PopValues / EndPCall.
             IntPtr L = mgr.lua.L;
-            int top = f.BeginPCall();
-            LuaScriptMgr.Push(L, 2);
-            LuaScriptMgr.Push(L, 5);
-            LuaScriptMgr.Push(L, t);
-            Assert.True(f.PCall(top, 3));
-            object[] p = f.PopValues(top);
-            f.EndPCall(top);
-            Assert.Equal(new object[] { 7.0, 10.0, "hero!" }, p);
+            int top = LuaDLL.lua_gettop(L);
+            Assert.Equal(3, data.GetWeaponClassType(2));
+            // A nil answer is the game's 0.
+            Assert.Equal(0, data.GetWeaponClassType(1));
             Assert.Equal(top, LuaDLL.lua_gettop(L));
-
-            object[] c = mgr.CallLuaFunction("addmul", 1, 1, t);
-            Assert.Equal(2.0, (double)c[0]);
-            f.Release();
         }
 
         [Fact]
