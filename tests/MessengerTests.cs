@@ -8,15 +8,29 @@ namespace Game.Tests
     public class MessengerTests
     {
         [Fact]
-        public void ListenerReceivesBroadcastUntilRemoved()
+        public void LuaListenerHearsTheGamesBroadcastUntilRemoved()
         {
-            List<string> got = new List<string>();
-            Callback<string> listener = (s) => got.Add(s);
-            Messenger.AddListener<string>("Test.Event", listener);
-            Messenger.Broadcast<string>("Test.Event", "first");
-            Messenger.RemoveListener<string>("Test.Event", listener);
-            Messenger.Broadcast<string>("Test.Event", "second");
-            Assert.Equal(new[] { "first" }, got);
+            StandInDriver.Reset();
+            LuaScriptMgr lua = new LuaScriptMgr();
+            lua.Start();
+            try
+            {
+                // Lua subscribes; PomeloClientManager broadcasts the engine's pause to C# and Lua alike.
+                lua.DoString(@"
+                    got = {}
+                    function onPause(paused) got[#got + 1] = tostring(paused) end
+                    MessengerLuaHelper.AddListener('OnApplicationPause', 1, onPause)");
+                new GameObject("PomeloClientManager").AddComponent<PomeloClientManager>();
+                StandInDriver.SendApplicationPause(true);
+                lua.DoString("MessengerLuaHelper.RemoveListener('OnApplicationPause', onPause)");
+                StandInDriver.SendApplicationPause(false);
+                Assert.Equal("true", lua.DoString("return table.concat(got, ',')")[0]);
+            }
+            finally
+            {
+                lua.Destroy();
+                StandInDriver.Reset();
+            }
         }
 
         [Fact]
