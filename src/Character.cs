@@ -651,8 +651,8 @@ public class Character : GameplayObject
         {
             // add the effect
             StatusEffect newEffect = effect;
-            // The repository hands back a shared StatusEffect instance. It is reset and
-            // overwritten on every add, so it carries no leftover values from the last add.
+            // The repository hands back this character's own StatusEffect instance. It is reset
+            // and overwritten on every add, so it carries no leftover values from the last add.
             newEffect.assistData.Reset();
             newEffect.assistData.buffType = buffType;
             newEffect.assistData.hpRecoveryBonus = hpRecoveryBonus;

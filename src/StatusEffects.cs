@@ -6,7 +6,7 @@ using StatusEffectNameSpace;
 /// Holds the provider prefabs whose StatusEffectManager lists the effect templates, and builds
 /// each character's StatusEffectRepository from them. Common effects serve every character;
 /// player effects are added for characters whose flag has the Player bit. The providers are
-/// loaded once, from Resources, on first use.
+/// loaded once, from Resources, on first use; each character gets its own copies of them.
 /// </summary>
 public class StatusEffects
 {
@@ -64,10 +64,10 @@ public class StatusEffects
     {
         List<GameObject> providers = new List<GameObject>();
         providers.Add(owner);
-        providers.Add(commonProvider);
+        providers.Add(InstantiateUnder(commonProvider, owner));
         if ((flag & StatusEffectRepositoryFlag.Player) != 0)
         {
-            providers.Add(playerProvider);
+            providers.Add(InstantiateUnder(playerProvider, owner));
         }
 
         StatusEffectRepository repository = new StatusEffectRepository();
@@ -83,6 +83,22 @@ public class StatusEffects
             DebugEx.LogWarningFormatted("No status effect provider at Resources/{0}", path);
         }
         return go;
+    }
+
+    /// <summary>
+    /// Effects keep per-run state (owner, timers, the logic's target), so a character cannot
+    /// share them with another: it takes a copy of the provider, under itself.
+    /// </summary>
+    private static GameObject InstantiateUnder(GameObject provider, GameObject owner)
+    {
+        if (provider == null)
+        {
+            return null;
+        }
+
+        GameObject copy = (GameObject)Object.Instantiate(provider);
+        copy.transform.AttachToParent(owner.transform);
+        return copy;
     }
 
     private static void CollectFXs(GameObject provider, List<string> fxs)

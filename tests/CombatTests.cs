@@ -400,6 +400,61 @@ namespace Game.Tests
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
+        // The common provider as Resources holds it: a poison losing 5% of max HP every 0.5 s for 1.6 s.
+        const string CommonEffectsPrefab = @"{ ""name"": ""CommonStatusEffects"", ""components"": [
+            { ""type"": ""StatusEffectManager"", ""fields"": { ""statusEffects"": [ { ""ref"": ""Poison"", ""component"": ""StatusEffectEx"" } ] } } ],
+          ""children"": [ { ""name"": ""Poison"", ""components"": [
+            { ""type"": ""StatusEffectEx"", ""fields"": { ""name"": ""CommonPoison"", ""lifecycle"": ""Duration"", ""duration"": 1.6,
+                ""subLogics"": [ { ""ref"": ""Poison"", ""component"": ""ChangeHPLogic"" } ] } },
+            { ""type"": ""ChangeHPLogic"", ""fields"": { ""value"": -0.05, ""interval"": 0.5, ""delay"": 0.25, ""ignoreDefence"": true } } ] } ] }";
+
+        [Fact]
+        public void J36_CommonEffectOnTwoCharactersKeepsEachOnesTicksAndEnd()
+        {
+            oldDataPath = Application.dataPath;
+            assets = Path.Combine(Path.GetTempPath(), "CombatTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(assets, "Resources", "StatusEffects"));
+            File.WriteAllText(Path.Combine(assets, "Resources", "StatusEffects", "CommonStatusEffects.prefab.json"), CommonEffectsPrefab);
+            Application.dataPath = assets;
+            // The providers are loaded once a process: load them again from this folder, and after.
+            FieldInfo effects = typeof(StatusEffects).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+            effects.SetValue(null, null);
+            mgr.DoString("SkillDataManager.getDamBuff = function(playerInfo) return {} end");
+            try
+            {
+                // a is the self player (id 1), whom damage text looks for.
+                Player a = Init(MakePlayer("a"), "{ playerID = 1, level = 10, maxHP = 1000 }");
+                Player b = Init(MakePlayer("b"), "{ playerID = 2, level = 10, maxHP = 1000 }");
+                StandInDriver.RunFrames(2);
+
+                float start = Time.time;
+                a.AddStatusEffect("CommonPoison", null);
+                // 0.5 s later.
+                StandInDriver.RunFrames(15);
+                b.AddStatusEffect("CommonPoison", null);
+                float aEnd = 0f, bEnd = 0f;
+                while (Time.time - start < 3f)
+                {
+                    StandInDriver.Frame();
+                    if (aEnd == 0f && !a.ContainsStatusEffect("CommonPoison"))
+                        aEnd = Time.time - start;
+                    if (bEnd == 0f && !b.ContainsStatusEffect("CommonPoison"))
+                        bEnd = Time.time - start;
+                }
+
+                // Ticks at 0.25, 0.75 and 1.25 s of each one's own 1.6 s.
+                Assert.Equal(850f, (float)a.curHP, 3);
+                Assert.Equal(850f, (float)b.curHP, 3);
+                Assert.InRange(aEnd, 1.6f, 1.6f + 2 * StandInDriver.DeltaTime);
+                Assert.InRange(bEnd, 2.1f, 2.1f + 2 * StandInDriver.DeltaTime);
+                Assert.True(errors.Count == 0, string.Join("\n", errors));
+            }
+            finally
+            {
+                effects.SetValue(null, null);
+            }
+        }
+
         [Fact]
         public void J37_EnhancementLogicStacksAttackWhileEffectLastsThenUndoes()
         {
