@@ -378,6 +378,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J14_LuaCreatesPanelByNameUnderTheGui()
+        {
+            lua = new LuaScriptMgr();
+            lua.Start();
+            // The framework's managers on their object, and the GUI root GameManager builds.
+            new GameObject("GameManager");
+            new GameObject("ResourceUpdater").AddComponent<ResourceUpdater>();
+            AppFacade.Instance.AddManager<ResourceManager>("ResourceManager");
+            SimpleFramework.PanelManager panels = new GameObject("PanelManager").AddComponent<SimpleFramework.PanelManager>();
+            GameObject gui = new GameObject("GUI");
+            System.Reflection.PropertyInfo gmInstance = typeof(ZENVOVIO.GameManager).GetProperty("Instance");
+            object oldGm = gmInstance.GetValue(null);
+            GameObject gmGo = new GameObject("GameManagerStandIn");
+            gmGo.SetActive(false);
+            gmInstance.SetValue(null, gmGo.AddComponent<ZENVOVIO.GameManager>());
+            ZENVOVIO.GameManager.Instance.InitGui();
+            try
+            {
+                // The panel's bundle where the one-name overload reads it: the downloaded-files folder.
+                string panel = "Shop" + id;
+                string dir = Path.Combine(root, "src", panel);
+                WriteFile(Path.Combine(dir, panel + "Panel.prefab.json"), "{ \"name\": \"" + panel + "Panel\" }");
+                Example.BundlePacker.PackFolder(dir, Path.Combine(Application.persistentDataPath, panel.ToLowerInvariant() + ".assetbundle"));
+
+                ((LuaFunction)lua.DoString("return function(panelMgr, name) panelMgr:CreatePanel(name) end")[0]).Call(panels, panel);
+                Assert.True(StandInDriver.RunUntil(() => gui.transform.Find(panel + "Panel") != null, 10));
+                StandInDriver.Frame();
+                GameObject made = gui.transform.Find(panel + "Panel").gameObject;
+                Assert.NotNull(made.GetComponent<LuaBehaviour>());
+                Assert.NotNull(made.GetComponent<UIAutoFit>());
+            }
+            finally
+            {
+                gmInstance.SetValue(null, oldGm);
+            }
+        }
+
+        [Fact]
         public void J7_ConfigBundleGivesCsvAsLuaTablesJsonAndText()
         {
             lua = new LuaScriptMgr();

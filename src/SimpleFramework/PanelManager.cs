@@ -15,6 +15,8 @@ namespace SimpleFramework {
         {
             get
             {
+                if (parent == null)
+                    parent = ZENVOVIO.GameManager.Instance.GUIObj.transform;
                 return parent;
             }
         }
