@@ -4,24 +4,48 @@ using PathologicalGames;
 
 public partial class GMOrderManager {
     public static void InvokeGMOrder(LuaFunction func) {
+        ZENVOVIO.GameManager.Instance.showGMOrder += () => func.Call();
     }
 
     public static void InvokeDamage(LuaInterface.LuaFunction func) {
+        ZENVOVIO.GameManager.Instance.showDamageWindow += () => func.Call();
     }
 
     public static void ResetDamage(LuaInterface.LuaFunction func) {
+        ZENVOVIO.GameManager.Instance.resetDamage += () => func.Call();
     }
 
     public static void KillAllMonster() {
+        foreach(Monster monster in CharacterManager.monsters.ToArray()) {
+            monster.Kill();
+        }
     }
 
+    /// <summary>
+    /// players lists player IDs; IDs of no player on the field are skipped.
+    /// </summary>
     public static void KillPlayers(LuaTable players) {
+        foreach(int playerID in players.ToArray<int>()) {
+            Player player = CharacterManager.GetPlayer(playerID);
+            if(player) {
+                player.Kill();
+            }
+        }
     }
 
     public static void KillSelf() {
+        if(CharacterManager.selfPlayer) {
+            CharacterManager.selfPlayer.Kill();
+        }
     }
 
+    /// <summary>
+    /// Every living character on the field goes back to full HP.
+    /// </summary>
     public static void RecoverAllHP() {
+        foreach(FightableCharacter character in CharacterManager.fightableCharacters) {
+            character.ChangeHP((float)character.maxHP - (float)character.curHP, null);
+        }
     }
 
     public static void ToggleSelfPlayerAI() {

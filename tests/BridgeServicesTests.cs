@@ -111,9 +111,9 @@ namespace Game.Tests
             return ProtoManager.dict;
         }
 
-        // A player as the scene holds it (the components it looks up, serialized fields as Unity
-        // leaves them) with its Lua data, registered by name.
-        Player MakePlayer(string name, int playerID)
+        // A character as the scene holds it (the components it looks up, serialized fields as Unity
+        // leaves them).
+        static T MakeCharacter<T>(string name) where T : FightableCharacter
         {
             GameObject go = new GameObject(name);
             go.SetActive(false);
@@ -126,11 +126,18 @@ namespace Game.Tests
             fsm.initialState = idle;
             go.AddComponent<StatusController>();
             go.AddComponent<Damage>();
-            Player player = go.AddComponent<Player>();
+            T character = go.AddComponent<T>();
             go.SetActive(true);
+            return character;
+        }
+
+        // A player with its Lua data, registered by name.
+        Player MakePlayer(string name, int playerID)
+        {
+            Player player = MakeCharacter<Player>(name);
             // The player's data as Lua hands it over; its id is the network id.
             player.Initialize((LuaTable)lua.DoString("return { playerID = " + playerID + ", maxHP = 100, maxSP = 100, name = '" + name + "' }")[0]);
-            CharacterManager.AddCharacter(go);
+            CharacterManager.AddCharacter(player.gameObject);
             return player;
         }
 
@@ -332,6 +339,53 @@ namespace Game.Tests
 
             lua.DoString("GMOrderManager.EnableFX(true) GMOrderManager.EnableMeshRenderer(true)");
             Assert.True(GameSettings.playFX && fx.enableEmission && mesh.enabled);
+        }
+
+        [Fact]
+        public void J65_LuaGmWindowOpensOnF8AndKillAllMonsterKillsEveryMonster()
+        {
+            PropertyInfo gmInstance = typeof(ZENVOVIO.GameManager).GetProperty("Instance");
+            object oldGm = gmInstance.GetValue(null);
+            // The game's GameManager, ticking each frame (its start stops at the first manager it
+            // asks the framework for: there is none here).
+            new GameObject("GameManager").AddComponent<ZENVOVIO.GameManager>();
+            GameObject settings = new GameObject("GameGlobalSettings");
+            settings.SetActive(false);
+            settings.AddComponent<GameGlobalSettings>();
+            settings.SetActive(true);
+            try
+            {
+                lua.DoString("opened = 0 GMOrderManager.InvokeGMOrder(function() opened = opened + 1 end)");
+                Input.SetKeyDown(KeyCode.F8, true);
+                StandInDriver.Frame();
+                Input.SetKeyDown(KeyCode.F8, false);
+                Assert.Equal(1.0, lua.DoString("return opened")[0]);
+
+                lua.DoString(@"
+                    MonsterDataManager.InitMonsterData({ { monsterType = 'gmWolf', tag = 'gmw', prefab = 'wolf', name = 'Wolf' } })
+                    MonsterDataManager.InitMonsterDataHP({ { tag = 'gmw', level1 = 300 } })");
+                Player hero = MakePlayer("Hero", 1);
+                Monster[] wolves = { MakeCharacter<Monster>("Wolf1"), MakeCharacter<Monster>("Wolf2") };
+                foreach (Monster wolf in wolves)
+                {
+                    wolf.InitLocally(MonsterDataManager.GetMonsterData("gmWolf", 1), 1);
+                    CharacterManager.AddCharacter(wolf.gameObject);
+                }
+                StandInDriver.Frame();
+                // In a battle stage, where characters take HP changes.
+                BattleManager.Instance.stageID = 1;
+
+                lua.DoString("GMOrderManager.KillAllMonster()");
+                Assert.True(wolves[0].isDead && wolves[1].isDead);
+                Assert.False(hero.isDead);
+            }
+            finally
+            {
+                Input.SetKeyDown(KeyCode.F8, false);
+                BattleManager.Instance.stageID = 0;
+                CharacterManager.Clear();
+                gmInstance.SetValue(null, oldGm);
+            }
         }
     }
 }

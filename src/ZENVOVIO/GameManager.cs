@@ -300,6 +300,9 @@ namespace ZENVOVIO
                     onEscapeKeyPressCB.Call();
                 }
             }
+
+            // The debug keys exist only on a desktop; on a phone none is ever down.
+            UpdateDebug();
         }
 
         private void UpdateDebug()

@@ -87,6 +87,10 @@ namespace UnityEngine
         }
 
         // Stand-in only: sets what a key reports until it is set again.
+        public static void SetKeyDown(KeyCode key, bool down)
+        {
+            Set(s_KeysDown, key, down);
+        }
 
         // Stand-in only: sets what a mouse button (0-2) reports until it is set again.
 
