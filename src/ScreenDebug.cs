@@ -86,6 +86,18 @@ public class ScreenDebug : MonoBehaviour {
 		}
 	}
 	
+	void OnGUI(){
+		scrollview = GUI.BeginScrollView (viewRect, scrollview, scrollRect);
+		foreach (LogElement le in logList) {
+			le.Render ();
+		}
+		GUI.EndScrollView ();
+		if (GUI.Button (buttonRect, "Clear")) {
+			logList.Clear ();
+			totalheight = 0;
+		}
+	}
+
 	void OnDisable(){
 		// Unregisters every log callback, not only this one.
 		Application.RegisterLogCallback (null);

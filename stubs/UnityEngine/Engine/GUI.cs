@@ -96,5 +96,15 @@ namespace UnityEngine
         {
             return text;
         }
+
+        // Nobody scrolls.
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
+        {
+            return scrollPosition;
+        }
+
+        public static void EndScrollView()
+        {
+        }
     }
 }
