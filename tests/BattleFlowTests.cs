@@ -1012,6 +1012,40 @@ namespace Game.Tests
             return null;
         }
 
+        // The live event at path, checked to be playing at volume.
+        static FMOD.Studio.EventInstance PlayingEvent(string path, float volume)
+        {
+            FMOD.Studio.EventInstance e = LiveEvent(path);
+            FMOD.Studio.PLAYBACK_STATE state;
+            float actual;
+            e.getPlaybackState(out state);
+            e.getVolume(out actual);
+            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
+            Assert.Equal(volume, actual);
+            return e;
+        }
+
+        [Fact]
+        public void J49_ButtonClickPlaysItsSoundOnFmod()
+        {
+            new GameObject("GUICamera").AddComponent<FmodAudioListener>();
+            bool banksLoaded = FMOD_Listener.banksLoaded;
+            FMOD_Listener.sListener.LoadBanks();
+            try
+            {
+                GameObject button = new GameObject("BtnBag");
+                button.AddComponent<UIButton>();
+                button.AddComponent<UIPlaySoundEx>().audioClip = new FmodAudioClip { eventName = "ui/click" };
+                UICamera.Notify(button, "OnClick", null);
+                StandInDriver.Frame();
+                PlayingEvent("event:/ui/click", 1f);
+            }
+            finally
+            {
+                FMOD_Listener.banksLoaded = banksLoaded;
+            }
+        }
+
         [Fact]
         public void J49_MusicPlaysOnTheActiveListenerMovesWithItAndFadesOut()
         {
@@ -1023,13 +1057,8 @@ namespace Game.Tests
             {
                 lua.DoString("UILuaHelper.PlayMusic('bgm/stage1', 0.8, 0, 0.25)");
                 StandInDriver.Frame();
-                FMOD.Studio.EventInstance bgm = LiveEvent("event:/bgm/stage1");
-                FMOD.Studio.PLAYBACK_STATE state;
+                FMOD.Studio.EventInstance bgm = PlayingEvent("event:/bgm/stage1", 0.8f);
                 float volume;
-                bgm.getPlaybackState(out state);
-                bgm.getVolume(out volume);
-                Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
-                Assert.Equal(0.8f, volume);
                 Assert.Same(main.GetComponent<FmodAudioSource>(), SoundManager.Instance.GetCurMusicFmodAudioSource());
 
                 // Music switched off in the settings keeps playing silently.

@@ -1,16 +1,18 @@
 // Stand-in for NGUI's NGUITools (Tasharen): the scene helpers the game calls (AddChild, AddWidget,
-// FindInParents, SetLayer, SetActive ...); PlaySound is inert.
+// FindInParents, SetLayer, SetActive ...); PlaySound plays through FMOD, the game's change to NGUI.
 using UnityEngine;
 
 public static class NGUITools
 {
-    /// <summary>Sound goes through FMOD in the game; the stand-in plays nothing.</summary>
     public static void PlaySound(FmodAudioClip clip)
     {
+        PlaySound(clip, 1f, 1f);
     }
 
+    /// <summary>A one-shot through the game's SoundManager; FMOD events take no pitch.</summary>
     public static void PlaySound(FmodAudioClip clip, float volume, float pitch)
     {
+        SoundManager.Instance.PlaySound(clip, volume, 0f, 0f);
     }
 
     /// <summary>A new empty child of parent, on the parent's layer.</summary>
