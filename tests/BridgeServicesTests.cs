@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using AIBehavior;
 using LuaInterface;
+using Pomelo.DotNetClient;
 using SimpleJson;
 using UnityEngine;
 using Xunit;
@@ -111,9 +115,9 @@ namespace Game.Tests
             return ProtoManager.dict;
         }
 
-        // A player as the scene holds it (the components it looks up, serialized fields as Unity
-        // leaves them) with its Lua data, registered by name.
-        Player MakePlayer(string name, int playerID)
+        // A character as the scene holds it (the components it looks up, serialized fields as Unity
+        // leaves them).
+        static T MakeCharacter<T>(string name) where T : FightableCharacter
         {
             GameObject go = new GameObject(name);
             go.SetActive(false);
@@ -126,11 +130,18 @@ namespace Game.Tests
             fsm.initialState = idle;
             go.AddComponent<StatusController>();
             go.AddComponent<Damage>();
-            Player player = go.AddComponent<Player>();
+            T character = go.AddComponent<T>();
             go.SetActive(true);
+            return character;
+        }
+
+        // A player with its Lua data, registered by name.
+        Player MakePlayer(string name, int playerID)
+        {
+            Player player = MakeCharacter<Player>(name);
             // The player's data as Lua hands it over; its id is the network id.
             player.Initialize((LuaTable)lua.DoString("return { playerID = " + playerID + ", maxHP = 100, maxSP = 100, name = '" + name + "' }")[0]);
-            CharacterManager.AddCharacter(go);
+            CharacterManager.AddCharacter(player.gameObject);
             return player;
         }
 
@@ -195,6 +206,57 @@ namespace Game.Tests
                 CharacterManager.Clear();
                 gmInstance.SetValue(null, oldGm);
             }
+        }
+
+        [Fact]
+        public void J16_ReplicationObjectAnsweredThroughTheShippedProtosGetsTheServersIdAndPose()
+        {
+            const string Route = "room.roomHandler.createReplicationObject";
+            // The shipped protos, as ResourceManager.LoadProtos hands them over.
+            string dir = Path.Combine(Application.dataPath, "Config", "proto");
+            Func<string, object> read = name => SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(Path.Combine(dir, name + ".json")));
+            ProtoManager.InitOrignalProtos((JsonObject)read("clientProtos"), (JsonObject)read("serverProtos"), (JsonArray)read("dictionary"));
+
+            // A game server as Pomelo runs one: its answer's body is encoded by the route's server proto.
+            JsonObject answer = new JsonObject { { "code", 200 }, { "objID", 31 }, { "posX", 1.5 }, { "posY", 0 }, { "posZ", -2 },
+                { "dirX", 0 }, { "dirY", 0 }, { "dirZ", 1 } };
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                using (Socket socket = listener.AcceptSocket())
+                {
+                    BinaryReader reader = new BinaryReader(new NetworkStream(socket));
+                    for (byte[] head = reader.ReadBytes(4); head.Length == 4; head = reader.ReadBytes(4))
+                    {
+                        byte[] body = reader.ReadBytes(head[1] << 16 | head[2] << 8 | head[3]);
+                        if (head[0] == (byte)PackageType.PKG_HANDSHAKE)
+                            socket.Send(Transporter.Pack(PackageType.PKG_HANDSHAKE, Encoding.UTF8.GetBytes("{\"code\": 200, \"sys\": {}}")));
+                        else if (head[0] == (byte)PackageType.PKG_DATA)
+                            socket.Send(Transporter.Pack(PackageType.PKG_DATA,
+                                new MessageProtocol(null, null, ProtoManager.serverProtos).encode(Route, body[1], MessageType.MSG_RESPONSE, answer)));
+                    }
+                }
+            }) { IsBackground = true }.Start();
+
+            new GameObject("GameManager").AddComponent<DispatcherEx>();
+            PomeloClientManager pomelo = AppFacade.Instance.AddManager<PomeloClientManager>("PomeloClientManager");
+            pomelo.pomeloClient = new PomeloClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, ProtocolType.Tcp, null);
+            pomelo.InitProtos(pomelo.pomeloClient, true);
+            bool connected = false;
+            pomelo.pomeloClient.connect((handshake, id) => connected = true);
+            Assert.True(SpinWait.SpinUntil(() => connected, 5000));
+
+            int objID = 0;
+            Vector3 pos = Vector3.zero, facing = Vector3.zero;
+            CharacterSyncManager.Instance.CreateReplicationObject(CharacterSyncAgent.Role.Master, 5, "Totem", Vector3.one, Vector3.right,
+                (id, p, d) => { objID = id; pos = p; facing = d; });
+            Assert.True(RealTime.RunUntil(() => objID != 0));
+            Assert.Equal(31, objID);
+            Assert.Equal(new Vector3(1.5f, 0f, -2f), pos);
+            Assert.Equal(Vector3.forward, facing);
+            pomelo.Disconnect(pomelo.pomeloClient);
+            listener.Stop();
         }
 
         [Fact]
@@ -332,6 +394,53 @@ namespace Game.Tests
 
             lua.DoString("GMOrderManager.EnableFX(true) GMOrderManager.EnableMeshRenderer(true)");
             Assert.True(GameSettings.playFX && fx.enableEmission && mesh.enabled);
+        }
+
+        [Fact]
+        public void J65_LuaGmWindowOpensOnF8AndKillAllMonsterKillsEveryMonster()
+        {
+            PropertyInfo gmInstance = typeof(ZENVOVIO.GameManager).GetProperty("Instance");
+            object oldGm = gmInstance.GetValue(null);
+            // The game's GameManager, ticking each frame (its start stops at the first manager it
+            // asks the framework for: there is none here).
+            new GameObject("GameManager").AddComponent<ZENVOVIO.GameManager>();
+            GameObject settings = new GameObject("GameGlobalSettings");
+            settings.SetActive(false);
+            settings.AddComponent<GameGlobalSettings>();
+            settings.SetActive(true);
+            try
+            {
+                lua.DoString("opened = 0 GMOrderManager.InvokeGMOrder(function() opened = opened + 1 end)");
+                Input.SetKeyDown(KeyCode.F8, true);
+                StandInDriver.Frame();
+                Input.SetKeyDown(KeyCode.F8, false);
+                Assert.Equal(1.0, lua.DoString("return opened")[0]);
+
+                lua.DoString(@"
+                    MonsterDataManager.InitMonsterData({ { monsterType = 'gmWolf', tag = 'gmw', prefab = 'wolf', name = 'Wolf' } })
+                    MonsterDataManager.InitMonsterDataHP({ { tag = 'gmw', level1 = 300 } })");
+                Player hero = MakePlayer("Hero", 1);
+                Monster[] wolves = { MakeCharacter<Monster>("Wolf1"), MakeCharacter<Monster>("Wolf2") };
+                foreach (Monster wolf in wolves)
+                {
+                    wolf.InitLocally(MonsterDataManager.GetMonsterData("gmWolf", 1), 1);
+                    CharacterManager.AddCharacter(wolf.gameObject);
+                }
+                StandInDriver.Frame();
+                // In a battle stage, where characters take HP changes.
+                BattleManager.Instance.stageID = 1;
+
+                lua.DoString("GMOrderManager.KillAllMonster()");
+                Assert.True(wolves[0].isDead && wolves[1].isDead);
+                Assert.False(hero.isDead);
+            }
+            finally
+            {
+                Input.SetKeyDown(KeyCode.F8, false);
+                BattleManager.Instance.stageID = 0;
+                CharacterManager.Clear();
+                gmInstance.SetValue(null, oldGm);
+            }
         }
     }
 }
