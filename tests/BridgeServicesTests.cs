@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using AIBehavior;
 using LuaInterface;
-using Pomelo.DotNetClient;
 using SimpleJson;
 using UnityEngine;
 using Xunit;
@@ -211,52 +207,29 @@ namespace Game.Tests
         [Fact]
         public void J16_ReplicationObjectAnsweredThroughTheShippedProtosGetsTheServersIdAndPose()
         {
-            const string Route = "room.roomHandler.createReplicationObject";
             // The shipped protos, as ResourceManager.LoadProtos hands them over.
             string dir = Path.Combine(Application.dataPath, "Config", "proto");
             Func<string, object> read = name => SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(Path.Combine(dir, name + ".json")));
             ProtoManager.InitOrignalProtos((JsonObject)read("clientProtos"), (JsonObject)read("serverProtos"), (JsonArray)read("dictionary"));
 
-            // A game server as Pomelo runs one: its answer's body is encoded by the route's server proto.
-            JsonObject answer = new JsonObject { { "code", 200 }, { "objID", 31 }, { "posX", 1.5 }, { "posY", 0 }, { "posZ", -2 },
-                { "dirX", 0 }, { "dirY", 0 }, { "dirZ", 1 } };
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            new Thread(() =>
+            // The game server answers by the route's server proto.
+            using (PomeloTestServer server = new PomeloTestServer(ProtoManager.dict))
             {
-                using (Socket socket = listener.AcceptSocket())
-                {
-                    BinaryReader reader = new BinaryReader(new NetworkStream(socket));
-                    for (byte[] head = reader.ReadBytes(4); head.Length == 4; head = reader.ReadBytes(4))
-                    {
-                        byte[] body = reader.ReadBytes(head[1] << 16 | head[2] << 8 | head[3]);
-                        if (head[0] == (byte)PackageType.PKG_HANDSHAKE)
-                            socket.Send(Transporter.Pack(PackageType.PKG_HANDSHAKE, Encoding.UTF8.GetBytes("{\"code\": 200, \"sys\": {}}")));
-                        else if (head[0] == (byte)PackageType.PKG_DATA)
-                            socket.Send(Transporter.Pack(PackageType.PKG_DATA,
-                                new MessageProtocol(null, null, ProtoManager.serverProtos).encode(Route, body[1], MessageType.MSG_RESPONSE, answer)));
-                    }
-                }
-            }) { IsBackground = true }.Start();
+                server.ServerProtos = ProtoManager.serverProtos;
+                server.RequestHandler = (route, body) => new JsonObject { { "code", 200 }, { "objID", 31 }, { "posX", 1.5 }, { "posY", 0 },
+                    { "posZ", -2 }, { "dirX", 0 }, { "dirY", 0 }, { "dirZ", 1 } };
+                PomeloClientManager pomelo = ConnectPomelo(server, false, "");
 
-            new GameObject("GameManager").AddComponent<DispatcherEx>();
-            PomeloClientManager pomelo = AppFacade.Instance.AddManager<PomeloClientManager>("PomeloClientManager");
-            pomelo.pomeloClient = new PomeloClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, ProtocolType.Tcp, null);
-            pomelo.InitProtos(pomelo.pomeloClient, true);
-            bool connected = false;
-            pomelo.pomeloClient.connect((handshake, id) => connected = true);
-            Assert.True(SpinWait.SpinUntil(() => connected, 5000));
-
-            int objID = 0;
-            Vector3 pos = Vector3.zero, facing = Vector3.zero;
-            CharacterSyncManager.Instance.CreateReplicationObject(CharacterSyncAgent.Role.Master, 5, "Totem", Vector3.one, Vector3.right,
-                (id, p, d) => { objID = id; pos = p; facing = d; });
-            Assert.True(RealTime.RunUntil(() => objID != 0));
-            Assert.Equal(31, objID);
-            Assert.Equal(new Vector3(1.5f, 0f, -2f), pos);
-            Assert.Equal(Vector3.forward, facing);
-            pomelo.Disconnect(pomelo.pomeloClient);
-            listener.Stop();
+                int objID = 0;
+                Vector3 pos = Vector3.zero, facing = Vector3.zero;
+                CharacterSyncManager.Instance.CreateReplicationObject(CharacterSyncAgent.Role.Master, 5, "Totem", Vector3.one, Vector3.right,
+                    (id, p, d) => { objID = id; pos = p; facing = d; });
+                Assert.True(RealTime.RunUntil(() => objID != 0));
+                Assert.Equal(31, objID);
+                Assert.Equal(new Vector3(1.5f, 0f, -2f), pos);
+                Assert.Equal(Vector3.forward, facing);
+                pomelo.Disconnect(pomelo.pomeloClient);
+            }
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the game server, built into the tests only: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's.
+// Stand-in for the game server, built into the tests only: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's; bodies of routes with a server proto go out through the Pomelo stand-in's Protobuf.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +45,12 @@ namespace Game.Tests
         public JsonObject Dict { get; private set; }
 
         public Func<string, JsonObject, JsonObject> RequestHandler { get; set; }
+
+        /// <summary>
+        /// The server protos as ProtoManager parses them: an answer or push whose route has one is
+        /// encoded by it, as a Pomelo server with protobuf on sends it.
+        /// </summary>
+        public JsonObject ServerProtos { get; set; }
 
         /// <summary>
         /// Clients that finished the handshake (sent the ack).
@@ -215,11 +221,12 @@ namespace Game.Tests
             }
             Func<string, JsonObject, JsonObject> handler = RequestHandler;
             JsonObject reply = handler != null ? handler(route, msg) : msg;
-            client.Send(Data, EncodeMessage(Response, id, null, reply));
+            client.Send(Data, EncodeMessage(Response, id, route, reply));
         }
 
-        // flag, then the id (responses) or the route as a string (pushes), then the JSON body.
-        private static byte[] EncodeMessage(int type, uint id, string route, JsonObject msg)
+        // flag, then the id (responses) or the route as a string (pushes), then the body: by the
+        // route's server proto if it has one, else JSON.
+        private byte[] EncodeMessage(int type, uint id, string route, JsonObject msg)
         {
             MemoryStream buffer = new MemoryStream();
             buffer.WriteByte((byte)(type << 1));
@@ -244,7 +251,13 @@ namespace Game.Tests
                 buffer.WriteByte((byte)routeBytes.Length);
                 buffer.Write(routeBytes, 0, routeBytes.Length);
             }
-            byte[] json = Encoding.UTF8.GetBytes((msg ?? new JsonObject()).ToString());
+            object proto = null;
+            if (ServerProtos != null)
+            {
+                ServerProtos.TryGetValue(route, out proto);
+            }
+            byte[] json = proto is JsonObject ? Pomelo.DotNetClient.Protobuf.Encode((JsonObject)proto, msg ?? new JsonObject())
+                : Encoding.UTF8.GetBytes((msg ?? new JsonObject()).ToString());
             buffer.Write(json, 0, json.Length);
             return buffer.ToArray();
         }
