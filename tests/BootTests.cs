@@ -396,7 +396,7 @@ namespace Game.Tests
             new GameObject("GameManager");
             new GameObject("ResourceUpdater").AddComponent<ResourceUpdater>();
             AppFacade.Instance.AddManager<ResourceManager>("ResourceManager");
-            SimpleFramework.PanelManager panels = new GameObject("PanelManager").AddComponent<SimpleFramework.PanelManager>();
+            AppFacade.Instance.AddManager<SimpleFramework.PanelManager>("PanelManager");
             GameObject gui = new GameObject("GUI");
             System.Reflection.PropertyInfo gmInstance = typeof(ZENVOVIO.GameManager).GetProperty("Instance");
             object oldGm = gmInstance.GetValue(null);
@@ -412,7 +412,7 @@ namespace Game.Tests
                 WriteFile(Path.Combine(dir, panel + "Panel.prefab.json"), "{ \"name\": \"" + panel + "Panel\" }");
                 Example.BundlePacker.PackFolder(dir, Path.Combine(Application.persistentDataPath, panel.ToLowerInvariant() + ".assetbundle"));
 
-                ((LuaFunction)lua.DoString("return function(panelMgr, name) panelMgr:CreatePanel(name) end")[0]).Call(panels, panel);
+                ((LuaFunction)lua.DoString("return function(name) SimpleFramework.LuaHelper.GetPanelManager():CreatePanel(name) end")[0]).Call(panel);
                 Assert.True(StandInDriver.RunUntil(() => gui.transform.Find(panel + "Panel") != null, 10));
                 StandInDriver.Frame();
                 GameObject made = gui.transform.Find(panel + "Panel").gameObject;
