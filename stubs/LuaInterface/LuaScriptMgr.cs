@@ -764,21 +764,24 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache, reflect
             S(L).PushNil();
             return 1;
         }
+        // A dictionary's entry first: members are looked up only for keys it doesn't hold.
         object v;
         IDictionary<string, object> dict = o as IDictionary<string, object>;
         System.Collections.IDictionary map = o as System.Collections.IDictionary;
-        Type t = o.GetType();
-        System.Reflection.FieldInfo f = t.GetField(key, Members);
-        System.Reflection.PropertyInfo p = Property(t, key);
         if (dict != null && dict.TryGetValue(key, out v))
         {
             PushVarObject(L, v);
+            return 1;
         }
-        else if (map != null && map.Contains(key))
+        if (map != null && map.Contains(key))
         {
             PushVarObject(L, map[key]);
+            return 1;
         }
-        else if (f != null)
+        Type t = o.GetType();
+        System.Reflection.FieldInfo f = t.GetField(key, Members);
+        System.Reflection.PropertyInfo p = Property(t, key);
+        if (f != null)
         {
             PushVarObject(L, f.GetValue(o));
         }
@@ -802,20 +805,20 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache, reflect
     {
         string key;
         object o = Reflected(L, out key);
-        bool set = o != null;
-        if (set)
+        bool set = true;
+        if (o is IDictionary<string, object>)
         {
-            System.Reflection.FieldInfo f = o.GetType().GetField(key, Members);
-            System.Reflection.PropertyInfo p = Property(o.GetType(), key);
-            if (o is IDictionary<string, object>)
-            {
-                ((IDictionary<string, object>)o)[key] = GetVarObject(L, 3);
-            }
-            else if (o is System.Collections.IDictionary)
-            {
-                ((System.Collections.IDictionary)o)[key] = GetVarObject(L, 3);
-            }
-            else if (f != null && !f.IsInitOnly)
+            ((IDictionary<string, object>)o)[key] = GetVarObject(L, 3);
+        }
+        else if (o is System.Collections.IDictionary)
+        {
+            ((System.Collections.IDictionary)o)[key] = GetVarObject(L, 3);
+        }
+        else
+        {
+            System.Reflection.FieldInfo f = o == null ? null : o.GetType().GetField(key, Members);
+            System.Reflection.PropertyInfo p = o == null ? null : Property(o.GetType(), key);
+            if (f != null && !f.IsInitOnly)
             {
                 f.SetValue(o, GetAs(L, 3, f.FieldType));
             }
