@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Net;
 using System.Net.Sockets;
@@ -40,18 +41,28 @@ namespace Game.Tests
         [Fact]
         public void J15_LuaConnectsRequestsNotifiesGetsPushAndDisconnects()
         {
-            // As ResourceManager.LoadProtos does: no protos, so bodies are JSON; the dictionary numbers
-            // the two routes 1 and 2.
-            ProtoManager.InitOrignalProtos(new JsonObject(), new JsonObject(), new JsonArray { Entry, Notice });
-            JsonObject dict = ProtoManager.dict;
+            // The shipped protos, as ResourceManager.LoadProtos hands them over: the entry request and
+            // its answer go as protobuf, the notice as JSON.
+            string dir = Path.Combine(Application.dataPath, "Config", "proto");
+            Func<string, object> read = name => SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(Path.Combine(dir, name + ".json")));
+            ProtoManager.InitOrignalProtos((JsonObject)read("clientProtos"), (JsonObject)read("serverProtos"), (JsonArray)read("dictionary"));
 
-            using (PomeloTestServer server = new PomeloTestServer(dict))
+            using (PomeloTestServer server = new PomeloTestServer(ProtoManager.dict))
             {
-                server.RequestHandler = (route, body) => new JsonObject { { "code", 200 }, { "route", route }, { "echo", body } };
+                server.ClientProtos = ProtoManager.clientProtos;
+                server.ServerProtos = ProtoManager.serverProtos;
+                string token = null;
+                server.RequestHandler = (route, body) =>
+                {
+                    token = (string)body["token"];
+                    return new JsonObject { { "code", 200 }, { "player", new JsonObject { { "uid", 7 }, { "name", "Zoë" } } } };
+                };
                 ((LuaFunction)mgr.DoString("return function(port, body) _G.port = port; _G.body = body end")[0])
-                    .Call(server.Port, new JsonObject { { "name", "Ann" } });
+                    .Call(server.Port, new JsonObject());
 
+                // Text that is not ASCII crosses the bridge both ways unchanged.
                 mgr.DoString(@"
+                    body.token = '张三'
                     client = pomelo:NewClient('127.0.0.1:' .. port, true, function(code)
                         log.newClient = code
                         pomelo:SetMainClient(client)
@@ -60,7 +71,8 @@ namespace Game.Tests
                             log.handshake = answer
                             pomelo:RegisterNetEvent(client, 'onChat', function(msg) log.push = msg end)
                             pomelo:Request('" + Entry + @"', body, function(resp)
-                                log.response, log.code, log.echoName = resp, resp.code, resp.echo.name
+                                log.response, log.code, log.name = resp, resp.code, resp.player.name
+                                log.nameIsZoe = resp.player.name == 'Zoë'
                             end)
                             pomelo:Notify(client, '" + Notice + @"', body)
                         end)
@@ -69,18 +81,18 @@ namespace Game.Tests
                 Assert.True(RealTime.RunUntil(() => Lua("log.response") != null && server.ReadyClients == 1));
                 Assert.Equal(200.0, Lua("log.newClient"));
                 Assert.Equal(200L, ((JsonObject)Lua("log.handshake"))["code"]);
+                Assert.Equal("张三", token);
                 // Lua reads the answer's fields, nested ones too.
                 Assert.Equal(200.0, Lua("log.code"));
-                Assert.Equal("Ann", Lua("log.echoName"));
-                Assert.Equal(Entry, ((JsonObject)Lua("log.response"))["route"]);
+                Assert.Equal(true, Lua("log.nameIsZoe"));
+                Assert.Equal("Zoë", Lua("log.name"));
                 Assert.True(SpinWait.SpinUntil(() => server.Notifies.Count == 1, 5000));
                 Assert.Equal(Notice, server.Notifies[0].Key);
-                // Both routes went out as codes from ProtoManager's dictionary (the handshake sends none).
-                Assert.Equal(2, server.CompressedRoutesReceived);
+                Assert.Equal("张三", server.Notifies[0].Value["token"]);
 
-                server.PushToAll("onChat", new JsonObject { { "text", "hello" } });
+                server.PushToAll("onChat", new JsonObject { { "from", "Ann" }, { "content", "hello" } });
                 Assert.True(RealTime.RunUntil(() => Lua("log.push") != null));
-                Assert.Equal("hello", ((JsonObject)Lua("log.push"))["text"]);
+                Assert.Equal("hello", ((JsonObject)Lua("log.push"))["content"]);
 
                 mgr.DoString("pomelo:Disconnect(client)");
                 Assert.False(pomelo.pomeloClient.IsSocketConnected);

@@ -307,6 +307,7 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache, reflect
         {
             lastGeneration = generation;
             lastState = Lua.FromIntPtr(L);
+            lastState.Encoding = Encoding.UTF8;
             lastL = L;
             lastMgr = null;
         }

@@ -14,7 +14,8 @@ namespace LuaInterface
 
         internal LuaState()
         {
-            state = new Lua(true);
+            // uLua hands strings across as UTF-8; KeraLua's default is ASCII.
+            state = new Lua(true) { Encoding = System.Text.Encoding.UTF8 };
             L = state.Handle;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server, built into the tests only: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's; bodies of routes with a server proto go out through the Pomelo stand-in's Protobuf.
+// Stand-in for the game server, built into the tests only: a plain Pomelo game server on 127.0.0.1 (handshake, heartbeat, JSON requests answered by a handler, notifies, pushes), its own encoding written apart from the client's; bodies of routes with a client or server proto are read or written through the Pomelo stand-in's Protobuf.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +11,9 @@ using SimpleJson;
 namespace Game.Tests
 {
     /// <summary>
-    /// Listens over TCP on 127.0.0.1 at a free port. Bodies are JSON; routes may come as codes
-    /// from Dict, which the client must already hold (the handshake sends no dict and asks for no
-    /// heartbeat). Request answers come from RequestHandler (route, body) and echo the body when
+    /// Listens over TCP on 127.0.0.1 at a free port. Bodies are JSON unless the route has a proto;
+    /// routes may come as codes from Dict, which the client must already hold (the handshake sends
+    /// no dict and asks for no heartbeat). Request answers come from RequestHandler (route, body) and echo the body when
     /// it is null.
     /// </summary>
     public sealed class PomeloTestServer : IDisposable
@@ -51,6 +51,12 @@ namespace Game.Tests
         /// encoded by it, as a Pomelo server with protobuf on sends it.
         /// </summary>
         public JsonObject ServerProtos { get; set; }
+
+        /// <summary>
+        /// The client protos as ProtoManager parses them: a request or notify whose route has one
+        /// is decoded by it.
+        /// </summary>
+        public JsonObject ClientProtos { get; set; }
 
         /// <summary>
         /// Clients that finished the handshake (sent the ack).
@@ -210,7 +216,22 @@ namespace Game.Tests
                 route = Encoding.UTF8.GetString(body, offset, length);
                 offset += length;
             }
-            JsonObject msg = SimpleJson.SimpleJson.DeserializeObject(Encoding.UTF8.GetString(body, offset, body.Length - offset)) as JsonObject;
+            object proto = null;
+            if (ClientProtos != null && route != null)
+            {
+                ClientProtos.TryGetValue(route, out proto);
+            }
+            JsonObject msg;
+            try
+            {
+                msg = proto is JsonObject ? Pomelo.DotNetClient.Protobuf.Decode((JsonObject)proto, body, offset, body.Length - offset)
+                    : SimpleJson.SimpleJson.DeserializeObject(Encoding.UTF8.GetString(body, offset, body.Length - offset)) as JsonObject;
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("PomeloTestServer: cannot read the body of " + route + ": " + e.Message);
+                return;
+            }
             if (type == Notify)
             {
                 lock (Notifies)
