@@ -44,7 +44,7 @@ public partial class GMOrderManager {
     /// </summary>
     public static void RecoverAllHP() {
         foreach(FightableCharacter character in CharacterManager.fightableCharacters) {
-            character.ChangeHP((float)character.maxHP - (float)character.curHP, null);
+            character.ChangeHP((float)character.maxHP - (float)character.curHP, null, ignoreRecBonus: true);
         }
     }
 

@@ -401,8 +401,11 @@ public partial class ResourceManager: View
 	}
 
 	/// <summary>
-	/// Each completed load instantiates a fresh copy and adds one to the Resource's refCount. The
-	/// copy is handed to the caller only if it was created and a callback was given.
+	/// A completed load instantiates a copy of the Resource's prefab and adds one to its refCount;
+	/// the copy is handed to the caller only if it was created and a callback was given. With
+	/// ReleaseType.KeepDepends (LoadUI) the Resource drops its prefab once its first callbacks have
+	/// run, so a later load of that completed Resource logs "Instantiate Object failure!" and calls
+	/// nothing back.
 	/// </summary>
 	private Resource LoadUIInternal(string resName, ReleaseType releaseType, System.Action<GameObject> loadedObject) {
 		return LoadResource(resName, ResourceType.UI, releaseType, delegate(Resource res) {

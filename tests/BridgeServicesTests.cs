@@ -132,11 +132,11 @@ namespace Game.Tests
         }
 
         // A player with its Lua data, registered by name.
-        Player MakePlayer(string name, int playerID)
+        Player MakePlayer(string name, int playerID, string moreData = "")
         {
             Player player = MakeCharacter<Player>(name);
             // The player's data as Lua hands it over; its id is the network id.
-            player.Initialize((LuaTable)lua.DoString("return { playerID = " + playerID + ", maxHP = 100, maxSP = 100, name = '" + name + "' }")[0]);
+            player.Initialize((LuaTable)lua.DoString("return { playerID = " + playerID + ", maxHP = 100, maxSP = 100, name = '" + name + "'" + moreData + " }")[0]);
             CharacterManager.AddCharacter(player.gameObject);
             return player;
         }
@@ -162,7 +162,8 @@ namespace Game.Tests
             {
                 using (PomeloTestServer server = new PomeloTestServer(InitRoutes(Upload)))
                 {
-                    Player hero = MakePlayer("Hero", 1);
+                    // Heals reach this player at half strength.
+                Player hero = MakePlayer("Hero", 1, ", hpRecoveryBonus = -0.5");
                     Player rival = MakePlayer("Rival", 2);
                     StandInDriver.Frame();
                     PomeloClientManager pomelo = ConnectPomelo(server, true, "");
@@ -370,7 +371,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J65_LuaGmWindowOpensOnF8AndKillAllMonsterKillsEveryMonster()
+        public void J65_LuaGmWindowOpensOnF8AndGmCommandsKillEveryMonsterAndHealToFull()
         {
             PropertyInfo gmInstance = typeof(ZENVOVIO.GameManager).GetProperty("Instance");
             object oldGm = gmInstance.GetValue(null);
@@ -392,7 +393,8 @@ namespace Game.Tests
                 lua.DoString(@"
                     MonsterDataManager.InitMonsterData({ { monsterType = 'gmWolf', tag = 'gmw', prefab = 'wolf', name = 'Wolf' } })
                     MonsterDataManager.InitMonsterDataHP({ { tag = 'gmw', level1 = 300 } })");
-                Player hero = MakePlayer("Hero", 1);
+                // Heals reach this player at half strength.
+                Player hero = MakePlayer("Hero", 1, ", hpRecoveryBonus = -0.5");
                 Monster[] wolves = { MakeCharacter<Monster>("Wolf1"), MakeCharacter<Monster>("Wolf2") };
                 foreach (Monster wolf in wolves)
                 {
@@ -406,10 +408,17 @@ namespace Game.Tests
                 lua.DoString("GMOrderManager.KillAllMonster()");
                 Assert.True(wolves[0].isDead && wolves[1].isDead);
                 Assert.False(hero.isDead);
+
+                // RecoverAllHP brings a living character back to full, whatever its recovery bonus.
+                CharacterManager.selfPlayer = hero;
+                hero.ChangeHP(-60f);
+                lua.DoString("GMOrderManager.RecoverAllHP()");
+                Assert.Equal(100f, (float)hero.curHP);
             }
             finally
             {
                 Input.SetKeyDown(KeyCode.F8, false);
+                CharacterManager.selfPlayer = null;
                 BattleManager.Instance.stageID = 0;
                 CharacterManager.Clear();
                 gmInstance.SetValue(null, oldGm);

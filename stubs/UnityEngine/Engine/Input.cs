@@ -34,9 +34,7 @@ namespace UnityEngine
 
     public static partial class Input
     {
-        private static readonly HashSet<KeyCode> s_KeysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
         private static readonly bool[] s_ButtonsHeld = new bool[3];
         private static readonly bool[] s_ButtonsDown = new bool[3];
         private static readonly bool[] s_ButtonsUp = new bool[3];
@@ -91,10 +89,6 @@ namespace UnityEngine
         {
             Set(s_KeysDown, key, down);
         }
-
-        // Stand-in only: sets what a mouse button (0-2) reports until it is set again.
-
-        // Stand-in only: no keys, buttons or touches, mouse at the origin.
 
         private static void Set(HashSet<KeyCode> set, KeyCode key, bool on)
         {
