@@ -162,8 +162,7 @@ namespace Game.Tests
             {
                 using (PomeloTestServer server = new PomeloTestServer(InitRoutes(Upload)))
                 {
-                    // Heals reach this player at half strength.
-                Player hero = MakePlayer("Hero", 1, ", hpRecoveryBonus = -0.5");
+                    Player hero = MakePlayer("Hero", 1);
                     Player rival = MakePlayer("Rival", 2);
                     StandInDriver.Frame();
                     PomeloClientManager pomelo = ConnectPomelo(server, true, "");
@@ -208,10 +207,7 @@ namespace Game.Tests
         [Fact]
         public void J16_ReplicationObjectAnsweredThroughTheShippedProtosGetsTheServersIdAndPose()
         {
-            // The shipped protos, as ResourceManager.LoadProtos hands them over.
-            string dir = Path.Combine(Application.dataPath, "Config", "proto");
-            Func<string, object> read = name => SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(Path.Combine(dir, name + ".json")));
-            ProtoManager.InitOrignalProtos((JsonObject)read("clientProtos"), (JsonObject)read("serverProtos"), (JsonArray)read("dictionary"));
+            PomeloClientTests.InitShippedProtos();
 
             // The game server answers by the route's server proto.
             using (PomeloTestServer server = new PomeloTestServer(ProtoManager.dict))

@@ -41,11 +41,8 @@ namespace Game.Tests
         [Fact]
         public void J15_LuaConnectsRequestsNotifiesGetsPushAndDisconnects()
         {
-            // The shipped protos, as ResourceManager.LoadProtos hands them over: the entry request and
-            // its answer go as protobuf, the notice as JSON.
-            string dir = Path.Combine(Application.dataPath, "Config", "proto");
-            Func<string, object> read = name => SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(Path.Combine(dir, name + ".json")));
-            ProtoManager.InitOrignalProtos((JsonObject)read("clientProtos"), (JsonObject)read("serverProtos"), (JsonArray)read("dictionary"));
+            // The entry request and its answer go as protobuf, the notice as JSON.
+            InitShippedProtos();
 
             using (PomeloTestServer server = new PomeloTestServer(ProtoManager.dict))
             {
@@ -111,6 +108,14 @@ namespace Game.Tests
             mgr.DoString("pomelo:NewClient('127.0.0.1:" + port + "', true, function(code) log.newClient = code end)");
             Assert.True(RealTime.RunUntil(() => Lua("log.newClient") != null));
             Assert.Equal(400.0, Lua("log.newClient"));
+        }
+
+        // The shipped protos, as ResourceManager.LoadProtos hands them over.
+        internal static void InitShippedProtos()
+        {
+            string dir = Path.Combine(Application.dataPath, "Config", "proto");
+            Func<string, object> read = name => SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(Path.Combine(dir, name + ".json")));
+            ProtoManager.InitOrignalProtos((JsonObject)read("clientProtos"), (JsonObject)read("serverProtos"), (JsonArray)read("dictionary"));
         }
 
         object Lua(string expression)

@@ -13,8 +13,8 @@ namespace Game.Tests
     /// <summary>
     /// Listens over TCP on 127.0.0.1 at a free port. Bodies are JSON unless the route has a proto;
     /// routes may come as codes from Dict, which the client must already hold (the handshake sends
-    /// no dict and asks for no heartbeat). Request answers come from RequestHandler (route, body) and echo the body when
-    /// it is null.
+    /// no dict and asks for no heartbeat). Request answers come from RequestHandler (route, body)
+    /// and echo the body when it is null.
     /// </summary>
     public sealed class PomeloTestServer : IDisposable
     {
