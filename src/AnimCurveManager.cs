@@ -32,6 +32,7 @@ public class AnimCurveManager : MonoBehaviour
         {
             ResetCurveData(curveItemsJsonData);
             characterAnimCurves[gameObject.name] = animCurves;
+            isOwned = false;
         }
         else
         {
