@@ -43,6 +43,7 @@ public class AnimationBasedState : GameObjectBaseState
 
     protected virtual void OnDestroy()
     {
+        StopCustomizedCamera();
         if (camInstance)
         {
             Destroy(camInstance);
