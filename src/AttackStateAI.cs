@@ -194,6 +194,11 @@ public class AttackStateAI : AttackStateEx
             }
             this.targetInitialPos = param.vec3Param;
             this.rotationAxis = Vector3.up * param.floatParam;
+
+            if (facingMode == FacingMode.LookAtTargetOnceImmediately)
+            {
+                moveAgent.LookAt(target.transform);
+            }
         }
         else
         {
