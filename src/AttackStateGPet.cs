@@ -23,10 +23,11 @@ public class AttackStateGPet : AttackStateEx
 
         if (syncAgent.isSlave)
         {
+            fsm.gameObject.GetComponentAndAssignOnce(ref pet);
             target = param != null ? CharacterManager.GetCharacterByNetworkID(param.intParam) : null;
             if (target == null)
             {
-                // With no target found, pet stays unset on the slave path and target stays null.
+                // With no target found, target stays null.
                 return;
             }
 
