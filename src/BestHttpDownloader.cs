@@ -50,11 +50,26 @@ public class BestHttpDownloader : Downloader
     public override void Download(string url, long fLen, string savePath)
     {
         string status = string.Empty;
+        long resumeLen = 0;
 
         // BestHTTP calls this callback for each streamed batch while Processing and once more at
         // the end, so fragments are written in each of those calls.
         httpRequest = new HTTPRequest(new Uri(url), (request, response) =>
             {
+
+                // A server that ignores the range header sends the whole body with 200, so the
+                // partial file and its counted bytes are dropped before anything is written.
+                if (resumeLen > 0 && response != null && response.StatusCode == 200)
+                {
+                    if (File.Exists(savePath))
+                    {
+                        File.Delete(savePath);
+                    }
+
+                    WWWFile.totalReadSize -= resumeLen;
+                    wwwFile.completedLen -= resumeLen;
+                    resumeLen = 0;
+                }
 
                 switch (request.State)
                 {
@@ -163,6 +178,7 @@ public class BestHttpDownloader : Downloader
                 {
                     // The cast to int limits resume offsets to files under 2 GiB.
                     httpRequest.SetRangeHeader((int)readedLen);
+                    resumeLen = readedLen;
                 }
                 else
                 {
