@@ -23,6 +23,10 @@ public class CameraFacingBillboard : MonoBehaviour
     void Update()
     {
         // Aims at the camera's position every frame, so the sprite turns as the camera moves.
+        if (cameraToLookAt == null)
+        {
+            return;
+        }
         transform.LookAt(cameraToLookAt.transform.position);
     }
 }
