@@ -523,6 +523,7 @@ public class SubordinateLoader : MonoBehaviour
 				PoolManager.Pools["Monster"].Despawn(trList[i]);
 			}
 		}
+		trList.Clear();
 	}
 }
 
@@ -581,8 +582,9 @@ public class AIBehaviorManager : MonoBehaviour
             // dropped.
             if (onCompleted != null)
             {
-                onCompleted();
+                System.Action callbacks = onCompleted;
                 onCompleted = null;
+                callbacks();
             }
             if (fightableCharacter is Player)
             {
