@@ -23,6 +23,8 @@ public class Character : GameplayObject
 
     private List<string> triggeredDialogue3Ds = new List<string>();
 
+    private Dictionary<string, float> baseEffectDurations = new Dictionary<string, float>();
+
     public Action onSpawned;
 
     private bool needNetworkSyncing = false;
@@ -657,11 +659,15 @@ public class Character : GameplayObject
             newEffect.assistData.buffType = buffType;
             newEffect.assistData.hpRecoveryBonus = hpRecoveryBonus;
 
-            // An effectTime of 0 or below keeps the duration already held on the effect. timeBonus
+            // An effectTime of 0 or below uses the effect's original duration. timeBonus
             // is then applied as a ratio: a duration of 10 with timeBonus 0.2 becomes 12.
-            if (effectTime > 0)
-                newEffect.duration = effectTime;
-            newEffect.duration *= 1 + timeBonus;
+            float baseDuration;
+            if (!baseEffectDurations.TryGetValue(effectName, out baseDuration))
+            {
+                baseDuration = newEffect.duration;
+                baseEffectDurations[effectName] = baseDuration;
+            }
+            newEffect.duration = (effectTime > 0 ? effectTime : baseDuration) * (1 + timeBonus);
 
             newEffect.effectData = data;
             statusController.AddStatus(newEffect, maker);
