@@ -50,8 +50,8 @@ public class CharacterCommonStates : MonoBehaviour
 
         animComp = GetComponentInChildren<Animation> ();
 
-        // commonStates is used here before its null check, so commonStatesPrefab must be assigned.
-        AIBehaviors commonStatesFSM = commonStates.GetComponent<AIBehaviors> ();
+        // commonStates is null when commonStatesPrefab is unassigned; nothing is merged then.
+        AIBehaviors commonStatesFSM = commonStates != null ? commonStates.GetComponent<AIBehaviors> () : null;
         if (commonStates != null)
         {
             Animation commonAnimation = commonStates.GetComponent<Animation>();
@@ -73,7 +73,7 @@ public class CharacterCommonStates : MonoBehaviour
             statesNameList.Add (st.name);
         }
 
-        foreach (Component s in commonStatesFSM.statesGameObject.GetComponents<Component>()) {
+        foreach (Component s in commonStatesFSM != null ? commonStatesFSM.statesGameObject.GetComponents<Component>() : new Component[0]) {
             // Every component except the Transform is copied onto the character's states object.
             // Duplicate-named states are still added as components but are left out of the list.
             if (s != commonStatesFSM.statesGameObject.transform)
