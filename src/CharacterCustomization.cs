@@ -229,7 +229,7 @@ public class CharacterCustomization : MonoBehaviour
         // GoRefresh runs once, after the last prefab callback in this batch, whether or not each
         // AI prefab was found.
         int cntToRefresh = aiLoadInfos.Count;
-        foreach (KeyValuePair<string, AILoadInfo> pair in aiLoadInfos)
+        foreach (KeyValuePair<string, AILoadInfo> pair in new List<KeyValuePair<string, AILoadInfo>>(aiLoadInfos))
         {
             AILoadInfo info = pair.Value;
 
