@@ -281,8 +281,10 @@ public class CharacterHeadInfo : MonoBehaviour {
     void UpdateOpenAnimation()
     {
         proHP.anmSlider.value += 0.01f;
-        // The shadow is dereferenced without a check here, although StartOpenAnimation checks it.
-        proHP.anmSlider.shandow.value = 0f;
+        // The shadow, when present, is held at 0 while the bar fills.
+        if (proHP.anmSlider.shandow) {
+            proHP.anmSlider.shandow.value = 0f;
+        }
         if (proHP.anmSlider.value >= proHP.targetValue)
         {
             isOpenAnimation = false;
