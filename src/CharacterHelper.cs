@@ -1148,8 +1148,8 @@ public static class CharacterHelper {
 	}
 	
 	/// <summary>
-	/// With both effect lists empty, cntToLoad starts at 0 and no callback runs, so cb is never
-	/// called. PreloadFXs handles this case separately.
+	/// With both effect lists empty, cntToLoad starts at 0 and no callback runs, so cb is called
+	/// right away, as PreloadFXs does.
 	/// </summary>
 	public static Resource[] PreloadStatusEffectsFXs(LuaFunction cb) {
 		ArrayList rs = new ArrayList ();
@@ -1157,6 +1157,9 @@ public static class CharacterHelper {
 		preloadFXs.AddRange(StatusEffects.Instance.commonEffectFXs);
 		preloadFXs.AddRange(StatusEffects.Instance.playerEffectFXs);
 		int cntToLoad = preloadFXs.Count;
+		if (cntToLoad == 0) {
+			cb.Call();
+		}
 		
 		for (int i=0; i<preloadFXs.Count; i++) {
 			var item = preloadFXs[i];
