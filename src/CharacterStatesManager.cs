@@ -78,9 +78,13 @@ public class CharacterStatesManager : MonoBehaviour
     {
         if (!stateName2IndexMap.ContainsKey(stateName))
         {
-            // The new index is the current count plus 1. For example, with 5 names loaded the next
-            // one gets 6, which can collide with an index loaded from the config.
+            // The new index starts at the current count plus 1. For example, with 5 names loaded the next
+            // one gets 6, moving upward past any index already taken, such as one loaded from the config.
             int index = stateName2IndexMap.Count + 1;
+            while (index2StateNameMap.ContainsKey(index))
+            {
+                ++index;
+            }
             stateName2IndexMap[stateName] = index;
             index2StateNameMap[index] = stateName;
         }
