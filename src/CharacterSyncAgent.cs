@@ -389,9 +389,12 @@ public class CharacterSyncAgent
             }
         }
 
-        // Always followed by a pose sync. That flushes the unreliable buffer even when state sync
-        // is disabled.
-        SyncTransform(character.cachedTransform);
+        // Followed by a pose sync, which flushes the unreliable buffer. With position sync disabled
+        // the buffer is flushed directly so the state still goes out.
+        if (enablePosSync)
+            SyncTransform(character.cachedTransform);
+        else if (enableStateSync)
+            CharacterSyncManager.Instance.SendUnreliableSyncEventToServer(this);
     }
 
     protected void SendPosition(Vector3 position)
@@ -450,7 +453,7 @@ public class CharacterSyncAgent
             var curState = this.character.GetCurrentState();
             var targetState = this.character.GetStateByName(stateName);
             // The state is re-entered only when forced or when it differs from the current one.
-            // Otherwise the pose is not applied in this branch.
+            // Otherwise only the pose is applied.
             if (forceChangeState || (curState != targetState))
             {
                 AIBehavior.BaseState.InitParam param = new AIBehavior.BaseState.InitParam();
@@ -495,6 +498,11 @@ public class CharacterSyncAgent
                     this.character.cachedTransform.rotation = rot;
                 }
                 this.character.SyncRemoteState(stateName, param);
+            }
+            else if (!CharacterManager.IsLockingCharacters())
+            {
+                this.character.cachedTransform.position = pos;
+                this.character.cachedTransform.rotation = rot;
             }
         }
         else if (!CharacterManager.IsLockingCharacters())
