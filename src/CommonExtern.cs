@@ -785,6 +785,7 @@ public static class CommonExtern
 			IntPtr L = LuaScriptMgr.Instance.lua.L;
 			table.push(L);
 			int cnt = LuaDLL.lua_objlen(L, -1);
+			LuaDLL.lua_pop(L, 1);
 			int idx = 1;
 			while (idx <= cnt)
 			{

@@ -34,5 +34,10 @@ namespace LuaInterface
         {
             return LuaScriptMgr.S(luaState).RawLen(index);
         }
+
+        public static void lua_pop(IntPtr luaState, int amount)
+        {
+            LuaScriptMgr.S(luaState).Pop(amount);
+        }
     }
 }
