@@ -115,8 +115,9 @@ public class CutsceneManager : Singleton<CutsceneManager>
 
 			if (onFinishedCallback != null)
 			{
-				onFinishedCallback();
+				Action callback = onFinishedCallback;
 				onFinishedCallback = null;
+				callback();
 			}
 		}
 	}
