@@ -42,6 +42,7 @@ public abstract class Downloader
         catch (WebException ex)
         {
             UnityEngine.Debug.Log(url + " doesn't exist: " + ex.Message);
+            if (ex.Response != null) ex.Response.Close();
         }
         finally
         {
