@@ -100,7 +100,7 @@ public class FactionManager
                 if (compareCharacter.IsValid())
                 {
                     // 判断敌友阵营
-                    if (IsAgainstFaction(character, compareCharacter))
+                    if (compareCharacter != character && IsAgainstFaction(character, compareCharacter))
                     {
                         opponents.Add(compareCharacter);
                     }
