@@ -143,9 +143,9 @@ public class Flag : MonoBehaviour
         }
         else
         {
-            float angleCos = Vector3.Dot(player.transform.forward, diff.normalized);
-            // The player's facing is compared with the direction from the flag to the player, e.g.
-            // 90 degrees gives cos 0, so facing within 90 degrees of that direction passes.
+            float angleCos = Vector3.Dot(transform.forward, diff.normalized);
+            // The flag's facing is compared with the direction from the flag to the player, e.g.
+            // 90 degrees gives cos 0, so a player within 90 degrees of that facing passes.
             return angleCos >= detectionAngleCos;
         }
     }
