@@ -67,6 +67,7 @@ public class FmodAudioListener : MonoBehaviour {
 		if(previous != null && isPlaying) {
 			previous.enabled = true;
 			audio.CopyBgmTo(previous.audio);
+			previous = null;
 		}
 
 		audio.StopAllInstance(false);
