@@ -31,6 +31,7 @@ public class GameObjectDynamicLoader : MonoBehaviour
             return;
         }
 
+        int childCount = transform.childCount;
         if (mode == InstantiationMode.InstantiateForBoth || mode == InstantiationMode.InstantiateForSelf)
         {
             // This object's own clone takes index 0. Children take 1 to n.
@@ -39,7 +40,7 @@ public class GameObjectDynamicLoader : MonoBehaviour
         if (mode == InstantiationMode.InstantiateForBoth || mode == InstantiationMode.InstantiateForChildren)
         {
             // childCount is read once, so clones added inside this loop are not visited.
-            for (int i = 0, count = transform.childCount; i < count; i++)
+            for (int i = 0, count = childCount; i < count; i++)
             {
                 InstantiatePrefab(transform.GetChild(i), i + 1);
             }
