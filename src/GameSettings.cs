@@ -85,10 +85,8 @@ public class GameSettings
 			ignoreSlaveDamText = PlayerPrefs.GetInt(SLAVE_DAM_TEXT_KEY) == 1;
 		}else
 		{
-			// The stored default is 1 but the in-memory value is false, so after a restart the
-			// loaded value becomes true.
 			PlayerPrefs.SetInt(SLAVE_DAM_TEXT_KEY,1);
-			ignoreSlaveDamText = false;
+			ignoreSlaveDamText = true;
 		}
 
         if (PlayerPrefs.HasKey(BATTLE_CARDS_SHOW_KEY))
