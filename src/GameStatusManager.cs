@@ -23,7 +23,10 @@ public class GameStatusManager : MonoBehaviour
 
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
         Messenger.RemoveListener<string>("ViewLoaded", OnViewLoaded);
         Messenger.RemoveListener<object>("ClearView", OnViewUnloaded);
         Messenger.RemoveListener("LoadingCompleted", OnLoadingComplated);
