@@ -152,7 +152,7 @@ public class GuardianPet : FightableCharacter
         if (player)
         {
             // petData is assigned only for a Player owner; for any other owner it keeps its
-            // earlier value and the stat copy below reads it as it is.
+            // earlier value and the stat copy below runs only when it is set.
             petData = player.playerData.currentGuardianPetData;
             name += Convert.ToString(player.playerData.playerID);
         }
@@ -162,10 +162,13 @@ public class GuardianPet : FightableCharacter
 
         ownerAttackTimes = 0;
 
-        maxHP = petData.maxHP;
-        attack = petData.attack;
-        defence = petData.defence;
-        curHP = petData.maxHP;
+        if (petData != null)
+        {
+            maxHP = petData.maxHP;
+            attack = petData.attack;
+            defence = petData.defence;
+            curHP = petData.maxHP;
+        }
 
         CharacterManager.AddCharacter(gameObject, true);
     }
