@@ -42,8 +42,10 @@ public class InternalDownloader : Downloader
         wr.Method = "HEAD";
         // Blocking request. ContentLength is -1 when the server sends no length, which makes the
         // resume path treat the file as done.
-        var wr2 = wr.GetResponse() as HttpWebResponse;
-        return wr2.ContentLength;
+        using (var wr2 = wr.GetResponse() as HttpWebResponse)
+        {
+            return wr2.ContentLength;
+        }
     }
 
     /// <summary>
@@ -52,19 +54,22 @@ public class InternalDownloader : Downloader
     /// </summary>
     void GotResponse(IAsyncResult ar)
     {
+        WebResponse response = null;
+        Stream responseStream = null;
+        FileStream writeStream = null;
         try
         {
             WebReqState wrs = (WebReqState)ar.AsyncState;
             HttpWebRequest wr = wrs.request;
-            WebResponse response = wr.EndGetResponse(ar);
-            Stream responseStream = response.GetResponseStream();
+            response = wr.EndGetResponse(ar);
+            responseStream = response.GetResponseStream();
 
             // The non-resumable path always starts from an empty file, so a partial file left by
             // an earlier attempt is discarded.
             if (File.Exists(wrs.savePath))
                 File.Delete(wrs.savePath);
 
-            FileStream writeStream = new FileStream(wrs.savePath, FileMode.OpenOrCreate, FileAccess.Write);
+            writeStream = new FileStream(wrs.savePath, FileMode.OpenOrCreate, FileAccess.Write);
             byte[] btBuff = new byte[bufferLen];
 
             int iRead = responseStream.Read(btBuff, 0, bufferLen);
@@ -110,12 +115,19 @@ public class InternalDownloader : Downloader
         catch (WebException e)
         {
             DebugEx.LogError(wwwFile.fname + ":" + e);
+            if (e.Response != null) e.Response.Close();
             wwwFile.error = true;
         }
         catch (Exception e)
         {
             DebugEx.LogError(wwwFile.fname + ":" + e);
             wwwFile.error = true;
+        }
+        finally
+        {
+            if (writeStream != null) writeStream.Close();
+            if (responseStream != null) responseStream.Close();
+            if (response != null) response.Close();
         }
     }
 
@@ -138,17 +150,20 @@ public class InternalDownloader : Downloader
             {
                 DebugEx.LogError("url:" + url);
                 DebugEx.LogError(e.ToString());
+                wwwFile.error = true;
             }
         }
         else
         {
             thread = new Thread(delegate()
             {
+                FileStream writeStream = null;
+                Stream responseStream = null;
                 try
                 {
                     HttpWebRequest wr = WebRequest.Create(url) as HttpWebRequest;
 
-                    FileStream writeStream = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.Write);
+                    writeStream = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.Write);
                     // The size of the existing file is the resume offset, so bytes saved by an
                     // earlier partial run are kept.
                     long startPos = writeStream.Length;
@@ -169,7 +184,16 @@ public class InternalDownloader : Downloader
 
                         WWWFile.totalReadSize += startPos;
 
-                        Stream responseStream = wr.GetResponse().GetResponseStream();
+                        HttpWebResponse rangedResponse = wr.GetResponse() as HttpWebResponse;
+                        // A server that ignores the range header sends the whole body with 200, so
+                        // the file is written again from its start.
+                        if (rangedResponse.StatusCode == HttpStatusCode.OK)
+                        {
+                            writeStream.SetLength(0);
+                            WWWFile.totalReadSize -= startPos;
+                            wwwFile.completedLen = 0;
+                        }
+                        responseStream = rangedResponse.GetResponseStream();
                         byte[] btBuff = new byte[bufferLen];
 
                         int iRead = responseStream.Read(btBuff, 0, bufferLen);
@@ -216,17 +240,33 @@ public class InternalDownloader : Downloader
 
                         wwwFile.completedLen = endPos;
                         wwwFile.isCompleted = true;
+
+                        if (downloadFinished != null)
+                        {
+                            downloadFinished();
+                        }
+
+                        if (Const.ThreadDownloading)
+                        {
+                            wwwFile.OnProgress();
+                        }
                     }
                 }
                 catch (WebException e)
                 {
                     DebugEx.LogError(wwwFile.fname + ":" + e);
+                    if (e.Response != null) e.Response.Close();
                     wwwFile.error = true;
                 }
                 catch (Exception e)
                 {
                     DebugEx.LogError(wwwFile.fname + ":" + e);
                     wwwFile.error = true;
+                }
+                finally
+                {
+                    if (writeStream != null) writeStream.Close();
+                    if (responseStream != null) responseStream.Close();
                 }
             });
 
