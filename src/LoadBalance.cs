@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Enumerator used as a frame counter. MoveNext returns false, which a coroutine treats as still
+/// Enumerator used as a frame counter. MoveNext returns true, which a coroutine treats as still
 /// waiting, until it has been called maxNum times.
 /// </summary>
 class LoadBalance : IEnumerator
@@ -34,8 +34,7 @@ class LoadBalance : IEnumerator
             curNum++;
         }
 
-        // The returned value is inverted compared with a normal enumerator: true means the count
-        // is reached.
-        return complete;
+        // As with a normal enumerator, false means the count is reached.
+        return !complete;
     }
 }
