@@ -63,7 +63,7 @@ public class CSVParser
                 {
                     val = parsedInt;
                 }
-                else if (float.TryParse(c, out parsedFloat))
+                else if (float.TryParse(c, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out parsedFloat))
                 {
                     val = parsedFloat;
                 }
@@ -142,7 +142,7 @@ public class CSVParser
                 }
 
                 if (val == null){
-                    if ((typeDef == null || typeDef == "float")&& float.TryParse(c, out parsedFloat))
+                    if ((typeDef == null || typeDef == "float")&& float.TryParse(c, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out parsedFloat))
                     {
                         val = parsedFloat;
                     }

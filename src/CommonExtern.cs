@@ -610,7 +610,7 @@ public static class CommonExtern
 		object objVal = jo[key];
 		if (objVal != null)
 		{
-			return Convert.ToString(objVal);
+			return Convert.ToString(objVal, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -624,7 +624,7 @@ public static class CommonExtern
 		object objVal = jo[key];
 		if (objVal != null)
 		{
-			return Convert.ToString(objVal);
+			return Convert.ToString(objVal, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{

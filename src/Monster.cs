@@ -161,8 +161,8 @@ public class BuffTimeBonus
 		if (vars.Length == 2)
 		{
 			buffName = vars[0];
-			// Convert.ToSingle uses the current culture and throws on text that is not a number.
-			timeBonus = Convert.ToSingle(vars[1]);
+			// Convert.ToSingle throws on text that is not a number.
+			timeBonus = Convert.ToSingle(vars[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -186,7 +186,7 @@ public class ClassDefense
 		if(vars.Length == 2)
 		{
 			classType = Convert.ToInt32(vars[0]);
-			defense = Convert.ToSingle(vars[1]);
+			defense = Convert.ToSingle(vars[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using LuaInterface;
 
 /// <summary>
@@ -56,7 +57,7 @@ public class MonsterSkillData {
 			foreach (string v in splits) {
 				// Items append to the existing list, so calling From twice on one instance doubles
 				// the entries.
-				tpDamages.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v));
+				tpDamages.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v, CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -64,7 +65,7 @@ public class MonsterSkillData {
 		if (!string.IsNullOrEmpty(strValues)) {
 			string[] splits = strValues.Split(';');
 			foreach (string v in splits) {
-				efficiencies.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v));
+				efficiencies.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v, CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -80,7 +81,7 @@ public class MonsterSkillData {
 		if (!string.IsNullOrEmpty(strValues)) {
 			string[] splits = strValues.Split(';');
 			foreach (string v in splits) {
-				projectileTPDamages.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v));
+				projectileTPDamages.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v, CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -88,7 +89,7 @@ public class MonsterSkillData {
 		if (!string.IsNullOrEmpty(strValues)) {
 			string[] splits = strValues.Split(';');
 			foreach (string v in splits) {
-				projectileEfficiencies.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v));
+				projectileEfficiencies.Add(string.IsNullOrEmpty(v) ? 0 : Convert.ToSingle(v, CultureInfo.InvariantCulture));
 			}
 		}
 

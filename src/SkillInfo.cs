@@ -52,14 +52,14 @@ public class SkillInitiativeData
 		{
 			string[] arr = config.Split(';');
 			foreach (var str in arr)
-				tpDamages.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str));
+				tpDamages.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str, System.Globalization.CultureInfo.InvariantCulture));
 		}
 		config = lt.GetString("efficiencies");
 		if (!string.IsNullOrEmpty(config))
 		{
 			string[] arr = config.Split(';');
 			foreach (var str in arr)
-				efficiencies.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str));
+				efficiencies.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str, System.Globalization.CultureInfo.InvariantCulture));
 		}
 		config = lt.GetString("effectIDs");
 		if (!string.IsNullOrEmpty(config))
@@ -73,14 +73,14 @@ public class SkillInitiativeData
 		{
 			string[] arr = config.Split(';');
 			foreach (var str in arr)
-				projectileTPDamages.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str));
+				projectileTPDamages.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str, System.Globalization.CultureInfo.InvariantCulture));
 		}
 		config = lt.GetString("projectileEfficiencies");
 		if (!string.IsNullOrEmpty(config))
 		{
 			string[] arr = config.Split(';');
 			foreach (var str in arr)
-				projectileEfficiencies.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str));
+				projectileEfficiencies.Add(string.IsNullOrEmpty(str) ? 0f : Convert.ToSingle(str, System.Globalization.CultureInfo.InvariantCulture));
 		}
 		config = lt.GetString("projectileEffectIDs");
 		if (!string.IsNullOrEmpty(config))
@@ -210,7 +210,7 @@ public class SkillAIData
         if (!string.IsNullOrEmpty(config))
         {
             checkHP = true;
-		    hpLessThan = Convert.ToSingle(config);
+		    hpLessThan = Convert.ToSingle(config, System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {

@@ -1312,7 +1312,7 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache, reflect
             case LuaType.String:
                 return s.ToString(i, false);
             case LuaType.Number:
-                return s.ToNumber(i).ToString();
+                return s.ToNumber(i).ToString(System.Globalization.CultureInfo.InvariantCulture);
             case LuaType.Boolean:
                 return s.ToBoolean(i).ToString();
             case LuaType.Nil:
@@ -1341,7 +1341,7 @@ return ERR, wrap, index, newindex, call, debug.traceback, cache, reflect
         }
         if (t == LuaType.Number)
         {
-            return s.ToNumber(i).ToString();
+            return s.ToNumber(i).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
         if (t == LuaType.Nil || t == LuaType.None)
         {
