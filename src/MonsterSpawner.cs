@@ -46,6 +46,7 @@ public class MonsterSpawner : MonoBehaviour {
 
 	int spawnPointIdx = 0;
 	int spawnedCount = 0;
+	Coroutine spawnCoroutine = null;
     public bool noHeadInfo = false;
 
 
@@ -176,7 +177,10 @@ public class MonsterSpawner : MonoBehaviour {
 	public void Spawn() {
         if(this.spawnInfo.IsValid()) {
             // Stops a run in progress; counters reset so Spawn can restart the wave.
-            StopCoroutine("SpawnImpl");
+            if (null != spawnCoroutine) {
+                StopCoroutine(spawnCoroutine);
+                spawnCoroutine = null;
+            }
 
             this.deathCount = 0;
             this.spawnedCount = 0;
@@ -187,7 +191,7 @@ public class MonsterSpawner : MonoBehaviour {
 					this.spawnPrefab = prefab;
 
                     if (null != this.spawnPrefab) {
-                        StartCoroutine(SpawnImpl(this.spawnPrefab));
+                        spawnCoroutine = StartCoroutine(SpawnImpl(this.spawnPrefab));
                     }
                 });
 			}
