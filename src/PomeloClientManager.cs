@@ -187,9 +187,10 @@ public class PomeloClientManager : View
     {
         // Lua receives 200 for success and 400 for failure. Only TCP checks IsSocketConnected; UDP
         // always reports 200.
+        PomeloClient created = null;
         System.AsyncCallback callback = (IAsyncResult ir) =>
         {
-            if (newClient.IsSocketConnected || !useTcp)
+            if (created.IsSocketConnected || !useTcp)
             {
                 func.Call<double>(200);
             }
@@ -219,6 +220,7 @@ public class PomeloClientManager : View
             newClient = new PomeloClient(host, port, ProtocolType.Udp, asyncFunc);   
         }
 
+        created = newClient;
         // The statistics hooks go only on the newest client, and Reset restarts the 3-second
         // window.
         if (enableNetworkStats)
