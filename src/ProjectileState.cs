@@ -279,7 +279,7 @@ public class ProjectileState : ProjectileBaseState
 	{
 		foreach ( var batch in batchProjectiles )
 		{
-			if ( IsTimeJustMatched( batch.startFrame ) )
+			if ( IsTimeJustMatched( batch.startTime ) )
 				InstantiateProjectile( batch, fsm );
 		}
 	}
