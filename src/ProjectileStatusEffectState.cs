@@ -162,6 +162,8 @@ public class ProjectileStatusEffectState : ProjectileState
 		}
 		else
 		{
+			if ( !projController.owner )
+				return false;
 			return target.AddStatusEffect( effectName, 0f, projController.owner.gameObject, StatusEffectNameSpace.BuffType.None, enhancement.buffTimeBonus, enhancement.hpRecoveryBonus ) != null;
 		}
 	}
@@ -195,7 +197,7 @@ public class ProjectileStatusEffectState : ProjectileState
 				Vector3 dis = tar.position - tr.position;
 				// The offset is turned by the transform into local axes so the rectangle follows
 				// the projectile's facing; x and z are half-widths.
-				dis = tr.TransformDirection( dis );
+				dis = tr.InverseTransformDirection( dis );
 				return dis.x >= -detectionRect.x && dis.x <= detectionRect.x
 						&& dis.z >= -detectionRect.y && dis.z <= detectionRect.y;
 		}
@@ -218,7 +220,7 @@ public class ProjectileStatusEffectState : ProjectileState
 				return d2 < detectionRingMin - awayThreshold || d2 > detectionRingMax + awayThreshold;
 			case DetectShape.Rectangle:
 				Vector3 dis = tar.position - tr.position;
-				dis = tr.TransformDirection( dis );
+				dis = tr.InverseTransformDirection( dis );
 				return dis.x < -detectionRect.x - awayThreshold || dis.x > detectionRect.x + awayThreshold
 						|| dis.z < -detectionRect.y - awayThreshold || dis.z > detectionRect.y + awayThreshold;
 		}
