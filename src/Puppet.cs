@@ -149,7 +149,10 @@ public class Puppet : FightableCharacter
 		else
 		{	
 			if ( owner )
+			{
 				owner.RemoveSubordinate( this );
+				owner.onDead -= OnOwnerDead;
+			}
 			CharacterManager.RemoveCharacter( gameObject );
 			Destroy( gameObject );
 		}
