@@ -107,7 +107,7 @@ public class Resource : IDisposable
 	{
 		loadCompleted = true;
 		//如果预制尚未载入，则从AB包取主资源
-		if (prefab == null && www != null && www.isDone)
+		if (prefab == null && www != null && www.isDone && www.assetBundle != null)
 		{
 			prefab = www.assetBundle.mainAsset;
 		}
