@@ -29,8 +29,8 @@ public partial class ResourceManager: View
 	/// </summary>
 	private static Dictionary<string, AssetBundleCell> AssetBundleDatabase = new Dictionary<string, AssetBundleCell>();
 	/// <summary>
-	/// Names of dependency bundles whose download coroutine is still running. It stops a second
-	/// coroutine from starting for the same name while the first is in flight.
+	/// Names of dependency bundles whose download coroutine is still running. A name whose cell was
+	/// removed mid-download stays listed until a newer cell's download or ClearScene clears it.
 	/// </summary>
 	private static List<string> LoadingAssetBundles = new List<string>();
 	
@@ -297,11 +297,11 @@ public partial class ResourceManager: View
 			AssetBundleDatabase.Add(dependencyRes, bundleCell);
 			
 			// The cell is new at this point, yet the name may still be listed from an earlier cell
-			// that has since been removed. In that case no download is started for the new cell.
+			// that has since been removed. The new cell still starts its own download.
 			if(!LoadingAssetBundles.Contains(dependencyRes)) {
 				LoadingAssetBundles.Add(dependencyRes);
-				StartCoroutine(LoadDependency(bundleCell));
 			}
+			StartCoroutine(LoadDependency(bundleCell));
 		}
 		bundleCell = AssetBundleDatabase[dependencyRes];
 		resource.AddDependencyCell(bundleCell);
@@ -316,6 +316,12 @@ public partial class ResourceManager: View
 		cell.www = new WWW(cell.fpath);
 		cell.www.threadPriority = ThreadPriority.High;
 		yield return cell.www;
+		
+		// A cell removed while its download ran is left as it is; a newer cell may hold the name.
+		AssetBundleCell currentCell;
+		if(!AssetBundleDatabase.TryGetValue(cell.cellName, out currentCell) || currentCell != cell) {
+			yield break;
+		}
 		
 		// The name is cleared whether the download succeeded or failed. On failure the cell stays
 		// in AssetBundleDatabase with no bundle, and LoadCompleted is never called.
@@ -836,8 +842,7 @@ public partial class ResourceManager: View
         {
             pair.Value.Clear();
         }
-		// Downloads still in flight keep their coroutines running. Clearing this list only lets a
-		// new cell with the same name start a fresh download.
+		// Downloads still in flight keep their coroutines running; only their names are dropped here.
 		LoadingAssetBundles.Clear();
 		ClearRuntimeAtlases();
         SceneManager.Clear();
