@@ -709,8 +709,8 @@ public class ResourceUpdater : MonoBehaviour
                     }
 				}
                 
-				// The archive is unpacked on a worker thread that sets extractFinished only if the
-				// archive exists; without the file this loop never ends.
+				// The archive is unpacked on a worker thread that sets extractFinished when it
+				// ends, whether or not the archive exists or unpacking succeeds.
 				HandleUpdateZip();
 				while (!extractFinished)
 				{
@@ -788,6 +788,8 @@ public class ResourceUpdater : MonoBehaviour
 		{
 			Thread HandleUpdateZipThread = new Thread(() =>
 			{
+				try
+				{
 				var androidPath = "android";
 				string updateZipDllPath = ResourcePathUtil.CombinePath(savePath, androidPath, Const.ElitePackageUpdateZipFile);
 
@@ -803,6 +805,15 @@ public class ResourceUpdater : MonoBehaviour
 					File.Delete(updateZipDllPath);
 					DebugEx.LogFormatted("----- HandleUpdateZipThread extractProgress:{0}, extractProc:{1}", extractProgress[0], extractProc[0]);
 
+					extractFinished = true;
+				}
+				}
+				catch (Exception ex)
+				{
+					DebugEx.LogError(ex);
+				}
+				finally
+				{
 					extractFinished = true;
 				}
 			});
