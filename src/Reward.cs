@@ -66,6 +66,8 @@ public class Reward : GameplayObject {
         rewardData.guid = data.guid;
         rewardData.itemID = data.itemID;
         rewardData.rewardID = data.rewardID;
+        isPicked = false;
+        pickingTarget = null;
         // Restarts the state machine, so a reused pooled object begins from its initial state
         // again.
         fsm.ChangeActiveState(fsm.initialState);
