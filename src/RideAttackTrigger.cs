@@ -75,10 +75,9 @@ public class RideAttackTrigger : PlayerBaseTrigger
 
     public bool CheckSkillRequirement(SkillInitiativeData skillData)
     {
-        // Each part is checked separately, flat cost and max-SP fraction, not their sum as
-        // charged, so SP may go below zero after paying.
+        // The check uses the sum of the flat cost and the max-SP fraction, as charged.
         return player.ContainsStatus(CharacterStatusMask.IgnoreSPConsumption) ||
-               player.curSP >= (int)(skillData.spRequirement) &&
-               player.curSP >= player.maxSP * skillData.spRequirementBonus;
+               player.curSP >= (int)(skillData.spRequirement) +
+                               (int)(player.maxSP * skillData.spRequirementBonus);
     }
 }
