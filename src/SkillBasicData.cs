@@ -37,6 +37,7 @@ public class SkillBasicData
 		weaponType			= CommonExtern.GetInt(lt,    "weaponType");	
 		stateName			= CommonExtern.GetString(lt, "stateName");	  
 		skillMask			= CommonExtern.GetInt(lt,    "skillMask");	
+		skillAIPriority		= CommonExtern.GetInt(lt,    "skillAIPriority");
 		attackType			= AttackTypeConverter.From( CommonExtern.GetInt(lt, "attackType") );
 		attackSkillType		= SkillTypeConverter.From( CommonExtern.GetInt(lt, "attackSkillType") );
 
