@@ -217,11 +217,11 @@ public class SkillTrigger : PlayerBaseTrigger
             }
         }
 
-        // As when paying, the two SP parts are checked separately rather than summed. Fury is
+        // As when paying, the two SP parts are summed before the check. Fury is
         // always required.
         return (player.ContainsStatus(CharacterStatusMask.IgnoreSPConsumption) ||
-                player.curSP >= (int)(skillData.spRequirement) * spCostRatio &&
-                player.curSP >= player.maxSP * skillData.spRequirementBonus * spCostRatio) &&
+                player.curSP >= (int)(skillData.spRequirement) * spCostRatio +
+                player.maxSP * skillData.spRequirementBonus * spCostRatio) &&
                 player.furyValue >= (int)(skillData.furyRequirement);
     }
 
