@@ -31,7 +31,7 @@ public class SPDiscount
 		if ( string.IsNullOrEmpty (buffName) )
 		{	return false; }
 		buffName = System.Convert.ToString(words[0]);
-		spCost   = System.Convert.ToSingle(words[1]);
+		spCost   = System.Convert.ToSingle(words[1], System.Globalization.CultureInfo.InvariantCulture);
 
 		return true;
 	}

@@ -36,7 +36,7 @@ public class StatusEffectBonusEffect
 		if ( string.IsNullOrEmpty (statusEffectName) )
 		{	return false; }
 
-		bonusEfficiency  = System.Convert.ToSingle(words[1]);
+		bonusEfficiency  = System.Convert.ToSingle(words[1], System.Globalization.CultureInfo.InvariantCulture);
 		bonusEffectID    = System.Convert.ToInt32(words[2]);
 
 		
