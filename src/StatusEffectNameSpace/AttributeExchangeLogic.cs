@@ -241,7 +241,7 @@ namespace StatusEffectNameSpace
                 return;
             }
             // The cost is originalValue per unit, made negative; in Ratio mode it is then scaled
-            // by the attribute's current value.
+            // by the same base CalculateOriginal used for the unit.
             var num = originalValue * value;
             num = -num;
             switch (originalAttr)
@@ -249,21 +249,21 @@ namespace StatusEffectNameSpace
                 case OriginalAttribute.HP:
                     if (originalType == ValueType.Ratio)
                     {
-                        num *= character.curHP;
+                        num *= character.maxHP;
                     }
                     character.ChangeHP(num);
                     break;
                 case OriginalAttribute.SP:
                     if (originalType == ValueType.Ratio)
                     {
-                        num *= character.curSP;
+                        num *= character.maxSP;
                     }
                     character.ChangeSP(num, ChangeStatus.RecSPCommon);
                     break;
                 case OriginalAttribute.TP:
                     if (originalType == ValueType.Ratio)
                     {
-                        num *= character.curTP;
+                        num *= character.maxTP;
                     }
                     character.ChangeTP(num, ChangeStatus.RecTPCommon);
                     break;
