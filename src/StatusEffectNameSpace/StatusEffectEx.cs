@@ -201,7 +201,7 @@ namespace StatusEffectNameSpace
         {
             foreach (string name in repulsiveStatusEffects)
             {
-                if (name != this.name)
+                if (name != this.name && character)
                 {
                     character.RemoveStatusEffect(name);
                 }
@@ -214,7 +214,7 @@ namespace StatusEffectNameSpace
         /// </summary>
         private bool CheckDependentStatusEffects()
         {
-            if (dependentStatusEffects.Length == 0)
+            if (dependentStatusEffects.Length == 0 || !character)
             {
                 return true;
             }
