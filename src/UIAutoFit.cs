@@ -45,7 +45,7 @@ public class UIAutoFit : MonoBehaviour
 					UIWidget widget = frame.GetComponent<UIWidget> ();
 					if (widget && widget.isAnchored) {
 						Action<UIRect.AnchorPoint, float>  doAdjust = delegate(UIRect.AnchorPoint anchorPoint, float offset) {
-							if (anchorPoint != null) {
+							if (anchorPoint != null && anchorPoint.target != null) {
 								UIPanel panel = anchorPoint.target.GetComponent<UIPanel> ();
 								// Only anchors to unclipped panels are shifted. Relative offsets
 								// on clipped panels would move content inside their own clip
