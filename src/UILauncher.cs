@@ -43,10 +43,10 @@ public class UILauncher : MonoBehaviour
     public System.Action updateCompletedAction = null;
 
     /// <summary>
-    /// Reset in StartUpdate; until then, elapsed times in the logs count from when this object was
-    /// built.
+    /// Reset in StartUpdate; until then, elapsed times in the logs count from when this object
+    /// woke.
     /// </summary>
-    private float updateStartTime = Time.realtimeSinceStartup;
+    private float updateStartTime;
 
     private LauncherManager launcherManager;
     private bool checkingUpdate = false;
@@ -62,6 +62,7 @@ public class UILauncher : MonoBehaviour
         // Must run before Start, because InitUI ends by applying launcherManager.updateState.
         launcherManager = AppFacade.Instance.GetManager<LauncherManager>("LauncherManager");
         instance = this;
+        updateStartTime = Time.realtimeSinceStartup;
 
         // Localization has to be loaded before InitUI, which reads button labels through
         // Localization.Get.
@@ -422,8 +423,8 @@ public class UILauncher : MonoBehaviour
                     Log("----- UILauncher StartUpdate, ExtractResource cost time：{0}s", Time.realtimeSinceStartup - updateStartTime);
                 }
 
-                // A checksum failure sets CheckSumFailed, but a completed download below can still
-                // change the state again in the same call.
+                // A checksum failure sets CheckSumFailed, and a completed download below then does
+                // not change the state again in the same call.
                 if (!ResourceUpdater.isAllMD5CheckOK)
                 {
                     SetUpdateState(UpdateState.CheckSumFailed);
@@ -433,7 +434,7 @@ public class UILauncher : MonoBehaviour
 
                 // OnUpdateCompleted must run before the state changes to Completed, since that
                 // change fires updateCompletedAction.
-                if (ResourceUpdater.isDownloadCompleted)
+                if (ResourceUpdater.isDownloadCompleted && ResourceUpdater.isAllMD5CheckOK)
                 {
                     DebugEx.LogFormatted(string.Format("----- UILauncher StartUpdate, Completed cost time：{0}s, isDownloadCompleted:{1}", Time.realtimeSinceStartup - updateStartTime, ResourceUpdater.isDownloadCompleted));
                     ResourceUpdater.Instance.OnUpdateCompleted();
