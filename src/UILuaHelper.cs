@@ -383,7 +383,7 @@ public static class UILuaHelper
         {
             return null;
         }
-        var rt = RenderTexture.GetTemporary(imgWidth, imgHeight);
+        var rt = RenderTexture.GetTemporary(imgWidth, imgHeight, 16);
 
         // The target must be set before Render, otherwise the camera draws to the screen instead
         // of this texture.
@@ -402,6 +402,7 @@ public static class UILuaHelper
         RenderTexture.ReleaseTemporary(rt);
 
         byte[] data = tex.EncodeToJPG();
+        UnityEngine.Object.Destroy(tex);
 
         Action<string, byte[]> saveFile = (path, bytes) =>
         {

@@ -123,8 +123,9 @@ namespace UnityEngine
             return GetTemporary(width, height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
         }
 
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format,
-            RenderTextureReadWrite readWrite, int antiAliasing)
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer,
+            RenderTextureFormat format = RenderTextureFormat.Default,
+            RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default, int antiAliasing = 1)
         {
             // Reuse a released texture of the same description, as Unity's pool does.
             for (int i = 0; i < s_Pool.Count; i++)
