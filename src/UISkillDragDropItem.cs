@@ -15,7 +15,7 @@ public class UISkillDragDropItem : UIDragDropItem
         if (cloneOnDrag)
         {
             var skill = GetComponent<UISkillItem>();
-            if (skill != null)
+            if (skill != null && surface != null)
             {
                 var slot = surface.GetComponent<UISkillSlotItem>();
                 if (slot != null)
