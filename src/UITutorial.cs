@@ -192,6 +192,7 @@ public class UITutorial : MonoBehaviour
             {
                 if (fxMap.ContainsKey(key))
                 {
+                    UIUtils.StopUIFX(fxMap[key]);
                     fxMap[key] = instance;
                 }
                 else // stoped
