@@ -193,6 +193,10 @@ public class UITweenerEx : MonoBehaviour
 
     void OnDisable()
     {
+        if (disableCollidersInTweening && finishCnt < tweenCnt)
+        {
+            EnableChildrenColliders(transform, true);
+        }
         // Resets and disables all tweeners so a later enable starts fresh.
         var tweens = GetComponents<UITweener>();
         foreach (var t in tweens)
