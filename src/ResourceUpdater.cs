@@ -312,7 +312,7 @@ public class ResourceUpdater : MonoBehaviour
 		}
 
 		yield return StartCoroutine(commonListRemote);
-		updateZipFiles.Add(commonListRemote);
+		if (commonListRemote.exist) updateZipFiles.Add(commonListRemote);
 		DebugEx.LogFormatted("----- ResourceUpdater InitUpdateInfosCO, read remote ziplist cost time：{0}s", Time.realtimeSinceStartup - startTimeReadRemoteListZip);
 
 		//compare with local filelist
@@ -348,7 +348,7 @@ public class ResourceUpdater : MonoBehaviour
 			storeyCommonListRemote.isZipFile = true;
 			storeyCommonListRemote.zipFileEntry = fileEntry;
 			yield return StartCoroutine(storeyCommonListRemote);
-			updateZipFiles.Add(storeyCommonListRemote);
+			if (storeyCommonListRemote.exist) updateZipFiles.Add(storeyCommonListRemote);
 
 			AnalyzeList(list, storeyCommonListLocal.list, storeyCommonListRemote.list, sceneVersionPath);
 			int index = 0;

@@ -168,7 +168,7 @@ internal class UpdateFileList : IEnumerator
 
                         UnityEngine.Debug.Log(string.Format("----- UpdateFileList loadtxt file {0}, {1} cost time：{2}s, isLocal:{3}", fpath, path, UnityEngine.Time.realtimeSinceStartup - readTime, isLocal));
                     }
-                    catch (Exception) { DebugEx.LogWarningFormatted("version file read error:{0}", www.url); }
+                    catch (Exception) { exist = false; DebugEx.LogWarningFormatted("version file read error:{0}", www.url); }
                 }
             }
             else
