@@ -49,10 +49,9 @@ public class VoiceChatHelper {
     /// </summary>
     public static void Login(string nickName, string uid, string gameServerID, string wildCard1, string wildCard2)
     {
-        // nickName and uid are inserted without escaping, so they must not contain quotes or
-        // backslashes.
+        // nickName and uid are escaped before being inserted into the JSON.
         string defJson = "{{\"nickname\":\"{0}\",\"uid\":\"{1}\"}}";
-        string json = string.Format(defJson, nickName, uid);
+        string json = string.Format(defJson, JsonEscape(nickName), JsonEscape(uid));
         YunVaImSDK.instance.YunVaOnLogin(json, gameServerID, new string[] { wildCard1, wildCard2 }, 0, (data) =>
         {
             if (data.result == 0)
@@ -200,6 +199,19 @@ public class VoiceChatHelper {
             if (func != null)
                 func.Call(data);
         });
+    }
+
+    private static string JsonEscape(string s)
+    {
+        if (s == null) return string.Empty;
+        System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
+        foreach (char c in s)
+        {
+            if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+            else if (c < ' ') sb.AppendFormat("\\u{0:x4}", (int)c);
+            else sb.Append(c);
+        }
+        return sb.ToString();
     }
 
     private static void ImRecordVolume(object data) {
