@@ -121,6 +121,7 @@ public class WWWFile : IEnumerator
 
             //重置随时间累积的下载数据
             lastReadSize = 0;
+            clip = 0;
         }
         else
         {
