@@ -130,8 +130,9 @@ public class WorldMap : MonoBehaviour
             lerpCam = false;
             if (camMoveCB != null)
             {
-                camMoveCB.Call();
+                var cb = camMoveCB;
                 camMoveCB = null;
+                cb.Call();
             }
             return;
         }
