@@ -576,6 +576,11 @@ namespace ZENVOVIO
                 WWW www = new WWW(infile);
                 yield return www;
 
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    OnUpdateFailed("files.txt");
+                    yield break;
+                }
                 if (www.isDone)
                 {
                     File.WriteAllBytes(outfile, www.bytes);
@@ -607,6 +612,12 @@ namespace ZENVOVIO
                     WWW www = new WWW(infile);
                     yield return www;
 
+                    if (!string.IsNullOrEmpty(www.error))
+                    {
+                        File.Delete(dataPath + "files.txt");
+                        OnUpdateFailed(fs[0]);
+                        yield break;
+                    }
                     if (www.isDone)
                     {
                         File.WriteAllBytes(outfile, www.bytes);
