@@ -180,15 +180,16 @@ public class CharacterCustomization : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback is cleared after it fires so each Setup reports completion once; a caller must
-    /// assign it again for the next build.
+    /// The callback is cleared before it fires so each Setup reports completion once; a caller must
+    /// assign it again for the next build, also from inside the callback.
     /// </summary>
     void OnCompleted()
     {
         if (null != onSetupCompleted)
         {
-            onSetupCompleted();
+            Action callback = onSetupCompleted;
             onSetupCompleted = null;
+            callback();
         }
     }
 
