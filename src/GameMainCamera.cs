@@ -235,6 +235,7 @@ public class GameMainCamera : Singleton<GameMainCamera>
         moveTime += Time.deltaTime;
 
         float t = 1f;
+        System.Action completed = null;
         if (moveTime < moveDuration)
         {
             t = moveTime / moveDuration;
@@ -242,17 +243,18 @@ public class GameMainCamera : Singleton<GameMainCamera>
         else
         {
             isMoving = false;
-            if (onFreeMoveCompleted != null)
-            {
-                // The callback runs before the final pose is written below. Anything it sets on
-                // the transform is overwritten this frame. It is cleared so it fires only once.
-                onFreeMoveCompleted();
-                onFreeMoveCompleted = null;
-            }
+            // The callback is cleared so it fires only once, and runs after the final pose is
+            // written below, so a move it starts keeps its own callback and pose.
+            completed = onFreeMoveCompleted;
+            onFreeMoveCompleted = null;
         }
 
         camTr.position = Vector3.Lerp(moveInfo.posBegin, moveInfo.posEnd, t);
         camTr.rotation = Quaternion.Lerp(moveInfo.rotBegin, moveInfo.rotEnd, t);
+        if (completed != null)
+        {
+            completed();
+        }
     }
 
     /// <summary>
