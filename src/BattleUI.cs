@@ -296,10 +296,10 @@ public class BattleUI : MonoBehaviour
     public static bool NeedLockDodge(Player player)
     {
         SkillInitiativeData skill = SkillDataManager.GetDodgeSkillData(player);
-        // Locks when either cost is out of reach: the flat spRequirement, or spRequirementBonus
-        // taken as a share of maxSP. With a requirement of 20, a bonus of 0.3 and maxSP 100, curSP
-        // must be at least 30. A null skill never locks.
-        return skill != null && ((int)skill.spRequirement > player.curSP || (float)skill.spRequirementBonus * player.maxSP > player.curSP);
+        // Locks when the flat spRequirement plus spRequirementBonus taken as a share of maxSP is out
+        // of reach. With a requirement of 20, a bonus of 0.3 and maxSP 100, curSP must be at least
+        // 50. A null skill never locks.
+        return skill != null && ((int)skill.spRequirement + (float)skill.spRequirementBonus * player.maxSP > player.curSP);
     }
     public static bool NeedLockSkill(Player player, int skillIndex)
     {
@@ -320,9 +320,9 @@ public class BattleUI : MonoBehaviour
                 }
             }
         }
-        // Both the flat and the maxSP-based cost are scaled by the same multiplier before
+        // Both the flat and the maxSP-based cost are scaled by the same multiplier and summed before
         // comparing to curSP.
-        return skill != null && ((int)skill.spRequirement * discount > player.curSP || (float)skill.spRequirementBonus * player.maxSP * discount > player.curSP);
+        return skill != null && ((int)skill.spRequirement * discount + (float)skill.spRequirementBonus * player.maxSP * discount > player.curSP);
     }
 
     private GameObject AddHUDChild(GameObject prefab)
