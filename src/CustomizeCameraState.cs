@@ -11,10 +11,7 @@ public class CustomizeCameraState : GameObjectBaseState {
 	private GameObject camInstance;
 
 	protected virtual void OnDestroy () {
-		if ( camInstance ) {
-			Destroy( camInstance );
-			camInstance = null;
-		}
+		StopCustomizedCamera();
 
 		// Dropped so the destroyed state no longer holds the prefab.
 		customizedCamera = null;
@@ -31,6 +28,11 @@ public class CustomizeCameraState : GameObjectBaseState {
 	}
 
 	protected override void StateEnded ( AIBehaviors fsm ) {
+		StopCustomizedCamera();
+		base.StateEnded ( fsm );
+	}
+
+	private void StopCustomizedCamera () {
 		if ( camInstance ) {
 			// Unlocking AI, showing GUI and the broadcast wait for the callback, so gameplay
 			// resumes only once the camera recovery is done.
@@ -44,6 +46,5 @@ public class CustomizeCameraState : GameObjectBaseState {
 			Destroy( camInstance );
 			camInstance = null;
 		}
-		base.StateEnded ( fsm );
 	}
 }
