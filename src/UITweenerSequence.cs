@@ -93,6 +93,11 @@ public class UITweenerSequence : MonoBehaviour {
 
     void OnDisable()
     {
+        // Closed while a step runs or between steps: clicks come back as the last step would give them.
+        if (disableCollidersInTweening && (finishCount < tweenCount || current > 0 && needPlayInUpdate))
+        {
+            UITweenerEx.EnableChildrenColliders(transform, true);
+        }
         var tweens = GetComponents<UITweener>();
         foreach (var t in tweens)
         {
