@@ -61,7 +61,10 @@ public class PlayerController : MonoBehaviour
 
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
 
         UICamera.onSelect -= OnSelectUIObject;
         Messenger.RemoveListener("OnApplyPinJoystick", SetJoystickMode);
