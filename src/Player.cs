@@ -858,7 +858,7 @@ public class Player : FightableCharacter
 	{
 		// Only one attacker is tracked at a time. A new one is ignored while a dodge is pending or
 		// active.
-		if (!isDead && UtilEx.IsValid(character) && !pendingTargetToDodge && !targetToDodge &&
+		if (!isDead && UtilEx.IsValid(character) && character != this && !pendingTargetToDodge && !targetToDodge &&
 			FactionManager.Instance.IsAgainstFaction(this, character))
 		{
 			var sqrDistance = (character.transform.position - transform.position).sqrMagnitude;

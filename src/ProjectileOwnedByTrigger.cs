@@ -45,7 +45,7 @@ public class ProjectileOwnedByTrigger : AIBehavior.BaseTrigger
 		if ( ( ownedByTargets & OwnedByTarget.LocalPlayerFriend ) != 0 && FactionManager.Instance.IsFriendlyFaction( local, controller.owner ) )
 			return true;
 
-		if ( ( ownedByTargets & OwnedByTarget.LocalPlayerOpponent ) != 0 && FactionManager.Instance.IsAgainstFaction( local, controller.owner ) )
+		if ( ( ownedByTargets & OwnedByTarget.LocalPlayerOpponent ) != 0 && controller.owner != local && FactionManager.Instance.IsAgainstFaction( local, controller.owner ) )
 			return true;
 
 		return false;
