@@ -78,7 +78,7 @@ public partial class ResourceManager: View
 	/// Unlike the other roots, this one starts from Application.dataPath rather than the relative
 	/// "Assets" folder.
 	/// </summary>
-	private static string effectRootPath = ResourcePathUtil.CombinePath(new string[]{Application.dataPath, "Builds", "FX", "Prefabs"});
+	private static string effectRootPath;
 	private static string commonRootPath = ResourcePathUtil.CombinePath(new string[]{"Assets", "Builds", "Common", "Builds"});
 
 	public static Dictionary<ResourceType, string> folderNameMap = new Dictionary<ResourceType, string>();
@@ -117,6 +117,7 @@ public partial class ResourceManager: View
 		DontDestroyOnLoad(gameObject);
 
 		_instance = this;
+		effectRootPath = ResourcePathUtil.CombinePath(new string[]{Application.dataPath, "Builds", "FX", "Prefabs"});
 
 		Init();
 	}
@@ -790,7 +791,10 @@ public partial class ResourceManager: View
 			} else if(prefab != null) {
 				go = Instantiate(prefab) as GameObject;
 			}
-			// If both res and prefab are null, go stays null and this line throws.
+			// Neither res nor prefab gave an object, e.g. an unreadable bundle: nothing is created.
+			if(go == null) {
+				return;
+			}
 			go.name = string.Format("{0}({1})", go.name, playerID);
 			Player p = go.GetComponent<Player>();
 			if(p != null) {
