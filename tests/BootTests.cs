@@ -23,6 +23,10 @@ namespace Game.Tests
         readonly string oldConfigUrl = Const.ServerConfigAPIUrl;
         readonly JsonObject oldServerConfig = Const.serverConfig;
         readonly bool oldShowLauncher = Const.ShowLauncher;
+        readonly bool oldResumable = Const.DownloadResumable;
+        readonly Const.DownloaderEnum oldDownloader = Const.DownloaderType;
+        readonly Const.PackageSizeMode oldSizeMode = Const.packageSizeMode;
+        readonly bool oldMinimalZip = Const.packageMinimalZipUpdateZip;
         LuaScriptMgr lua;
         FileServer server;
         UILauncher launcher;
@@ -48,6 +52,7 @@ namespace Game.Tests
             ResourceUpdater.allDownloadedFilesMD5Checked = false;
             ResourceUpdater.isDownloadCompleted = false;
             ResourceUpdater.downloadingCount = 0;
+            ResourceUpdater.extractFinished = false;
             WWWFile.totalReadSize = 0;
         }
 
@@ -66,6 +71,10 @@ namespace Game.Tests
             Const.ServerConfigAPIUrl = oldConfigUrl;
             Const.serverConfig = oldServerConfig;
             Const.ShowLauncher = oldShowLauncher;
+            Const.DownloadResumable = oldResumable;
+            Const.DownloaderType = oldDownloader;
+            Const.packageSizeMode = oldSizeMode;
+            Const.packageMinimalZipUpdateZip = oldMinimalZip;
             ResetUpdaterRun();
             LuaBehaviour.initialize = false;
             Directory.Delete(root, true);
@@ -290,6 +299,46 @@ namespace Game.Tests
             Assert.Contains("android/ui/c.bytes|5|", Saved("filelist.txt"));
         }
 
+        // Resumable downloads go into tmp/ and pick up from what an earlier run left there: a file
+        // already whole counts as done, and a part is completed even though the server ignores
+        // the range asked for and sends the whole file again.
+        [Theory]
+        [InlineData(Const.DownloaderEnum.Internal, "new-a")]
+        [InlineData(Const.DownloaderEnum.Internal, "new")]
+        [InlineData(Const.DownloaderEnum.BestHttp, "new")]
+        public void J4_ResumedDownloadCompletesWithTheWholeFile(Const.DownloaderEnum downloader, string left)
+        {
+            Const.DownloadResumable = true;
+            Const.DownloaderType = downloader;
+            ServePatch("new-a");
+            Click("Frame");
+            Assert.True(RealTime.RunUntil(() => Ui("Update/Start").activeSelf));
+            WriteFile(Path.Combine(Application.persistentDataPath, "tmp", "android", "ui", "a.bytes"), left);
+
+            Click("Update/Start");
+            Assert.True(RealTime.RunUntil(() => completed == 1), StateText);
+            Assert.Equal("new-a", Saved("android/ui/a.bytes"));
+            Assert.Equal("new-c", Saved("android/ui/c.bytes"));
+            Assert.Contains("TimeStamp=\"200\"", Saved("version.xml"));
+        }
+
+        // In minimal-package mode with update archives on, a remote record naming no archive has
+        // nothing to unpack, and the update still completes.
+        [Fact]
+        public void J4_MinimalPackageWithoutUpdateArchiveCompletes()
+        {
+            Const.packageSizeMode = Const.PackageSizeMode.Minimal;
+            Const.packageMinimalZipUpdateZip = true;
+            ServePatch("new-a");
+            Click("Frame");
+            Assert.True(RealTime.RunUntil(() => Ui("Update/Start").activeSelf));
+
+            Click("Update/Start");
+            Assert.True(RealTime.RunUntil(() => completed == 1));
+            Assert.Equal("new-a", Saved("android/ui/a.bytes"));
+            Assert.Contains("TimeStamp=\"200\"", Saved("version.xml"));
+        }
+
         [Fact]
         public void J4_CorruptedFileFailsTheChecksumAndInstallsNothing()
         {
@@ -355,6 +404,22 @@ namespace Game.Tests
             // One dependency never arrives, so the resource is not complete and nothing is made.
             Assert.Equal(0, called);
             Assert.False(r.loadCompleted);
+        }
+
+        // A main bundle that cannot be read still completes the load: the caller is called back,
+        // with no prefab.
+        [Fact]
+        public void J5_UnreadableBundleCallsBackWithNothing()
+        {
+            ResourceManager rm = StartResourceManager();
+            string name = "Broken" + id;
+            WriteFile(Path.Combine(Android, "ui", name.ToLowerInvariant() + ".assetbundle"), "not a bundle");
+
+            int called = 0;
+            GameObject got = null;
+            rm.LoadResourceGameObject(name, ResourceType.UI, ReleaseType.All, go => { called++; got = go; });
+            Assert.True(StandInDriver.RunUntil(() => called == 1, 100));
+            Assert.Null(got);
         }
 
         [Fact]
