@@ -324,6 +324,12 @@ namespace Game.Tests
             }
             StandInDriver.RunFrames(5);
             Assert.Equal(1.0, lua.DoString("return puppetsDone")[0]);
+
+            // With no status-effect FX to load (no providers here), the status-effect preload calls
+            // back at once, exactly once.
+            lua.DoString("fxDone = 0; CharacterHelper.PreloadStatusEffectsFXs(function() fxDone = fxDone + 1 end)");
+            StandInDriver.RunFrames(5);
+            Assert.Equal(1.0, lua.DoString("return fxDone")[0]);
         }
 
         [Fact]
@@ -384,6 +390,20 @@ namespace Game.Tests
                 createMonsterInfos = { { monsterSpawner = 'Spawner1', monsterIDs = { 9 } } } })");
             StandInDriver.RunFrames(10);
             Assert.Equal(2, PoolManager.Pools["Monster"].Count);
+
+            // An answer arriving mid-wave restarts the spawner: the wave in progress stops after its
+            // first monster and only the new wave's two follow.
+            bm.ExecuteCreateMonsterAction("wave2", new[] { spawnerObj });
+            lua.DoString(@"MessengerLuaHelper.Broadcast('OnCreateMonster', { eventName = 'wave2',
+                createMonsterInfos = { { monsterSpawner = 'Spawner1', monsterIDs = { 9, 10 } } } })");
+            Assert.True(StandInDriver.RunUntil(() => PoolManager.Pools["Monster"].Count == 3, 3000));
+            bm.ExecuteCreateMonsterAction("wave3", new[] { spawnerObj });
+            lua.DoString(@"MessengerLuaHelper.Broadcast('OnCreateMonster', { eventName = 'wave3',
+                createMonsterInfos = { { monsterSpawner = 'Spawner1', monsterIDs = { 11, 12 } } } })");
+            Assert.True(StandInDriver.RunUntil(() => spawner.IsSpawnCompleted(), 3000));
+            StandInDriver.RunFrames(30);
+            Assert.Equal(5, PoolManager.Pools["Monster"].Count);
+            Assert.Equal(5, spawner.aliveMonsters.Count);
         }
 
         [Fact]
@@ -498,6 +518,13 @@ namespace Game.Tests
             MessengerLuaHelper.Broadcast("ClearView", (object)"UIBattle");
             Assert.False(GameStatusManager.Instance.isLoadingCompleted);
             Assert.False(GameStatusManager.Instance.isEnteredScene);
+
+            // The next level's manager takes over; destroying the old level afterwards leaves it
+            // in place.
+            GameStatusManager newer = new GameObject("Stage102").AddComponent<GameStatusManager>();
+            UnityEngine.Object.Destroy(level);
+            StandInDriver.Frame();
+            Assert.Same(newer, GameStatusManager.Instance);
         }
 
         [Fact]
@@ -812,6 +839,21 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(hero.transform.position, rewards[0].transform.position) < 2f);
             // Each drop reports its own guid.
             Assert.Equal(new object[] { (double)rewardID, (double)rewardID }, lua.DoString("return picked[55], picked[56]"));
+
+            // Picked drops go back to the pool; the next drop reuses one, which starts unpicked and
+            // reports its own pick when it reaches the player.
+            PoolManager.Pools["Reward"].Despawn(rewards[0].transform);
+            PoolManager.Pools["Reward"].Despawn(rewards[1].transform);
+            lua.DoString(string.Format(@"RewardManager.LuaRequestPotReward = function(id, potID)
+                RewardManager.RequestRewardCallback(id, {{ rewards = {{ {{ id = {0}, guid = 57, count = 1 }} }} }})
+            end", rewardID));
+            RewardManager.RequestPotRewardAt(2, 3, Vector3.zero);
+            Reward[] again = null;
+            Assert.True(StandInDriver.RunUntil(() => (again = level.GetComponentsInChildren<Reward>()).Length == 1, 100));
+            Assert.Contains(again[0], rewards);
+            Assert.False(again[0].isPicked);
+            Assert.True(StandInDriver.RunUntil(() => again[0].isPicked, 300));
+            Assert.Equal((double)rewardID, lua.DoString("return picked[57]")[0]);
         }
 
         [Fact]
@@ -1165,6 +1207,21 @@ namespace Game.Tests
                 Assert.True(SceneManager.isGamePaused);
                 Messenger.Broadcast<string>("OnFinishDialogue", "talk");
                 Assert.False(SceneManager.isGamePaused);
+
+                // A finish callback that plays the next cutscene and waits on it again is called
+                // back when that one finishes too.
+                CutsceneManager.Instance.Play(intro);
+                fadeDone();
+                CutsceneManager.Instance.WaitPlayingCutscene(() =>
+                {
+                    CutsceneManager.Instance.Play(intro);
+                    lua.DoString("BattleManager.Instance:WaitCutscene(function() second = true end)");
+                });
+                StandInDriver.RunFrames(35);
+                Assert.NotEqual(true, lua.DoString("return second")[0]);
+                fadeDone();
+                StandInDriver.RunFrames(35);
+                Assert.Equal(true, lua.DoString("return second")[0]);
             }
             finally
             {
