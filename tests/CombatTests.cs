@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using AIBehavior;
@@ -10,9 +11,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Characters and combat (J26-J28, J30-J42; J29 is FsmTests): the smallest characters the code looks
-    // up, fed from Lua tables as the game's Lua hands them over; the engine's physics contacts are sent
-    // by the tests (OnTriggerEnter) where the attack volumes overlap.
+    // Characters and combat (J26-J28, J30-J42; J29 is FsmTests, bar a camera state's case here): the
+    // smallest characters the code looks up, fed from Lua tables as the game's Lua hands them over; the
+    // engine's physics contacts are sent by the tests (OnTriggerEnter) where the attack volumes overlap.
     public class CombatTests : IDisposable
     {
         readonly LuaScriptMgr mgr;
@@ -70,6 +71,7 @@ namespace Game.Tests
             LuaFunctionHelper.GetCurrentGuardianPetInfo = null;
             SkillDataManager.getDamBuff = null;
             SkillDataManager.getAttackSkillInfo = null;
+            SkillDataManager.getDodgeSkillInfo = null;
             CharacterManager.selfPlayer = null;
             CharacterManager.Clear();
             InputManager.Instance.ClearBattleKeys();
@@ -447,6 +449,10 @@ namespace Game.Tests
                 Assert.Equal(850f, (float)b.curHP, 3);
                 Assert.InRange(aEnd, 1.6f, 1.6f + 2 * StandInDriver.DeltaTime);
                 Assert.InRange(bEnd, 2.1f, 2.1f + 2 * StandInDriver.DeltaTime);
+
+                // With no time of its own, each add lengthens the effect's own 1.6 s by the bonus, not the last add's.
+                Assert.Equal(2.4f, a.AddStatusEffect("CommonPoison", 0f, null, BuffType.None, 0.5f).duration, 3);
+                Assert.Equal(2.4f, a.AddStatusEffect("CommonPoison", 0f, null, BuffType.None, 0.5f).duration, 3);
                 Assert.True(errors.Count == 0, string.Join("\n", errors));
             }
             finally
@@ -458,10 +464,19 @@ namespace Game.Tests
         [Fact]
         public void J37_EnhancementLogicStacksAttackWhileEffectLastsThenUndoes()
         {
-            mgr.DoString("StatusEffectDataManager.Init({ { name = 'CombatRage', level = 1, time = 1, attackEnhancement = 0.5 } })");
+            mgr.DoString(@"StatusEffectDataManager.Init({ { name = 'CombatRage', level = 1, time = 1, attackEnhancement = 0.5 },
+                { name = 'CombatTrade', level = 1, time = 5, attributeOriginalValue = 0.1, attributeTargetValue = 0.05, limitValue = 0 } })");
             StatusEffectEx rage = MakeEffect("CombatRage", StatusEffect.Lifecycle.Duration, StatusEffect.DuplicateDealType.Accumulate, typeof(EnhancementLogic));
             rage.maxAccumulateTimes = 1;
-            Player hero = Init(MakePlayer("hero", EFFECTS, new StatusEffect[] { rage }), "{ playerID = 1, level = 10, maxHP = 500, attack = 100 }");
+            // Trades HP for attack: each tenth of max HP held buys 5% attack, and is paid.
+            StatusEffectEx trade = MakeEffect("CombatTrade", StatusEffect.Lifecycle.Duration, StatusEffect.DuplicateDealType.Discard, typeof(AttributeExchangeLogic));
+            var exchange = (AttributeExchangeLogic)trade.subLogics[0];
+            exchange.originalAttr = AttributeExchangeLogic.OriginalAttribute.HP;
+            exchange.originalType = AttributeExchangeLogic.ValueType.Ratio;
+            exchange.cutDown = true;
+            exchange.targetAttr = AttributeExchangeLogic.TargetAttribute.attackEnhancement;
+            exchange.targetType = AttributeExchangeLogic.ValueType.Ratio;
+            Player hero = Init(MakePlayer("hero", EFFECTS, new StatusEffect[] { rage, trade }), "{ playerID = 1, level = 10, maxHP = 500, attack = 100 }");
             Player foe = Init(MakePlayer("foe"), "{ playerID = 2, level = 10, maxHP = 1000 }");
             hero.characterTeam = 1;
             foe.characterTeam = 2;
@@ -482,6 +497,14 @@ namespace Game.Tests
             Assert.True(StandInDriver.RunUntil(() => !hero.ContainsStatusEffect("CombatRage"), 100));
             Hit(hero, foe, 1f);
             Assert.Equal(550f, (float)foe.curHP, 3);
+
+            // At 120 of 500 HP two units of 50 fit: they cost 100 HP and add 10% attack.
+            hero.ChangeHP(-380f);
+            hero.AddBuff("CombatTrade", 1, BuffType.None);
+            StandInDriver.Frame();
+            Assert.Equal(20f, (float)hero.curHP, 3);
+            Hit(hero, foe, 1f);
+            Assert.Equal(440f, (float)foe.curHP, 3);
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
@@ -566,6 +589,59 @@ namespace Game.Tests
             // 100 x 1.5 in the first window, 100 x 3 in the second (level-3 rows of skill 9101).
             Assert.Equal(550f, (float)foe.curHP, 3);
             Assert.Equal(AttackType.SkillAttack, slash.attackInfos[1].attackType);
+
+            // Under a comma-decimal culture a row's decimals, in strings and as Lua numbers, read the same.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                mgr.DoString(@"SkillDataManager.InitInitiativeData({ { skillID = 9102, level = 1, efficiencies = '1.5;2', tpDamages = 0.5,
+                    statusEffectBonusEffects = 'Burn-1.5-7', spDiscount = 'Rage~-0.5' } })");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            SkillInitiativeData row = SkillDataManager.GetSkillInitiativeData(9102, 1);
+            Assert.Equal(new[] { 1.5f, 2f }, row.efficiencies.ConvertAll(e => (float)e));
+            Assert.Equal(0.5f, (float)row.tpDamages[0]);
+            Assert.Equal(1.5f, (float)row.statusEffectBonusEffects[0].bonusEfficiency);
+            Assert.Equal(7, (int)row.statusEffectBonusEffects[0].bonusEffectID);
+            Assert.Equal(-0.5f, row.spDiscount[0].spCost);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+        }
+
+        [Fact]
+        public void J29_StateDestroyedWhileItsCameraRunsGivesCameraAndAiBack()
+        {
+            var cam = new GameObject("GameCamera").AddComponent<Camera>();
+            Singleton<GameMainCamera>.Instance.SetCamera(cam);
+            AttackStateEx showcase = null;
+            Player hero = Init(MakePlayer("hero", EFFECTS, null, (go, states) =>
+            {
+                // A state with its own cinematic camera, over a 2 s clip.
+                showcase = State<AttackStateEx>(states, "Showcase", go.GetComponent<Animation>(), "showcase", 2f, false);
+                showcase.customizedCamera = new GameObject("ShowcaseCamera");
+            }), "{ playerID = 1, level = 10, maxHP = 500 }");
+            StandInDriver.RunFrames(2);
+
+            // While its camera runs, the main camera is off and every character's AI is locked.
+            mgr.DoString("CharacterHelper.ChangeStateByName('hero', 'Showcase')");
+            Assert.Same(showcase, hero.GetCurrentState());
+            Assert.False(cam.enabled);
+            Assert.True(CharacterManager.IsLockingCharacters());
+
+            // The character goes mid-state: the main camera comes back and, once it has eased back
+            // (the game manager's late update, its object inactive here), the AI is unlocked.
+            UnityEngine.Object.Destroy(hero.gameObject);
+            StandInDriver.Frame();
+            Assert.True(cam.enabled);
+            for (int i = 0; i < 40; ++i)
+            {
+                StandInDriver.Frame();
+                Singleton<GameMainCamera>.Instance.LateUpdate();
+            }
+            Assert.False(CharacterManager.IsLockingCharacters());
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
@@ -1056,6 +1132,23 @@ namespace Game.Tests
             Hit(hero, foe, 1f, 7, AttackType.SkillAttack);
             StandInDriver.RunFrames(2);
             Assert.Equal("Attack", dragon.GetCurrentStateName());
+
+            // On a network slave the pet's single-target attack comes synced with its target's network ID, and runs.
+            var bite = State<AttackStateGPet>(dragon.GetStateByName("Idle").gameObject, "GuardBite", dragon.gameObject.AddComponent<Animation>(), "guard_bite", 0.5f, false);
+            // Syncing on and off without a replication client (switching it off through the setter calls the client).
+            FieldInfo syncOn = typeof(CharacterSyncManager).GetField("_isEnabled", BindingFlags.NonPublic | BindingFlags.Instance);
+            syncOn.SetValue(CharacterSyncManager.Instance, true);
+            try
+            {
+                dragon.syncAgent.role = CharacterSyncAgent.Role.Slave;
+                dragon.ForceChangeState(bite, new BaseState.InitParam { intParam = foe.networkID });
+                StandInDriver.RunFrames(5);
+                Assert.Same(bite, dragon.GetCurrentState());
+            }
+            finally
+            {
+                syncOn.SetValue(CharacterSyncManager.Instance, false);
+            }
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
@@ -1073,6 +1166,7 @@ namespace Game.Tests
             Singleton<GameMainCamera>.Instance.SetCamera(cam);
 
             AttackStateEx slash = null;
+            SkillTrigger skill = null;
             Player hero = Init(MakePlayer("hero", EFFECTS, null, (go, states) =>
             {
                 slash = State<AttackStateEx>(states, "AutoSlash", go.GetComponent<Animation>(), "slash", 0.4f, false);
@@ -1081,14 +1175,14 @@ namespace Game.Tests
                 slash.attackInfos[0].endFrame = 5;
                 slash.attackInfos[0].boxSize = new Vector3(2, 2, 3);
                 // Idle holds the player's skill trigger and the AI's, with an attack-only strategy.
-                var skill = states.AddComponent<SkillTrigger>();
+                skill = states.AddComponent<SkillTrigger>();
                 var ai = states.AddComponent<SkillTriggerAI>();
                 ai.strategies = new SkillTriggerAI.Strategy[] { new SkillTriggerAI.Strategy { attackProbability = 1f, skillProbability = 0f, dodgeProbability = 0f } };
                 var back = states.AddComponent<StateEndTrigger>();
                 back.transitionState = states.GetComponent<PlaceholderState>();
                 slash.triggers = new BaseTrigger[] { back };
                 states.GetComponent<PlaceholderState>().triggers = new BaseTrigger[] { skill, ai };
-            }), "{ playerID = 1, level = 5, maxHP = 500, attack = 100, aiEnabled = true }");
+            }), "{ playerID = 1, level = 5, maxHP = 500, maxSP = 100, attack = 100, aiEnabled = true }");
             Player foe = Init(MakePlayer("foe"), "{ playerID = 2, level = 5, maxHP = 1000 }");
             hero.characterTeam = 1;
             foe.characterTeam = 2;
@@ -1113,6 +1207,19 @@ namespace Game.Tests
             }
             Assert.True(attacked);
             Assert.Equal(900f, (float)foe.curHP, 3);
+
+            // A skill costing 20 SP plus a tenth of max SP needs both at once: 30 of 100, not 25.
+            mgr.DoString(@"
+                SkillDataManager.InitInitiativeData({ { skillID = 9202, level = 1, spRequirement = 20, spRequirementBonus = 0.1 } })
+                SkillDataManager.getDodgeSkillInfo = function(playerInfo) return { skillID = 9202, level = 1 } end
+                CharacterHelper.SetPlayerSP(25)");
+            SkillInitiativeData costly = SkillDataManager.GetSkillInitiativeData(9202, 1, hero);
+            Assert.False(skill.CheckSkillRequirement(costly));
+            // The battle UI's dodge button stays locked as long.
+            Assert.True(BattleUI.NeedLockDodge(hero));
+            mgr.DoString("CharacterHelper.SetPlayerSP(30)");
+            Assert.True(skill.CheckSkillRequirement(costly));
+            Assert.False(BattleUI.NeedLockDodge(hero));
             Assert.True(errors.Count == 0, string.Join("\n", errors));
         }
 
