@@ -442,6 +442,49 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J55_PanelClosedWhileItsTweensRunGivesUIClicksBack()
+        {
+            // The GUI's UI camera, cached by GameManager as the game's start does.
+            GameObject gui = new GameObject("GUI");
+            UICamera uiCam = Child(gui, "Camera").AddComponent<UICamera>();
+            System.Reflection.PropertyInfo gmInstance = typeof(ZENVOVIO.GameManager).GetProperty("Instance");
+            object oldGm = gmInstance.GetValue(null);
+            GameObject gmGo = new GameObject("GameManagerStandIn");
+            gmGo.SetActive(false);
+            gmInstance.SetValue(null, gmGo.AddComponent<ZENVOVIO.GameManager>());
+            ZENVOVIO.GameManager.Instance.InitGui();
+            try
+            {
+                GameObject panel = new GameObject("UIReward");
+                panel.SetActive(false);
+                panel.AddComponent<UIWidget>();
+                UITweenerEx tweens = panel.AddComponent<UITweenerEx>();
+                tweens.disableCollidersInTweening = true;
+                tweens.alpha = new UITweenerEx.Alpha { enable = true, from = 0f, to = 1f, duration = 0.3f };
+                // The same for a tween sequence.
+                GameObject steps = new GameObject("UISteps");
+                steps.SetActive(false);
+                steps.AddComponent<UIWidget>();
+                UITweenerSequence sequence = steps.AddComponent<UITweenerSequence>();
+                sequence.disableCollidersInTweening = true;
+                sequence.tweens = new[] { new UITweenerSequence.Tween { alpha = tweens.alpha } };
+                foreach (GameObject shown in new[] { panel, steps })
+                {
+                    // Clicks stop while the tweens run and come back when the panel closes before they end.
+                    shown.SetActive(true);
+                    StandInDriver.Frame();
+                    Assert.False(uiCam.enabled);
+                    shown.SetActive(false);
+                    Assert.True(uiCam.enabled);
+                }
+            }
+            finally
+            {
+                gmInstance.SetValue(null, oldGm);
+            }
+        }
+
+        [Fact]
         public void J56_WorldMapShowsTheChosenMapAndGlidesItsCameraToAStageForLua()
         {
             LuaScriptMgr lua = Lua();
@@ -468,19 +511,25 @@ namespace Game.Tests
             Transform vBar = new GameObject("VBar").AddComponent<UIScrollBar>().transform;
             mapObj.SetActive(true);
 
+            // On arriving, Lua sends the camera on to the next stage with a callback of its own.
             lua.DoString(@"
-                function show(h, v, stage)
+                function show(h, v, stage, nextStage)
                     local map = WorldMap.Instance
                     map:InitMap('map1', h, v)
-                    return map:SetCameraRootPos(stage, function() arrived = true end)
+                    return map:SetCameraRootPos(stage, function()
+                        arrived = true
+                        map:SetCameraRootPos(nextStage, function() back = true end)
+                    end)
                 end
                 function pick() return WorldMap.Instance:PickStage() end");
-            object[] r = lua.GetLuaFunction("show").Call(hBar, vBar, stage2.transform);
+            object[] r = lua.GetLuaFunction("show").Call(hBar, vBar, stage2.transform, stages.transform.Find("Stage1"));
             Assert.Equal(true, r[0]);
             Assert.True(map.mapRoot.Find("map1").gameObject.activeSelf);
             Assert.False(map.mapRoot.Find("map2").gameObject.activeSelf);
             Assert.True(StandInDriver.RunUntil(() => lua.DoString("return arrived")[0] != null, 100));
             Assert.Equal(new Vector3(50f, 0f, 75f), map.cameraRoot.position);
+            Assert.True(StandInDriver.RunUntil(() => lua.DoString("return back")[0] != null, 100));
+            Assert.Equal(new Vector3(0f, 0f, 100f), map.cameraRoot.position);
 
             // A tap on the stage picks it.
             UICamera.currentTouch = new UICamera.MouseOrTouch { pos = cam.WorldToScreenPoint(stage2.transform.position) };
