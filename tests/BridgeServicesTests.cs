@@ -313,6 +313,8 @@ namespace Game.Tests
                 Assert.True(GameSettings.playMusic);
                 Assert.Equal((int)UIJoystick.Mode.Pinned, GameSettings.joystickMode);
                 Assert.Equal(1, PlayerPrefs.GetInt(GameSettings.MUSIC_KEY));
+                // Slave damage numbers start hidden, in memory as in the prefs.
+                Assert.True(GameSettings.ignoreSlaveDamText);
 
                 // The settings screen writes the prefs, then asks to apply them.
                 int other = (int)UIJoystick.Mode.Pinned + 1;
@@ -329,9 +331,11 @@ namespace Game.Tests
                 Application.persistentDataPath = folder;
                 GameSettings.playMusic = true;
                 GameSettings.joystickMode = 0;
+                GameSettings.ignoreSlaveDamText = false;
                 lua.DoString("GameSettings.Init()");
                 Assert.False(GameSettings.playMusic);
                 Assert.Equal(other, GameSettings.joystickMode);
+                Assert.True(GameSettings.ignoreSlaveDamText);
             }
             finally
             {
