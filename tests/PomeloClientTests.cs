@@ -105,9 +105,22 @@ namespace Game.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
-            mgr.DoString("pomelo:NewClient('127.0.0.1:" + port + "', true, function(code) log.newClient = code end)");
-            Assert.True(RealTime.RunUntil(() => Lua("log.newClient") != null));
-            Assert.Equal(400.0, Lua("log.newClient"));
+            // Two clients made in a row, to a live port and then to the dead one: each gets its own answer.
+            TcpListener live = new TcpListener(IPAddress.Loopback, 0);
+            live.Start();
+            int livePort = ((IPEndPoint)live.LocalEndpoint).Port;
+            try
+            {
+                mgr.DoString("pomelo:NewClient('127.0.0.1:" + livePort + "', true, function(code) log.live = code end) " +
+                    "pomelo:NewClient('127.0.0.1:" + port + "', true, function(code) log.newClient = code end)");
+                Assert.True(RealTime.RunUntil(() => Lua("log.newClient") != null && Lua("log.live") != null));
+                Assert.Equal(200.0, Lua("log.live"));
+                Assert.Equal(400.0, Lua("log.newClient"));
+            }
+            finally
+            {
+                live.Stop();
+            }
         }
 
         // The shipped protos, as ResourceManager.LoadProtos hands them over.
