@@ -561,9 +561,10 @@ public class ResourceUpdater : MonoBehaviour
 
 		var waitDownloading = new WaitDownloading() { };
 
+		// Downloaders call this from their worker threads, so the count goes up atomically.
 		Action downloadFinished = delegate 
 		{
-			completedCount++;
+			Interlocked.Increment(ref completedCount);
 			if (progress != null)
 			{
 				progress();
