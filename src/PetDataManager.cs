@@ -1,45 +1,100 @@
-using System;
+using UnityEngine;
+using System.Collections.Generic;
+using LuaInterface;
+using Debuger;
 
-public class PetLocalData
+/// <summary>
+/// Static tables filled from script tables; the first row for an ID or ID pair wins, and later
+/// duplicates are logged and dropped.
+/// </summary>
+public class PetDataManager
 {
-  public int petID { get; private set; }
-  public string prefab { get; private set; }
-  public PetRarity rarity { get; private set; }
-  public string name { get; private set; }
-  public string description { get; private set; }
-  public string icon { get; private set; }
+    private static Dictionary<int, PetLocalData> petLocalDataMap = new Dictionary<int, PetLocalData>();
+    private static Dictionary<PetSkillKey, PetSkillData> petSkillDataMap = new Dictionary<PetSkillKey, PetSkillData>(new PetSkillKey.Comparer());
 
-  public void From(LuaInterface.LuaTable lt)
-  {
-    this.petID = lt.GetInt("petID");
-    this.prefab = lt.GetString("prefab");
-    // Throws if the rarity string does not match a PetRarity name.
-    this.rarity = (PetRarity)System.Enum.Parse(typeof(PetRarity), lt.GetString("rarity"));
-    this.name = lt.GetString("name");
-    this.description = lt.GetString("description");
-    this.icon = lt.GetString("icon");
-  }
-}
+    /// <summary>
+    /// Scratch key reused by GetPetSkillData; the map only reads it and never stores it.
+    /// </summary>
+    private static PetSkillKey key = new PetSkillKey();
 
-public class PetBasicData
-{
+    public class PetSkillKey
+    {
+        public class Comparer : IEqualityComparer<PetSkillKey>
+        {
+            public bool Equals(PetSkillKey x, PetSkillKey y)
+            {
+                return x.petID == y.petID && x.skillID == y.skillID;
+            }
 
-}
+            public int GetHashCode(PetSkillKey obj)
+            {
+                // XOR of the two IDs: pet 3 and skill 5 give 6, as do pet 5 and skill 3. Equals
+                // still tells them apart.
+                return obj.petID.GetHashCode() ^ obj.skillID.GetHashCode();
+            }
+        }
 
-public class PetEvolutionData
-{
-}
+        public int petID;
+        public int skillID;
+    }
 
-public class PetSkillData
-{
-  public int petID { get; private set; }
-  public int skillID { get; private set; }
-  public int requiredLevel { get; private set; }
+    public static void InitPetLocalData(LuaTable lt)
+    {
+        foreach (LuaTable t in CommonExtern.GetArrayEnumerator<LuaTable>(lt))
+        {
+            PetLocalData data = new PetLocalData();
+            data.From(t);
+            if (!petLocalDataMap.ContainsKey(data.petID))
+            {
+                petLocalDataMap[data.petID] = data;
+            }
+            else
+            {
+                DebugEx.LogErrorFormatted("Duplicated pet local data for pet [{0}]", data.petID);
+            }
+        }
+    }
 
-  public void From(LuaInterface.LuaTable lt)
-  {
-    this.petID = lt.GetInt("petID");
-    this.skillID = lt.GetInt("skillID");
-    this.requiredLevel = lt.GetInt("requiredLevel");
-  }
+    public static void InitPetSkillData(LuaTable lt)
+    {
+        foreach (LuaTable t in CommonExtern.GetArrayEnumerator<LuaTable>(lt))
+        {
+            PetSkillData data = new PetSkillData();
+            data.From(t);
+            // A new key per row, because this object is stored in the map.
+            PetSkillKey k = new PetSkillKey();
+            k.petID = data.petID;
+            k.skillID = data.skillID;
+            if (!petSkillDataMap.ContainsKey(k))
+            {
+                petSkillDataMap[k] = data;
+            }
+            else
+            {
+                DebugEx.LogErrorFormatted("Duplicated pet skill data [{0}] for pet [{1}]", data.skillID, data.petID);
+            }
+        }
+    }
+
+    public static PetLocalData GetPetLocalData(int petID)
+    {
+        if (petLocalDataMap.ContainsKey(petID))
+        {
+            return petLocalDataMap[petID];
+        }
+
+        return null;
+    }
+
+    public static PetSkillData GetPetSkillData(int petID, int skillID)
+    {
+        key.petID = petID;
+        key.skillID = skillID;
+        if (petSkillDataMap.ContainsKey(key))
+        {
+            return petSkillDataMap[key];
+        }
+
+        return null;
+    }
 }
