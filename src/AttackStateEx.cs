@@ -504,8 +504,8 @@ public class AttackStateEx : CharacterBaseState
 				// Turns by growing steps with alternating sign; with delta 10 the steps are +10,
 				// -20, +30, so directions go 0, 10, -10, 20.
 				int index = i + 1;
-				float flag = index % 2 == 0 ? -1 : 1;
-				curDir = curDir.RotateByUp(deltaAngle * index * flag);
+				float sign = index % 2 == 0 ? -1 : 1;
+				curDir = curDir.RotateByUp(deltaAngle * index * sign);
 				break;
 			}
 		}

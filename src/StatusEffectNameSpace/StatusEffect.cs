@@ -33,8 +33,8 @@ namespace StatusEffectNameSpace
         /// </summary>
         public static double Evaluate(string expression)
         {
-            string str3 = string.Format("number({0})", new Regex(@"([\+\-\*])").Replace(expression, " ${1} ").Replace("/", " div ").Replace("%", " mod "));
-            return (double) new XPathDocument(new StringReader("<r/>")).CreateNavigator().Evaluate(str3);
+            string xpath = string.Format("number({0})", new Regex(@"([\+\-\*])").Replace(expression, " ${1} ").Replace("/", " div ").Replace("%", " mod "));
+            return (double) new XPathDocument(new StringReader("<r/>")).CreateNavigator().Evaluate(xpath);
         }
 
         private void Awake()
@@ -170,18 +170,18 @@ namespace StatusEffectNameSpace
         /// </summary>
         public virtual bool OnUpdate()
         {
-            bool flag = false;
-            bool flag2 = false;
+            bool anyDoneableRunning = false;
+            bool hasDoneableLogic = false;
             foreach (BaseSubLogic logic in this.subLogics)
             {
-                bool flag3 = logic.OnUpdate();
+                bool running = logic.OnUpdate();
                 if (logic.doneable)
                 {
-                    if (flag3)
+                    if (running)
                     {
-                        flag = true;
+                        anyDoneableRunning = true;
                     }
-                    flag2 = true;
+                    hasDoneableLogic = true;
                 }
             }
             switch (this.lifecycle)
@@ -196,7 +196,7 @@ namespace StatusEffectNameSpace
                 // Keeps running while there are no doneable logics, or while any doneable logic
                 // still returns true.
                 case Lifecycle.AllLogicDone:
-                    return !flag2 || flag;
+                    return !hasDoneableLogic || anyDoneableRunning;
             }
             // Forever ends up here and never finishes by itself.
             return true;
