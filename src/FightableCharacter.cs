@@ -529,14 +529,14 @@ public class FightableCharacter : Character
 			onBuffAdded(makerCharacter, buffName, accumulatedTimes, type);
 		}
 
-		FightableCharacter maker2 = maker ? maker.GetComponent<FightableCharacter>() : null;
-		if (maker2 != null)
+		FightableCharacter buffMaker = maker ? maker.GetComponent<FightableCharacter>() : null;
+		if (buffMaker != null)
 		{
-			if (maker2.onAddingBuff != null)
+			if (buffMaker.onAddingBuff != null)
 			{
 				StatusEffect statusEffect = GetStatusEffect(buffName);
 				int accumulatedTimes = statusEffect ? statusEffect.accumulatedTimes : 0;
-				maker2.onAddingBuff(this, buffName, accumulatedTimes, type);
+				buffMaker.onAddingBuff(this, buffName, accumulatedTimes, type);
 			}
 		}
 	}

@@ -22,8 +22,8 @@ namespace EventHandler
             if (!this.triggered)
             {
                 // The broadcast double carries the BattleResult as its integer value.
-                GameConsts.BattleResult result1 = (GameConsts.BattleResult) ((int) data);
-                this.matched = result1 == this.battleResult;
+                GameConsts.BattleResult result = (GameConsts.BattleResult) ((int) data);
+                this.matched = result == this.battleResult;
                 // After one match later broadcasts are ignored, so matched stays true.
                 if (this.matched)
                 {

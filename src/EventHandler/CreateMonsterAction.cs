@@ -19,14 +19,14 @@ namespace EventHandler
             }
             else
             {
-                foreach (GameObject obj2 in this.monsterSpawners)
+                foreach (GameObject spawnerObject in this.monsterSpawners)
                 {
-                    if (obj2 != null)
+                    if (spawnerObject != null)
                     {
                         // The spawner object is activated before Spawn so that a disabled spawner
                         // still produces monsters.
-                        obj2.SetActive(true);
-                        MonsterSpawner component = obj2.GetComponent<MonsterSpawner>();
+                        spawnerObject.SetActive(true);
+                        MonsterSpawner component = spawnerObject.GetComponent<MonsterSpawner>();
                         // Objects without a MonsterSpawner are only activated.
                         if (component != null)
                         {

@@ -18,11 +18,11 @@ namespace EventHandler
             }
             else
             {
-                foreach (GameObject obj2 in this.treasureBoxSpawners)
+                foreach (GameObject spawnerObject in this.treasureBoxSpawners)
                 {
-                    if (obj2 != null)
+                    if (spawnerObject != null)
                     {
-                        TreasureBoxSpawner component = obj2.GetComponent<TreasureBoxSpawner>();
+                        TreasureBoxSpawner component = spawnerObject.GetComponent<TreasureBoxSpawner>();
                         // A non-null object is assumed to carry a TreasureBoxSpawner; one without
                         // it fails here.
                         component.Spawn();

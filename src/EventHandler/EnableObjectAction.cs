@@ -13,11 +13,11 @@ namespace EventHandler
 
         public override void Execute(EventHandlerHandler eventHandlerHandler)
         {
-            foreach (GameObject obj2 in this.objects)
+            foreach (GameObject target in this.objects)
             {
-                if (obj2)
+                if (target)
                 {
-                    obj2.SetActive(this.mode == Mode.Enable);
+                    target.SetActive(this.mode == Mode.Enable);
                 }
             }
         }

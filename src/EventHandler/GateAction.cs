@@ -13,12 +13,12 @@ namespace EventHandler
 
         public override void Execute(EventHandlerHandler eventHandlerHandler)
         {
-            foreach (GameObject obj2 in this.gates)
+            foreach (GameObject gateObject in this.gates)
             {
-                if (obj2 != null)
+                if (gateObject != null)
                 {
                     // The search includes children, so the Gate may sit below the listed object.
-                    Gate componentInChildren = obj2.GetComponentInChildren<Gate>();
+                    Gate componentInChildren = gateObject.GetComponentInChildren<Gate>();
                     if (componentInChildren != null)
                     {
                         if (this.mode == Mode.Open)

@@ -17,10 +17,10 @@ namespace EventHandler
             LuaInterface.LuaTable table = CharacterManager.selfPlayer.playerData.luaData["guildQuests"] as LuaInterface.LuaTable;
             if (table != null)
             {
-                LuaInterface.LuaTable table2 = CommonExtern.ArrayFindIf<LuaInterface.LuaTable>(table, delegate (LuaInterface.LuaTable guildQuest) {
+                LuaInterface.LuaTable startedQuest = CommonExtern.ArrayFindIf<LuaInterface.LuaTable>(table, delegate (LuaInterface.LuaTable guildQuest) {
                     return (CommonExtern.GetInt(guildQuest, "questID") == this.guildQuestID) && (CommonExtern.GetInt(guildQuest, "questState") == Convert.ToInt32(QuestState.Started));
                 });
-                this.hasGuildQuest = table2 != null;
+                this.hasGuildQuest = startedQuest != null;
             }
         }
 

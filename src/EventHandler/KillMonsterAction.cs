@@ -13,11 +13,11 @@ namespace EventHandler
 
         public override void Execute(EventHandlerHandler eventHandlerHandler)
         {
-            foreach (GameObject obj2 in this.monsterSpawners)
+            foreach (GameObject spawnerObject in this.monsterSpawners)
             {
-                if (obj2)
+                if (spawnerObject)
                 {
-                    MonsterSpawner component = obj2.GetComponent<MonsterSpawner>();
+                    MonsterSpawner component = spawnerObject.GetComponent<MonsterSpawner>();
                     if (component)
                     {
                         KillMonstersInSpawner(component);

@@ -16,11 +16,11 @@ namespace EventHandler
         {
             base.Awake();
             // Null objects and objects without a MonsterSpawner are left out of the check.
-            foreach (GameObject obj2 in this.monsterSpawners)
+            foreach (GameObject spawnerObject in this.monsterSpawners)
             {
-                if (obj2 != null)
+                if (spawnerObject != null)
                 {
-                    MonsterSpawner component = obj2.GetComponent<MonsterSpawner>();
+                    MonsterSpawner component = spawnerObject.GetComponent<MonsterSpawner>();
                     if (component != null)
                     {
                         this.spawners.Add(component);

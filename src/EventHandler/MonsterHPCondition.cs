@@ -40,8 +40,8 @@ namespace EventHandler
                 FightableCharacter character = aliveMonsters[i].GetCharacter() as FightableCharacter;
                 // Ratio of current to max HP, for example 30 of 120 gives 0.25, which passes if
                 // hpLessThan is 0.3.
-                float num2 = ((float) character.curHP) / ((float) character.maxHP);
-                if (num2 >= this.hpLessThan)
+                float hpRatio = ((float) character.curHP) / ((float) character.maxHP);
+                if (hpRatio >= this.hpLessThan)
                 {
                     return false;
                 }

@@ -62,17 +62,17 @@ namespace EventHandler
                         if (this.transferMap != null)
                         {
                             // A LightMappingManager on the map itself wins over one on a child.
-                            LightMappingManager componentInChildren = this.transferMap.GetComponent<LightMappingManager>();
-                            if (componentInChildren != null)
+                            LightMappingManager lightMapping = this.transferMap.GetComponent<LightMappingManager>();
+                            if (lightMapping != null)
                             {
-                                componentInChildren.ChangeLightmapSetting();
+                                lightMapping.ChangeLightmapSetting();
                             }
                             else
                             {
-                                componentInChildren = this.transferMap.GetComponentInChildren<LightMappingManager>();
-                                if (componentInChildren != null)
+                                lightMapping = this.transferMap.GetComponentInChildren<LightMappingManager>();
+                                if (lightMapping != null)
                                 {
-                                    componentInChildren.ChangeLightmapSetting();
+                                    lightMapping.ChangeLightmapSetting();
                                 }
                             }
                             // The target map becomes the current map for the scene manager.

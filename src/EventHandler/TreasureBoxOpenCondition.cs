@@ -16,11 +16,11 @@ namespace EventHandler
         protected override void Awake()
         {
             base.Awake();
-            foreach (GameObject obj2 in this.treasureBoxes)
+            foreach (GameObject boxObject in this.treasureBoxes)
             {
-                if (obj2)
+                if (boxObject)
                 {
-                    TreasureBox component = obj2.GetComponent<TreasureBox>();
+                    TreasureBox component = boxObject.GetComponent<TreasureBox>();
                     if (component)
                     {
                         this.boxes.Add(component);
