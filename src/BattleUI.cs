@@ -283,7 +283,7 @@ public class BattleUI : MonoBehaviour
             if (furyInfo.fxRoot) { furyInfo.fxRoot.gameObject.SetActive(!locked); }
             // The fill shows the share of fury still missing, so the mask shrinks as fury builds.
             // At 40 fury it is 1 - 0.4 = 0.6; values above 100 clamp to a fill of 0.
-            if (locked) { furyInfo.mask.fillAmount = 1 - Mathf.Clamp01((float)player.furyValue / 100); }
+            if (locked) { furyInfo.mask.fillAmount = 1 - Mathf.Clamp01((float)player.furyValue / FightableCharacter.MAX_FURY_VALUE); }
         }
     }
 
@@ -291,7 +291,7 @@ public class BattleUI : MonoBehaviour
     {
         // Fury unlocks only at exactly 100 or more, the same threshold the mask fill above scales
         // against.
-        return player.furyValue < 100;
+        return player.furyValue < FightableCharacter.MAX_FURY_VALUE;
     }
     public static bool NeedLockDodge(Player player)
     {

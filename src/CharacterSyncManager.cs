@@ -390,7 +390,7 @@ public class CharacterSyncManager
         }
         pomeloClientManager.Request("room.roomHandler.createReplicationObject", d, (data, msgID) =>
         {
-            if ((int)data["code"] == 200)
+            if ((int)data["code"] == GameConsts.Code.OK)
             {
                 // The response values are cast directly, so each numeric field must already have
                 // the cast type.

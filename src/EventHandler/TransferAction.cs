@@ -15,7 +15,7 @@ namespace EventHandler
 
         private bool transferOver;
         private CameraFilterPack_Colors_Brightness cameraFilterPack;
-        private int count = 10;
+        private int count = maxCount;
         private WaitForSeconds brightnessWaitSec = new WaitForSeconds(0.05f);
 
         public override void Execute(EventHandlerHandler eventHandlerHandler)
@@ -49,7 +49,7 @@ namespace EventHandler
                 {
                     this.count--;
                     // For example count 7 gives brightness 0.7.
-                    CameraFilterPack_Colors_Brightness.ChangeBrightness = ((float)this.count) / 10f;
+                    CameraFilterPack_Colors_Brightness.ChangeBrightness = ((float)this.count) / maxCount;
                     // The move happens at full darkness so the jump is hidden.
                     if (this.count == 0)
                     {
@@ -84,7 +84,7 @@ namespace EventHandler
                 else
                 {
                     this.count++;
-                    CameraFilterPack_Colors_Brightness.ChangeBrightness = ((float)this.count) / 10f;
+                    CameraFilterPack_Colors_Brightness.ChangeBrightness = ((float)this.count) / maxCount;
                     // Once brightness is back to 1.0 the filter is disabled.
                     if (this.count == maxCount)
                     {

@@ -158,7 +158,7 @@ namespace StatusEffectNameSpace
                 case ObserveAttribute.TP:
                     return this.Calculate(character.maxTP, character.curTP);
                 case ObserveAttribute.Fury:
-                    return this.Calculate(100, character.furyValue);
+                    return this.Calculate(FightableCharacter.MAX_FURY_VALUE, character.furyValue);
             }
 
             return 0;
@@ -222,7 +222,7 @@ namespace StatusEffectNameSpace
                 case TargetAttribute.Fury:
                     if (targetType == ValueType.Ratio)
                     {
-                        val *= 100;
+                        val *= FightableCharacter.MAX_FURY_VALUE;
                     }
                     character.ChangeFuryValue(val);
                     break;

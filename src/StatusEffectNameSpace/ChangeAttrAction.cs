@@ -91,7 +91,7 @@ namespace StatusEffectNameSpace
                     break;
                 case AttrName.Fury:
                     // Fury is treated as having a fixed maximum of 100.
-                    character.ChangeFuryValue(GetChange(character.furyValue, 100f, args));
+                    character.ChangeFuryValue(GetChange(character.furyValue, FightableCharacter.MAX_FURY_VALUE, args));
                     break;
             }
         }

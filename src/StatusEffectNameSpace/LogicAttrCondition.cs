@@ -87,7 +87,7 @@ namespace StatusEffectNameSpace
                 case AttrName.TP:
                     return Check(character.curTP, character.maxTP);
                 case AttrName.Fury:
-                    return Check(character.furyValue, 100f);
+                    return Check(character.furyValue, FightableCharacter.MAX_FURY_VALUE);
                 default:
                     return false;
             }
