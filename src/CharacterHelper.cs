@@ -1288,7 +1288,7 @@ public static class CharacterHelper {
 			// HP is set through a delta so that ChangeHP's side effects run. For example, curHP 80
 			// and hp 100 give a change of +20.
 			float diff = hp - (float)player.curHP;
-			player.ChangeHP((float)diff);
+			player.ChangeHP(diff);
 		}
 	}
 	
@@ -1296,7 +1296,7 @@ public static class CharacterHelper {
 		var player = CharacterManager.selfPlayer;
 		if(player != null) {
 			float diff = sp - (float)player.curSP;
-			player.ChangeSP((float)diff, ChangeStatus.RecSPCommon);
+			player.ChangeSP(diff, ChangeStatus.RecSPCommon);
 		}
 	}
 

@@ -280,9 +280,7 @@ public class ConfigLoader : MonoBehaviour
 			content[i] = (byte)(content[i] ^ encryKey);
 		}
 		
-		var str1 = Encoding.UTF8.GetString(content);
-		
-		return str1;
+		return Encoding.UTF8.GetString(content);
 	}
 	
 	/// <summary>

@@ -39,8 +39,8 @@ public class GameObjectDynamicLoader : MonoBehaviour
         }
         if (mode == InstantiationMode.InstantiateForBoth || mode == InstantiationMode.InstantiateForChildren)
         {
-            // childCount is read once, so clones added inside this loop are not visited.
-            for (int i = 0, count = childCount; i < count; i++)
+            // childCount is read before any clone is added, so no clone is visited.
+            for (int i = 0; i < childCount; i++)
             {
                 InstantiatePrefab(transform.GetChild(i), i + 1);
             }

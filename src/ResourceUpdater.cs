@@ -845,7 +845,7 @@ public class ResourceUpdater : MonoBehaviour
 				if (Directory.Exists(localPath))
 				{
 					int[] progress = new int[1];
-					int i2 = UtilEx.UnzipFile(zipFilePath, unzipPath, progress);
+					UtilEx.UnzipFile(zipFilePath, unzipPath, progress);
 					DebugEx.LogFormatted("----- UnzipUpdateFiles {0}", zipFilePath);
 				}
 				File.Delete(zipFilePath);

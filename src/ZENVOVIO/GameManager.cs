@@ -379,7 +379,7 @@ namespace ZENVOVIO
         void Init()
         {
             // Keeps the screen awake for the whole session.
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep; 
+            Screen.sleepTimeout = SleepTimeout.NeverSleep; 
             var language = Application.systemLanguage;
             DebugEx.Log(String.Format("~GameManager Init systemLanguage:{0}, GameConfig.language:{1}",
                 language, GameConfig.language));
