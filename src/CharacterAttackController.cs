@@ -226,8 +226,8 @@ public class CharacterAttackController : MonoBehaviour {
                 break;
         }
 
-        // Translate works in local space on a box that keeps its world pose when reparented. The
-        // final position therefore depends on where the pooled box was left.
+        // AttachToParent has just zeroed the local pose, so Translate moves the box from the
+        // parent's origin along the parent's axes, unscaled by the parent.
         attackBox.transform.Translate(boxPos);
         attackBox.transform.localEulerAngles = info.boxRotation;
 
