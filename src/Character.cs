@@ -23,8 +23,6 @@ public class Character : GameplayObject
 
     private List<string> triggeredDialogue3Ds = new List<string>();
 
-    private Dictionary<string, float> baseEffectDurations = new Dictionary<string, float>();
-
     public Action onSpawned;
 
     private bool needNetworkSyncing = false;
@@ -661,13 +659,7 @@ public class Character : GameplayObject
 
             // An effectTime of 0 or below uses the effect's original duration. timeBonus
             // is then applied as a ratio: a duration of 10 with timeBonus 0.2 becomes 12.
-            float baseDuration;
-            if (!baseEffectDurations.TryGetValue(effectName, out baseDuration))
-            {
-                baseDuration = newEffect.duration;
-                baseEffectDurations[effectName] = baseDuration;
-            }
-            newEffect.duration = (effectTime > 0 ? effectTime : baseDuration) * (1 + timeBonus);
+            newEffect.duration = (effectTime > 0 ? effectTime : newEffect.originDuration) * (1 + timeBonus);
 
             newEffect.effectData = data;
             statusController.AddStatus(newEffect, maker);

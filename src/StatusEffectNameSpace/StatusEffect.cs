@@ -20,7 +20,7 @@ namespace StatusEffectNameSpace
         public bool isEnabled = true;
         public string name = string.Empty;
         protected bool isRunning;
-        private float originDuration;
+        public float originDuration { get; private set; }
         private float remainingDuration;
 
         protected StatusEffect()
