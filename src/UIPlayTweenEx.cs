@@ -61,8 +61,6 @@ public class UIPlayTweenEx : MonoBehaviour
             for (int i = 0; i < cnt; i++)
             {
                 var t = tweenerList[i];
-                // Reset first, so every trigger replays from the start instead of resuming.
-                t.ResetToBeginning();
                 if(direction == Direction.Forward)
                 {
                     t.PlayForward();
@@ -71,6 +69,9 @@ public class UIPlayTweenEx : MonoBehaviour
                 {
                     t.PlayReverse();
                 }
+                // Reset after the direction is set, so every trigger replays from that direction's
+                // start instead of resuming.
+                t.ResetToBeginning();
             }
         }
     }

@@ -42,8 +42,8 @@ public class UniWebViewManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Reuses a scene object named UniWebView if one exists; handlers are attached only when the
-    /// object is created here.
+    /// Reuses a scene object named UniWebView and its view if one exists; handlers are attached only
+    /// when the view is added here.
     /// </summary>
     public void Init()
     {
@@ -52,17 +52,17 @@ public class UniWebViewManager : MonoBehaviour
         if(uniWebViewObject == null)
         {
             uniWebViewObject = new GameObject(name);
-            _webView = uniWebViewObject.GetComponent<UniWebView>();
-            if (_webView == null)
-            {
-                _webView = uniWebViewObject.AddComponent<UniWebView>();
+        }
+        _webView = uniWebViewObject.GetComponent<UniWebView>();
+        if (_webView == null)
+        {
+            _webView = uniWebViewObject.AddComponent<UniWebView>();
 
-                _webView.OnReceivedMessage += OnReceivedMessage;
-                _webView.OnLoadComplete += OnLoadComplete;
-                _webView.OnWebViewShouldClose += OnWebViewShouldClose;
-                _webView.OnEvalJavaScriptFinished += OnEvalJavaScriptFinished;
-                _webView.InsetsForScreenOreitation += InsetsForScreenOreitation;
-            }
+            _webView.OnReceivedMessage += OnReceivedMessage;
+            _webView.OnLoadComplete += OnLoadComplete;
+            _webView.OnWebViewShouldClose += OnWebViewShouldClose;
+            _webView.OnEvalJavaScriptFinished += OnEvalJavaScriptFinished;
+            _webView.InsetsForScreenOreitation += InsetsForScreenOreitation;
         }
 
         // Default insets keep the lower half free: with a helper screen height of 1280 the bottom

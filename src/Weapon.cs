@@ -5,8 +5,8 @@ public class WeaponTypeConverter
 {
     public static WeaponFlag ToFlag(WeaponType type)
     {
-        // WeaponType values start at 1, so type 1 maps to bit 0, type 2 to bit 1; Undefine would
-        // not map to a valid bit if it is 0.
+        // WeaponType values start at 1, so type 1 maps to bit 0, type 2 to bit 1; None (0) does
+        // not map to a valid bit.
         int flag = 1 << ((int)type - 1);
         return (WeaponFlag)flag;
     }
@@ -83,7 +83,7 @@ public class Weapon : MonoBehaviour
         GameGlobalSettings.WeaponAIOptions.AISet aiSet = GetAISet();
         foreach (GameGlobalSettings.WeaponAIOptions.AIInfo ai in aiSet.commonAIs)
         {
-            // Undefine entries apply to every weapon type.
+            // None entries apply to every weapon type.
             if (ai.weaponType == weaponType || ai.weaponType == WeaponType.None)
             {
                 yield return ai;

@@ -151,6 +151,15 @@ namespace Game.Tests
             lua.DoString("UniWebViewManager.Instance:HideWebView() UniWebViewManager.Instance:OpenWebView('http://127.0.0.1:1/b.html', true)");
             StandInDriver.RunFrames(2);
             Assert.Equal(2.0, (double)lua.DoString("return calls")[0]);
+
+            // After the page closes the view (the plugin asks the manager), a second Init serves it again.
+            UniWebView view = GameObject.Find("UniWebView").GetComponent<UniWebView>();
+            System.Reflection.MethodInfo shouldClose = typeof(UniWebViewManager).GetMethod("OnWebViewShouldClose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.True((bool)shouldClose.Invoke(UniWebViewManager.Instance, new object[] { view }));
+            UniWebViewManager.Instance.Init();
+            lua.DoString("UniWebViewManager.Instance:OpenWebView('http://127.0.0.1:1/c.html', true, function() calls = calls + 1 end)");
+            StandInDriver.RunFrames(2);
+            Assert.Equal(3.0, (double)lua.DoString("return calls")[0]);
         }
 
         [Fact]

@@ -434,6 +434,22 @@ namespace Game.Tests
                     Assert.Equal(show, shown);
                     panel.SetActive(false);
                 }
+
+                // A reverse play-on-enable set runs from the tween's end back to its start.
+                GameObject fade = new GameObject("UIFade");
+                fade.SetActive(false);
+                fade.AddComponent<UIWidget>();
+                TweenAlpha alpha = fade.AddComponent<TweenAlpha>();
+                alpha.from = 0f;
+                alpha.to = 1f;
+                alpha.duration = 0.3f;
+                alpha.enabled = false;
+                fade.AddComponent<UIPlayTweenEx>().direction = UIPlayTweenEx.Direction.Reverse;
+                fade.SetActive(true);
+                StandInDriver.RunFrames(1);
+                Assert.True(fade.GetComponent<UIWidget>().alpha > 0.5f);
+                StandInDriver.RunFrames((int)(0.5f / StandInDriver.DeltaTime));
+                Assert.Equal(0f, fade.GetComponent<UIWidget>().alpha, 3);
             }
             finally
             {
