@@ -721,6 +721,8 @@ public class ResourceUpdater : MonoBehaviour
 
 			//all completed:maybe some zip file md5 new md5 not equls uncomplete
 			isDownloadCompleted = true;
+			// Past unpacking: a late progress call must not take the launcher back to it.
+			updateState = UpdateState.Completed;
 
 			if (Const.DownloaderType == Const.DownloaderEnum.BestHttp)
 			{

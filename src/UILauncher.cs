@@ -433,8 +433,9 @@ public class UILauncher : MonoBehaviour
                 }
 
                 // OnUpdateCompleted must run before the state changes to Completed, since that
-                // change fires updateCompletedAction.
-                if (ResourceUpdater.isDownloadCompleted && ResourceUpdater.isAllMD5CheckOK)
+                // change fires updateCompletedAction. The check on the local state makes it run
+                // once: the last file's worker thread may report progress after the coroutine did.
+                if (ResourceUpdater.isDownloadCompleted && ResourceUpdater.isAllMD5CheckOK && updateState != UpdateState.Completed)
                 {
                     DebugEx.LogFormatted(string.Format("----- UILauncher StartUpdate, Completed cost time：{0}s, isDownloadCompleted:{1}", Time.realtimeSinceStartup - updateStartTime, ResourceUpdater.isDownloadCompleted));
                     ResourceUpdater.Instance.OnUpdateCompleted();
